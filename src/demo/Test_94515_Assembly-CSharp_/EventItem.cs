@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class EventItem : MonoBehaviour
+{
+	public UILabel		_lblCount;
+
+	// Use this for initialization
+	void Start ()
+	{
+	}
+}
