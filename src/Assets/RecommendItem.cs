@@ -3,6 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using JsonFx.Json;
 
+public class Protocol_Recommend
+{
+	public int result;
+}
+
 public class RecommendItem : MonoBehaviour {
 	public UITexture _photo;
 	public UISysFontLabel _nickName;

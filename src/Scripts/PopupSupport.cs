@@ -2,6 +2,13 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+public class Protocol_Support
+{
+	public int coin;
+	public int jewel;
+	public Protocol_AnimalList_[] data;
+}
+
 public class PopupSupport : PopupBase
 {
 	public UIButtonPoko[] _btn;

@@ -36,7 +36,7 @@ public class PopupCherryShop : PopupBase
 			&& instance == null
 			&& PopupJewelryShop.instance == null)
 		{
-			PopupSupport.instance.InvokeSuppot();
+			PopupSupport.instance.InvokeSuppot(0);
 		}
 		
 		// textureの解放

@@ -2,6 +2,14 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+public class Protocol_SetMission
+{
+	public int dmts;
+	public int djspin;
+	public int bossdkeycnt;
+	public int dplaycnt;
+}
+
 public class ViewRank : MonoBehaviour
 {
 

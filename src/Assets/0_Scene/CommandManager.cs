@@ -6,8 +6,96 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
+
+public class Protocol_Check
+{
+    public int ret;
+    public int ats;
+}
+
+public class Protocol_GetTimeError
+{
+    public int nowts;
+}
+
+public class Protocol_Jewelry
+{
+    public int jewel;
+}
+
+public class Protocol_GetAnimal
+{
+    public int ano;
+    public int upg;
+    public int jewel;
+}
+
+public class Protocol_CloverSend
+{
+    public int fp;
+    public int clover;
+    public int sent;
+}
+
+public class Protocol_user
+{
+    public int coin;
+    public int jewel;
+    public int lev;
+    public int exp;
+    public int blev;
+    public int clover;
+    public int cloverts;
+    public int fp;
+    public int scnt;
+    public int msgcnt;
+    public int mlev;
+    public int dmtype;
+    public int dmts;
+    public long dmcount;
+    public int f1;
+    public int f2;
+    public int f3;
+    public int f4;
+    public int f5;
+    public int f6;
+    public int f7;
+    public int f8;
+    public int f9;
+    public int f10;
+    public int wreward;
+    public int djspin;
+    public int mpage;
+    public int mpiece;
+    public int mts;
+    public int mprog;
+    public int spoint;
+    public int freview;
+    public int dreward;
+    public int maxrecordcnt;
+    public int baccount;
+    public int changeweek;
+    public int fscore1;
+    public int fscore2;
+    public int fscore3;
+    public int refresh_vf;
+    public int dplaycnt;
+    public int bossslot;
+    public int bblev;
+    public int bosskeycnt;
+    public int bossnumcnt;
+    public int bossatk;
+    public int freebosskeyts;
+    public int bosshp;
+    public List<Protocol_BossMonsterList_> bossdata;
+    public List<Protocol_CollectionEventStatus> ceventstatus;
+    public List<Protocol_CollectionEventProperty> ceventproperty;
+    public List<Protocol_AnimalList_> data;
+}
+
 public class CommandManager : MonoBehaviour
 {
+    public enum CommandResult { RESULT_SUCCESS = 1 }
     public static CommandManager instanse;
     private bool commend_receive_start;
     private bool commend_receive_end;

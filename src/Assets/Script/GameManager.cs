@@ -3,6 +3,20 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
+public class Protocol_Result
+{
+	public int rew;
+	public int type;
+}
+
+public class Protocol_ResultBoss
+{
+	public int bossnumcnt;
+	public int bossatk;
+	public int bosskey;
+	public int bosshp;
+}
+
 public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB {
 	public static GameManager instanse = null;
 	public GameState State {

@@ -475,11 +475,11 @@ public class MuseumItem : MonoBehaviour
 				spriteFail.transform.parent = _image.cachedTransform.parent;
 				spriteFail.transform.localPosition = new Vector3(0, 48, -10);
 				
-				UITexture sprite = spriteFail.GetComponent<UITexture>();
-				sprite.color = Color.white;
-				sprite.material = null;
-				sprite.mainTexture = (Texture2D)Resources.Load("Help/fail");
-				sprite.MakePixelPerfect();
+				UITexture sprite0 = spriteFail.GetComponent<UITexture>();
+				sprite0.color = Color.white;
+				sprite0.material = null;
+				sprite0.mainTexture = (Texture2D)Resources.Load("Help/fail");
+				sprite0.MakePixelPerfect();
 				
 				_loading.font = Global.instanse._effectFont;
 				_loading.text = "MISSION FAIL";

@@ -1,6 +1,4 @@
 using System;
-using Json = LitJson.JsonData;
-using LitJson;
 using UnityEngine;
 
 [Serializable]

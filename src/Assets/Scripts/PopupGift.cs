@@ -2,6 +2,29 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+public class Protocol_CloverList_
+{
+	public long id;
+	public int type;
+	public int mtype;
+	public int value;
+	public long fsno;
+	public int ts;
+	public UserProfile _user;
+	public MessageItem _item;
+}
+
+public class Protocol_CloverList
+{
+	public List<Protocol_CloverList_> data;
+}
+
+public class Protocol_GetAllClover
+{
+	public int clover;
+	public int fp;
+}
+
 public class PopupGift : PopupBase
 {
 	static public PopupGift instance = null;

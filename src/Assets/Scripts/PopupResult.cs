@@ -2,6 +2,12 @@ using UnityEngine;
 using System.Collections;
 using JsonFx.Json;
 
+public class Protocol_ResultEvent
+{
+	public int giftcnt;
+	public int chk;
+}
+
 public class PopupResult : PopupBase
 {
 	public static PopupResult instanse;

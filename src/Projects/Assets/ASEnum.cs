@@ -41,6 +41,8 @@ public enum BlockState :int
 	eStarMode,
 	eBlueberry,
 	eThunder,//サンダー用
+	count,
+	eNormal = eIdle,
 };
 
 public enum BlockType :int
@@ -223,6 +225,16 @@ public enum BlockType :int
 
 	//合成モンスター（内部用）2014/12/19
 	eMonsterFriend = 303, //マルチブロックエフェクト用
+	blockMouse1,
+	blockPig1,
+	blockSumi1,
+	resqueAnimal1,
+	resqueAnimal2,
+	resqueAnimal3,
+	blockHole = eAnimalStart,
+	blockNull = eAnimalNum,
+	special_begin = eNum,
+	eItemBlueberry = itemBlueberry,
 
 } ;
 
@@ -233,6 +245,8 @@ public enum BoxType :int
 	eImageText_Buy,
 	eAllText_Buy,
 	eImageText_OkWithTexture,
+	eImageText,
+	eYesOrNo,
 };
 
 public enum CloseBlock :int
@@ -244,6 +258,7 @@ public enum CloseBlock :int
 	eLeftUp,
 	eLeftDown,
 	eNum,
+	max = eNum,
 }
 
 public delegate IEnumerator CommandDelegate(int in_result, string in_data); //Web API 
@@ -255,6 +270,7 @@ public enum CurrLang :int
 	eTaiwan,
 	eThailand,
 	eIndonesian,
+	eEnglish = eNone,
 }
 
 
@@ -746,6 +762,22 @@ public enum EString :int
 	eAttendanceGuideText,
 	eAttendanceGetContinueItem,
 	eAttendanceStartContinue,
+	eAlpaca = eAnimalName00,
+	eAnimalHelper1Name = eAnimalName00,
+	eAnimalNameString = eAnimalName00,
+	eItem_Animal_MidJump_1 = eAnimalName00,
+	eAnimal_Bear = eBossName00,
+	eBoss = eBossName00,
+	eBoss01 = eBossName00,
+	eBossNameString = eBossName00,
+	eMonsterText = eBossName00,
+	eMonster_01 = eBossName00,
+	eMessageDescription01 = eMessageGiftInfoStart,
+	eMessageDescription51 = eMessageGiftInfoStart2,
+	eSBMissionType0 = eSBMissionType_PlayCount,
+	eSB_Mystery = eSBMissionType_PlayCount,
+	event_name_001 = eAnimalNameEvent01,
+	event_name_002 = eAnimalNameEvent02,
 };
 
 public enum EffectEnemyAttackType :int
@@ -785,6 +817,7 @@ public enum GameState :int
 
 	eEnd,
 	eNone,
+	eReady = eStart,
 
 };
 
@@ -795,6 +828,7 @@ public enum ItemType :int
 	eTime,				//タイム
 	eSkipBlock,			//スキップ
 	eSuperBomb,			//ボム
+	eFriend = eFriendPoint,
 };
 
 public enum ItemTypeN : int
@@ -809,6 +843,7 @@ public enum ItemTypeN : int
 	throwStar,           //画面上のブロック全て消す
 	itemBlueberry,       //ブルーベリー
 	eSpinItem04,         //Mystery 
+	addRainbow = rainbowBlockIcon,
 };
 
 public enum MissionType :int
@@ -863,6 +898,7 @@ public enum TipLoadType : int
 	AnimalBlock,
 	Mission,
 	Blueberry,
+	BlockUpgradeFromThrowShop = BlockUpgrade,
 	
 }
 
@@ -871,6 +907,7 @@ public enum TipType : int
 	BlockUpgrade = 0,
 	AnimalBlock,
 	ItemShopOpen,
+	BlockUpgradeFromThrowShop = BlockUpgrade,
 }
 
 public enum ViewType :int

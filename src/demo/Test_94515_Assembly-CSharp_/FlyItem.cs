@@ -2,6 +2,17 @@ using UnityEngine;
 using System.Collections;
 using JsonFx.Json;
 
+public class Protocol_StartEvent
+{
+	public int etype;
+	public float evalue;
+}
+
+public class Protocol_Start
+{
+	public Protocol_StartEvent[] type;
+}
+
 public class FlyItem : MonoBehaviour {
 
 	public enum FlyItemType

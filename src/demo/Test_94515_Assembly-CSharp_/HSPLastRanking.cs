@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using HSPRanking;
+using static HSPRanking;
 
 public class HSPLastRanking : HSPQueryScoresByScopeCB
 {

@@ -1,8 +1,13 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using HSPRanking;
+using static HSPRanking;
 using JsonFx.Json;
+
+public class Protocol_Invite
+{
+	public int cnt;
+}
 
 public class InviteItem : MonoBehaviour {
 

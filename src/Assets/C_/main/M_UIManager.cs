@@ -66,4 +66,15 @@ public class M_UIManager : MonoBehaviour
 	{
 		StartCoroutine ("StartClick");
 	}
+	
+	//ステージ開始（ロビーと同じくアイテムショップから）
+	IEnumerator StartClick ()
+	{
+		while (!DataManager._instance._isDataManagerInfoLoaded)
+			yield return null;
+		if (PopupBase.sDepthCount != 0)
+			yield break;
+		Global._isBossStage = false;
+		TopUIManager.instance.OpenItemShopWindow ();
+	}
 }

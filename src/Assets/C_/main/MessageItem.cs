@@ -2,6 +2,12 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+public class Protocol_Clover
+{
+	public int fp;
+	public int clover;
+}
+
 public class MessageItem : MonoBehaviour, HSPLine.HSPSendAppLinkMessageCB
 {
 

@@ -4,6 +4,11 @@ using System.Collections;
 using System.Collections.Generic;
 using JsonFx.Json;
 
+public class Protocol_SendJewel
+{
+    public int jewel;
+}
+
 public class PopupJewelryShop : PopupBase, HSPPayment.HSPPurchaseCB
 {
     public static PopupJewelryShop	instance;

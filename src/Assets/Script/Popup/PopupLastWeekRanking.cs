@@ -3,6 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using JsonFx.Json;
 
+public class Protocol_RankReward
+{
+}
+
 public class PopupLastWeekRanking : PopupBase {
 
 	public UILabel		_title;

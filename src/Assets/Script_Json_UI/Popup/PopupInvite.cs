@@ -3,6 +3,17 @@ using System.Collections;
 using System.Collections.Generic;
 using JsonFx.Json;
 
+public class Protocol_GetInviteList_
+{
+	public string fsno;
+	public int ts;
+}
+
+public class Protocol_GetInviteList
+{
+	public List<Protocol_GetInviteList_> data;
+}
+
 public class PopupInvite : PopupBase
 {
     public static PopupInvite    instance;

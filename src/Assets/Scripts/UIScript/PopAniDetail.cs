@@ -3,6 +3,12 @@ using System.Collections;
 using System;
 
 
+public class Protocol_BuyAnimal
+{
+	public int ano;
+	public int upg;
+}
+
 public class PopupAnimalDetail : PopupBase
 {
 	public UILabel _title;

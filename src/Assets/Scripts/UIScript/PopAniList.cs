@@ -35,7 +35,7 @@ public class PopupAnimalList : PopupBase
 	
 	public void RefleshEventSummon()
 	{
-		if(PopupUpgradeShop.freeSummon)
+		if(PopupUpgradeShopN.freeSummon)
 		{
 			if(_summonsFreeIcon == null)
 			{
@@ -84,14 +84,14 @@ public class PopupAnimalList : PopupBase
 			_title.SpacingX = -5;
 			_title.transform.localPosition = new Vector3(0,346,-24);
 			
-			if(Global._summonsPriceEvent == false && PopupUpgradeShop.freeSummon == false)
+			if(Global._summonsPriceEvent == false && PopupUpgradeShopN.freeSummon == false)
 			{
 				Destroy(_btnEvent.gameObject);
 			}
 		}
 		else
 		{
-			if(Global._summonsPriceEvent == false && PopupUpgradeShop.freeSummon == false)
+			if(Global._summonsPriceEvent == false && PopupUpgradeShopN.freeSummon == false)
 			{
 				Destroy(_btnEvent.gameObject);
 			}
@@ -200,8 +200,8 @@ public class PopupAnimalList : PopupBase
 		Reflesh();
 		_grid.Reposition();
 		
-        temp_shop = PopupUpgradeShop._instance.transform.localPosition;
-		PopupUpgradeShop._instance.transform.localPosition = new Vector3(3000,0,temp_shop.z);
+        temp_shop = PopupUpgradeShopN._instance.transform.localPosition;
+		PopupUpgradeShopN._instance.transform.localPosition = new Vector3(3000,0,temp_shop.z);
 	}
 	
 	void Update()
@@ -216,14 +216,14 @@ public class PopupAnimalList : PopupBase
 	
 	public void BtnClose()
 	{
-		PopupUpgradeShop._instance.transform.localPosition = temp_shop;
+		PopupUpgradeShopN._instance.transform.localPosition = temp_shop;
 		
 		PopupBaseDestroy(false);
 	}
 	
 	void BtnSummons()
 	{
-		if(Global._allCherryCount >= Global._summonsPrice || PopupUpgradeShop.freeSummon)
+		if(Global._allCherryCount >= Global._summonsPrice || PopupUpgradeShopN.freeSummon)
 		{
 			//召喚して良し
 			TopUIManager.instance.OpenAniSummWindow();

@@ -3,6 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using JsonFx.Json;
 
+public class Protocol_Spin
+{
+	public int coin;
+	public float multi;
+	public int jewel;
+}
+
 public class PopupLuckySpin : PopupBase, HSPLine.HSPRegisterLineTimelineActivityCB
 {
     public static PopupLuckySpin _instance = null;

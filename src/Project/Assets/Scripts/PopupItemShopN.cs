@@ -2,6 +2,21 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using JsonFx.Json;
+
+public class Protocol_BlockUpgrade
+{
+}
+
+public class Protocol_BossBattleStart
+{
+	public int bosskey;
+}
+
+public class Protocol_FreeBossError
+{
+	public int ts;
+}
+
 public class PopupItemShopN : PopupBase
 {
 	public static PopupItemShopN _instance = null;

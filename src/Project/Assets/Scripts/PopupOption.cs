@@ -2,6 +2,14 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+public class Protocol_GetProperty
+{
+	public int jewel;
+	public int coin;
+	public int fjewel;
+	public int fcoin;
+}
+
 public class PopupOption : PopupBase ,HSPRanking.HSPReportRankingCB, HSPMessage.HSPSetPushNotificationCB{
 
 	public UITexture _rabbit;

@@ -9,6 +9,61 @@ using System.IO;
 using JsonFx.Json;
 using UnityEngine;
 
+public class Protocol_GetTime
+{
+    public int ts;
+    public string url;
+}
+
+public class Protocol_SendedClover_
+{
+    public long fsno;
+    public int ts;
+}
+
+public class Protocol_SendedClover
+{
+    public Protocol_SendedClover_[] data;
+}
+
+public class Protocol_AnimalList_
+{
+    public int ano;
+    public int upg;
+    public int slot;
+}
+
+public class Protocol_BossMonsterList_
+{
+    public int bno;
+    public int upg;
+}
+
+public class Protocol_CollectionEventStatus
+{
+    public int ceventcount;
+    public int iscevent;
+    public int ceventitem;
+}
+
+public class Protocol_CollectionEventProperty
+{
+    public int ceventendpoint;
+    public int ceventrewardtype;
+    public int ceventrewarevalues;
+}
+
+public class Protocol_AttendCheck
+{
+    public int todayfirst;
+    public int continuecount;
+    public int continuelimit;
+    public int closetime;
+    public List<AttendCheck_DayData> daydata;
+    public List<AttendCheck_RewardData> rwddata;
+    public List<AttendCheck_BonusData> bonusdata;
+}
+
 public class DataManager : MonoBehaviour, HSPCore.HSPLoginCB, HSPCore.HSPRequestMappingToAccountCB, HSPLine.HSPQueryLineFriendsCB, HSPRanking.HSPQueryScoresByScopeCB, HSPRanking.HSPLoadRankingCB, HSPMyProfile.HSPLoadMyProfileCB
 {
     static public DataManager _instance = null;

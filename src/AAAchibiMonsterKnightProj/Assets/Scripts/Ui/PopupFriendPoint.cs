@@ -4,6 +4,11 @@ using System.Collections;
 using System.Collections.Generic;
 using JsonFx.Json;
 
+public class Protocol_RetryFP
+{
+    public int jewel;
+}
+
 public class PopupFriendPoint : PopupBase {
 
     public UITexture textureAnimal;

@@ -4,6 +4,11 @@ using System.Collections;
 using System.Collections.Generic;
 using JsonFx.Json ;
 
+public class Protocol_Refill
+{
+	public int clover;
+}
+
 public class Global : MonoBehaviour
 {
 	public static Global instanse = null ;
@@ -178,6 +183,7 @@ public class Global : MonoBehaviour
 	public static int _default_vsBossSuppCherry = 3000 ;
 	
 	public static int _hunashi = 0 ;
+	public static int _callanix = 0 ;
 	public static string _hunashiUrl = string.Empty ;
 	public static int _banana = 0 ;
 	public static int _lineCollabo = 0 ;

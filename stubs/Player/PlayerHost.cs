@@ -1,0 +1,207 @@
+// The Unity player's part (a stand-in, not game code): starts the servers, hands the Unity stand-in the game's scenes
+// and prefabs, applies the inspector values of data/Global.json, and carries out the typed player commands.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+public static class PlayerHost
+{
+	// Scene name -> root objects, each the scripts it holds (what the scenes held in the editor).
+	public static readonly Dictionary<string, List<Type[]>> Scenes = new Dictionary<string, List<Type[]>>
+	{
+		{ "Load", new List<Type[]> { new[] { typeof(Global) }, new[] { typeof(DataManager), typeof(CommandManager) }, new[] { typeof(ViewLoad) } } },
+		{ "Prologue", new List<Type[]> { new[] { typeof(PrologueUIManager) }, new[] { typeof(Prologue) } } },
+		{ "Menu", new List<Type[]> { new[] { typeof(M_Script) }, new[] { typeof(M_UIManager) }, new[] { typeof(ViewRank) } } },
+		{ "Game", new List<Type[]> { new[] { typeof(GameManager) }, new[] { typeof(LevelManager) }, new[] { typeof(BlockManager) }, new[] { typeof(AnimalManager) }, new[] { typeof(EnemyManager) }, new[] { typeof(UIManager) } } },
+		{ "LevelUp", new List<Type[]> { new[] { typeof(ViewLevelUp) } } },
+		{ "RankUp", new List<Type[]> { new[] { typeof(ViewRankUp) } } },
+		{ "Empty", new List<Type[]>() },
+	};
+
+	// Prefabs whose name is not the name of their script.
+	public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
+	{
+		{ "Prefab/UIRootError", new[] { typeof(PopupError) } },
+		{ "Prefab/UIRootLoading", new[] { typeof(PopupLoading) } },
+		{ "Prefab/UIRootExit", new[] { typeof(PopupExit) } },
+		{ "Prefab/SceneLoading4", new[] { typeof(Loading) } },
+		{ "Prefab/MenuUIRoot", new[] { typeof(TopUIManager), typeof(TopUI) } },
+		{ "Prefab/PopupLastRan", new[] { typeof(PopupLastWeekRanking) } },
+		{ "Prefab/PopupLastRank", new[] { typeof(PopupLastWeekRanking) } },
+		{ "Prefab/PopupImaPainter", new[] { typeof(PopupimaPainter) } },
+		{ "Prefab/TimesUP", new[] { typeof(TimesUp) } },
+		{ "Prefab/PopupCredit", new[] { typeof(TutorialCredit) } },
+		{ "Prefab/PopupMonsterDetail2", new[] { typeof(PopupMonsterDetail) } },
+		{ "Prefab/PopupUpgradeShop", new[] { typeof(PopupUpgradeShopN) } },
+		{ "Prefab/AnimalListItemN", new[] { typeof(AnimalListItem) } },
+		{ "TutorialSupportFree", new[] { typeof(TutorialSupport) } },
+	};
+
+	public static StandInServer Server;
+	static JObject _inspector;
+
+	public static string DataDir
+	{
+		get
+		{
+			string dir = AppContext.BaseDirectory;
+			while (dir != null && !Directory.Exists(Path.Combine(dir, "data", "cdn")))
+				dir = Path.GetDirectoryName(dir);
+			return dir == null ? "data" : Path.Combine(dir, "data");
+		}
+	}
+
+	// Sets the player up as the device would be: servers on loopback, the member's save folder, the first scene.
+	public static void Start(string saveDir)
+	{
+		Engine.Reset();
+		Directory.CreateDirectory(saveDir);
+		Application.persistentDataPath = saveDir;
+		if (Server == null)
+			Server = new StandInServer(DataDir);
+		HSPStandIn.ServerAddress = Server.GameAddress;
+		Global.cdnAddress = Server.CdnAddress;
+		_inspector = JObject.Parse(File.ReadAllText(Path.Combine(DataDir, "Global.json")));
+		Engine.Scenes = Scenes;
+		Engine.Prefabs = Prefabs;
+		Engine.ScriptCreated = ApplyInspector;
+		Application.LoadLevel("Load");
+		Engine.Step();
+	}
+
+	static void ApplyInspector(MonoBehaviour script)
+	{
+		JToken values = _inspector[script.GetType().Name];
+		if (values != null)
+			JsonConvert.PopulateObject(values.ToString(), script);
+	}
+
+	// The live script named so: the active one created last.
+	public static MonoBehaviour Find(string script)
+	{
+		MonoBehaviour found = null;
+		foreach (GameObject go in Engine.Objects)
+			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+				if (mb != null && mb.GetType().Name == script && (found == null || go.activeInHierarchy))
+					found = mb;
+		return found;
+	}
+
+	// Carries out one command line; false on quit.
+	public static bool Execute(string line, TextWriter output)
+	{
+		string[] word = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (word.Length == 0 || word[0].StartsWith("#"))
+			return true;
+		switch (word[0])
+		{
+		case "tap":
+		{
+			MonoBehaviour target = Find(word[1]);
+			if (target == null) { output.WriteLine("tap: no " + word[1] + " on the screen"); break; }
+			if (word.Length > 3) target.gameObject.SendMessage(word[2], Argument(target, word[2], word[3]), SendMessageOptions.DontRequireReceiver);
+			else target.gameObject.SendMessage(word[2], SendMessageOptions.DontRequireReceiver);
+			output.WriteLine("tap " + word[1] + "." + word[2]);
+			Engine.Step();
+			break;
+		}
+		case "type":
+		{
+			MonoBehaviour target = Find(word[1]);
+			string text = string.Join(" ", word.Skip(3));
+			FieldInfo field = target == null ? null : target.GetType().GetField(word[2], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+			if (field == null) { output.WriteLine("type: no " + word[1] + "." + word[2]); break; }
+			object input = field.GetValue(target);
+			if (input is UIInputSysFont) ((UIInputSysFont)input).text = text;
+			else if (input is UILabel) ((UILabel)input).text = text;
+			else field.SetValue(target, text);
+			output.WriteLine("typed " + word[1] + "." + word[2] + " = " + text);
+			break;
+		}
+		case "touch":
+			Engine.Press(new Vector2(float.Parse(word[1]), float.Parse(word[2])));
+			Engine.Step();
+			output.WriteLine("touch " + word[1] + " " + word[2]);
+			break;
+		case "drag":
+		{
+			Vector2 from = new Vector2(float.Parse(word[1]), float.Parse(word[2]));
+			Vector2 to = new Vector2(float.Parse(word[3]), float.Parse(word[4]));
+			Engine.Press(from);
+			Engine.Step();
+			for (int i = 1; i <= 10; i++)
+			{
+				Engine.Move(from + (to - from) * (i / 10f));
+				Engine.Step();
+			}
+			output.WriteLine("drag to " + word[3] + " " + word[4]);
+			break;
+		}
+		case "release":
+			Engine.Release();
+			Engine.Step();
+			output.WriteLine("release");
+			break;
+		case "wait":
+			Engine.Run(float.Parse(word[1], System.Globalization.CultureInfo.InvariantCulture));
+			output.WriteLine("waited " + word[1] + " s, scene " + Application.loadedLevelName);
+			break;
+		case "key":
+			Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), word[1]));
+			Engine.Step();
+			output.WriteLine("key " + word[1]);
+			break;
+		case "show":
+			Show(output);
+			break;
+		case "quit":
+			return false;
+		default:
+			output.WriteLine("unknown command: " + word[0]);
+			break;
+		}
+		return true;
+	}
+
+	static object Argument(MonoBehaviour target, string method, string text)
+	{
+		MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+		Type type = m != null && m.GetParameters().Length == 1 ? m.GetParameters()[0].ParameterType : typeof(string);
+		if (type == typeof(GameObject)) { MonoBehaviour other = Find(text); return other == null ? null : other.gameObject; }
+		return type == typeof(string) ? text : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	// The screen: every active object holding a script or a label with text, by depth in its tree.
+	public static void Show(TextWriter output)
+	{
+		output.WriteLine("scene " + Application.loadedLevelName);
+		foreach (GameObject go in Engine.Objects.Where(o => o.transform.parent == null && o.activeInHierarchy).ToList())
+			Show(go.transform, 1, output);
+	}
+
+	static void Show(Transform t, int depth, TextWriter output)
+	{
+		if (!t.gameObject.activeInHierarchy)
+			return;
+		string text = Text(t.gameObject);
+		string scripts = string.Join(",", t.GetComponents<MonoBehaviour>().Where(c => c != null && c.GetType().Assembly.GetName().Name == "Game").Select(c => c.GetType().Name));
+		if (text.Length > 0 || scripts.Length > 0)
+			output.WriteLine(new string(' ', depth * 2) + t.name + (scripts.Length > 0 ? " [" + scripts + "]" : "") + (text.Length > 0 ? ": " + text : ""));
+		for (int i = 0; i < t.childCount; i++)
+			Show(t.GetChild(i), depth + 1, output);
+	}
+
+	public static string Text(GameObject go)
+	{
+		UILabel label = go.GetComponent<UILabel>();
+		if (label != null && !string.IsNullOrEmpty(label.text)) return label.text;
+		UISysFontLabel sys = go.GetComponent<UISysFontLabel>();
+		if (sys != null && !string.IsNullOrEmpty(sys.Text)) return sys.Text;
+		return "";
+	}
+}
