@@ -90,8 +90,9 @@ public partial class StandInServer : IDisposable
 		return form;
 	}
 
-	// q = "<time>,<ticket>,<memberNo>" + the caller's data (the time is Global.GetTime(), negative before gettime.php), encrypted by CommandManager.EncryptString with key 1 (or 2
-	// once Global._change_pass > 0); the answer is JSON with ret and ats, encrypted the way its DecryptString reads.
+	// q = "<time>,<ticket>,<memberNo>" + the caller's data (the time is Global.GetTime(), negative before gettime.php),
+	// encrypted by CommandManager.EncryptString with key 1 (or 2 once Global._change_pass > 0); the answer is JSON with
+	// ret and ats, encrypted the way its DecryptString reads.
 	string Command(string command, Dictionary<string, string> form)
 	{
 		string q = form.GetValueOrDefault("q", "");
