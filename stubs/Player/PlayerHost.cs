@@ -42,6 +42,13 @@ public static class PlayerHost
 		{ "TutorialSupportFree", new[] { typeof(TutorialSupport) } },
 	};
 
+	// The animation clips the scenes held that call back their script at their end: script, field of the animated
+	// objects, the event of each one's clip.
+	static readonly Dictionary<Type, KeyValuePair<string, string[]>> ClipEvents = new Dictionary<Type, KeyValuePair<string, string[]>>
+	{
+		{ typeof(Prologue), new KeyValuePair<string, string[]>("_cut", new[] { "Cut1End", "Cut2End", "Cut3End", "Cut4End", "Cut5End" }) },
+	};
+
 	public static StandInServer Server;
 	static JObject _inspector;
 
@@ -79,6 +86,17 @@ public static class PlayerHost
 		JToken values = _inspector[script.GetType().Name];
 		if (values != null)
 			JsonConvert.PopulateObject(values.ToString(), script);
+		KeyValuePair<string, string[]> clips;
+		if (ClipEvents.TryGetValue(script.GetType(), out clips))
+		{
+			GameObject[] animated = (GameObject[])script.GetType().GetField(clips.Key, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(script);
+			for (int i = 0; i < clips.Value.Length; i++)
+			{
+				ClipEvent clip = animated[i].AddComponent<ClipEvent>();
+				clip.receiver = script.gameObject;
+				clip.message = clips.Value[i];
+			}
+		}
 	}
 
 	// The live script named so: the active one created last.
@@ -203,5 +221,22 @@ public static class PlayerHost
 		UISysFontLabel sys = go.GetComponent<UISysFontLabel>();
 		if (sys != null && !string.IsNullOrEmpty(sys.Text)) return sys.Text;
 		return "";
+	}
+}
+
+// An animation clip playing when its object is shown, sending its event to the script at its end (Unity's Animation).
+public class ClipEvent : MonoBehaviour
+{
+	public GameObject receiver;
+	public string message;
+	public float length = 2f;
+	float _left;
+
+	void OnEnable() { _left = length; }
+
+	void Update()
+	{
+		if (_left > 0f && (_left -= Time.deltaTime) <= 0f)
+			receiver.SendMessage(message, SendMessageOptions.DontRequireReceiver);
 	}
 }

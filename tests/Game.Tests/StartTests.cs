@@ -1,0 +1,33 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 1 and 2: title, login, data download, prologue, lobby.
+public class StartTests
+{
+	[Fact]
+	public void NewMemberLogsInWatchesThePrologueAndReachesTheLobby()
+	{
+		Play.Start(newMember: true);
+		Play.Run("wait 1", "tap ViewLoad BtnStart");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Prologue"));
+		Assert.True(Play.Sent("gettime.php"));
+		Assert.True(Play.Sent("join_20140923.php"));
+		Assert.True(Play.Sent("getattendbook.php"));
+		Assert.True(DataManager._instance._friendsProfileList.Count > 0);
+		Assert.True(Global.instanse._monsterData.Count > 0);
+		for (int cut = 0; cut < 5; cut++)
+			Play.Run("wait 3", "tap Prologue BtnNext");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Menu"));
+		Assert.True(Play.Until(() => ViewRank._instance != null));
+	}
+
+	[Fact]
+	public void KnownMemberGoesStraightToTheLobbyWithFriendsRanked()
+	{
+		Play.ToLobby();
+		Play.ToLobby();
+		Assert.True(Play.Sent("login_20140923.php"));
+		Assert.Contains("Koko", Play.Screen());
+	}
+}
