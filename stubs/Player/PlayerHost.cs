@@ -52,15 +52,10 @@ public static class PlayerHost
 	public static StandInServer Server;
 	static JObject _inspector;
 
+	// The repo's data/ folder, as the build wrote it into this assembly.
 	public static string DataDir
 	{
-		get
-		{
-			string dir = AppContext.BaseDirectory;
-			while (dir != null && !Directory.Exists(Path.Combine(dir, "data", "cdn")))
-				dir = Path.GetDirectoryName(dir);
-			return dir == null ? "data" : Path.Combine(dir, "data");
-		}
+		get { return typeof(PlayerHost).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "DataDir").Value; }
 	}
 
 	// Sets the player up as the device would be: servers on loopback, the member's save folder, the first scene.
