@@ -10,17 +10,20 @@ using Xunit;
 public static class Play
 {
 	public static string Output = "";
+	public static string SaveDir;
 
-	// A fresh device; newMember also gives a fresh game server, so the member joins as on a first start.
-	public static void Start(bool newMember = false)
+	// A fresh device (or the same one again); newMember also gives a fresh game server, so the member joins as on a
+	// first start.
+	public static void Start(bool newMember = false, bool sameDevice = false)
 	{
 		if (newMember && PlayerHost.Server != null)
 		{
 			PlayerHost.Server.Dispose();
 			PlayerHost.Server = null;
 		}
-		string save = Path.Combine(Path.GetTempPath(), "poko-test-" + Guid.NewGuid().ToString("N"));
-		PlayerHost.Start(save);
+		if (!sameDevice)
+			SaveDir = Path.Combine(Path.GetTempPath(), "poko-test-" + Guid.NewGuid().ToString("N"));
+		PlayerHost.Start(SaveDir);
 		UICamera.ResetLockInput();
 		Output = "";
 	}
@@ -47,9 +50,9 @@ public static class Play
 	}
 
 	// Logs in from the title and reaches the lobby, through the prologue for a new member.
-	public static void ToLobby(bool newMember = false)
+	public static void ToLobby(bool newMember = false, bool sameDevice = false)
 	{
-		Start(newMember);
+		Start(newMember, sameDevice);
 		Run("wait 1", "tap ViewLoad BtnStart");
 		Assert.True(Until(() => Application.loadedLevelName != "Load"), "left the title");
 		while (Application.loadedLevelName == "Prologue")

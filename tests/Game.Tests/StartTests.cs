@@ -23,11 +23,14 @@ public class StartTests
 	}
 
 	[Fact]
-	public void KnownMemberGoesStraightToTheLobbyWithFriendsRanked()
+	public void ASecondStartReusesTheSavedDataAndGoesStraightToTheLobby()
 	{
 		Play.ToLobby();
-		Play.ToLobby();
+		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Play.SaveDir, "data0aa")));
+		PlayerHost.Server.Requests.Clear();
+		Play.ToLobby(sameDevice: true);
 		Assert.True(Play.Sent("login_20140923.php"));
+		Assert.False(Play.Sent("join_20140923.php"));
 		Assert.Contains("Koko", Play.Screen());
 	}
 }
