@@ -5,10 +5,12 @@ using UnityEngine;
 
 public static class NGUITools
 {
-	// A copy of the prefab (or a new object) under parent, with the prefab's local transform and the parent's layer.
+	// A copy of the prefab (or a new object) under parent (if any), with the prefab's local transform and the parent's layer.
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
 		GameObject go = prefab == null ? new GameObject() : (GameObject)Object.Instantiate(prefab);
+		if (parent == null)
+			return go;
 		Transform t = go.transform;
 		Vector3 position = t.localPosition, scale = t.localScale;
 		Quaternion rotation = t.localRotation;

@@ -9,7 +9,7 @@ public abstract class UIWidget : MonoBehaviour
 	public Color color { get; set; } = Color.white;
 	public int depth { get; set; }
 	public Pivot pivot { get; set; }
-	public Material material { get; set; }
+	public Material material { get; set; } = new Material();   // a scene's widget holds its material
 	public Texture mainTexture { get; set; }
 	public Transform cachedTransform { get { return transform; } }
 
@@ -53,7 +53,11 @@ public class UITexture : UIWidget
 
 public class UIFont : MonoBehaviour { }
 
-public class UIRoot : MonoBehaviour { }
+// Scales its object so that the screen's height in NGUI pixels spans 2 world units, as NGUI's UI camera sees it.
+public class UIRoot : MonoBehaviour
+{
+	void Awake() { float s = 2f / Screen.height; transform.localScale = new Vector3(s, s, s); }
+}
 
 public class UIAnchor : MonoBehaviour { }
 

@@ -16,8 +16,8 @@ public static class PlayerHost
 	{
 		{ "Load", new List<Type[]> { new[] { typeof(Global) }, new[] { typeof(DataManager), typeof(CommandManager) }, new[] { typeof(ViewLoad) } } },
 		{ "Prologue", new List<Type[]> { new[] { typeof(PrologueUIManager) }, new[] { typeof(Prologue) } } },
-		{ "Menu", new List<Type[]> { new[] { typeof(M_Script) }, new[] { typeof(M_UIManager) }, new[] { typeof(ViewRank) } } },
-		{ "Game", new List<Type[]> { new[] { typeof(GameManager) }, new[] { typeof(LevelManager) }, new[] { typeof(BlockManager) }, new[] { typeof(AnimalManager) }, new[] { typeof(EnemyManager) }, new[] { typeof(UIManager) } } },
+		{ "Menu", new List<Type[]> { new[] { typeof(M_Script) }, new[] { typeof(M_UIManager) }, new[] { typeof(ViewRank), typeof(UIRoot) } } },
+		{ "Game", new List<Type[]> { new[] { typeof(M_Script) }, new[] { typeof(GameManager), typeof(UIRoot) }, new[] { typeof(LevelManager) }, new[] { typeof(BlockManager), typeof(UIRoot) }, new[] { typeof(AnimalManager), typeof(UIRoot) }, new[] { typeof(EnemyManager), typeof(UIRoot) }, new[] { typeof(UIManager), typeof(UIRoot) } } },
 		{ "LevelUp", new List<Type[]> { new[] { typeof(ViewLevelUp) } } },
 		{ "RankUp", new List<Type[]> { new[] { typeof(ViewRankUp) } } },
 		{ "Empty", new List<Type[]>() },
@@ -30,16 +30,18 @@ public static class PlayerHost
 		{ "Prefab/UIRootLoading", new[] { typeof(PopupLoading) } },
 		{ "Prefab/UIRootExit", new[] { typeof(PopupExit) } },
 		{ "Prefab/SceneLoading4", new[] { typeof(Loading) } },
-		{ "Prefab/MenuUIRoot", new[] { typeof(TopUIManager), typeof(TopUI) } },
+		{ "Prefab/MenuUIRoot", new[] { typeof(TopUIManager), typeof(TopUI), typeof(UIRoot) } },
 		{ "Prefab/PopupLastRan", new[] { typeof(PopupLastWeekRanking) } },
 		{ "Prefab/PopupLastRank", new[] { typeof(PopupLastWeekRanking) } },
 		{ "Prefab/PopupImaPainter", new[] { typeof(PopupimaPainter) } },
 		{ "Prefab/TimesUP", new[] { typeof(TimesUp) } },
-		{ "Prefab/PopupCredit", new[] { typeof(TutorialCredit) } },
+		{ "Prefab/PopupCredit", new[] { typeof(PopupHelp) } },
 		{ "Prefab/PopupMonsterDetail2", new[] { typeof(PopupMonsterDetail) } },
 		{ "Prefab/PopupUpgradeShop", new[] { typeof(PopupUpgradeShopN) } },
-		{ "Prefab/AnimalListItemN", new[] { typeof(AnimalListItem) } },
+		{ "Prefab/AnimalListItem", new Type[0] },		// rows of list items, found by FindChild("Line1")
+		{ "Prefab/AnimalListMiniItem", new Type[0] },
 		{ "TutorialSupportFree", new[] { typeof(TutorialSupport) } },
+		{ "Prefab/PopupItemSpin", new[] { typeof(PopupItemSpin), typeof(ItemSpinWind) } },
 	};
 
 	// The animation clips the scenes held that call back their script at their end: script, field of the animated
@@ -47,6 +49,67 @@ public static class PlayerHost
 	static readonly Dictionary<Type, KeyValuePair<string, string[]>> ClipEvents = new Dictionary<Type, KeyValuePair<string, string[]>>
 	{
 		{ typeof(Prologue), new KeyValuePair<string, string[]>("_cut", new[] { "Cut1End", "Cut2End", "Cut3End", "Cut4End", "Cut5End" }) },
+		{ typeof(PopupAniSumm), new KeyValuePair<string, string[]>("_s", new[] { "EndNoise" }) },
+	};
+
+	// Sprites a field's object held that the game finds by name (Global.FindChildName): script, field, their names.
+	static readonly Dictionary<Type, KeyValuePair<string, string[]>> NamedSprites = new Dictionary<Type, KeyValuePair<string, string[]>>
+	{
+		{ typeof(PopupMuseum), new KeyValuePair<string, string[]>("_skipButton", new[] { "Background", "event", "Sprite (gemIcon)" }) },
+	};
+
+	// Prefabs the scenes' scripts held in a field: script, field, the prefab.
+	static readonly Dictionary<Type, KeyValuePair<string, string>> PrefabFields = new Dictionary<Type, KeyValuePair<string, string>>
+	{
+		{ typeof(TopUIManager), new KeyValuePair<string, string>("objPopupAniSumm", "Prefab/PopupAniSumm") },
+		{ typeof(ViewRank), new KeyValuePair<string, string>("_inviteItemPrefab", "RankInviteItem") },
+		{ typeof(PopupSupport), new KeyValuePair<string, string>("_animalanimation", "Prefab/SupportAnimation") },
+	};
+
+	// The tweens the prefabs held that call back their script when they end: script, each tween's type and message;
+	// they wait disabled until the script plays them.
+	static readonly Dictionary<Type, KeyValuePair<Type, string>[]> TweenEvents = new Dictionary<Type, KeyValuePair<Type, string>[]>
+	{
+		{ typeof(FlyItem), new[] { new KeyValuePair<Type, string>(typeof(TweenPosition), "EndMove"), new KeyValuePair<Type, string>(typeof(TweenColor), "End") } },
+	};
+
+	// Fields of a prefab's script that held the prefab's own object: script, field.
+	static readonly Dictionary<Type, string> SelfFields = new Dictionary<Type, string>
+	{
+		{ typeof(SupportAnimation), "parents" },
+	};
+
+	// Parts of a prefab held under the object of one of its script's fields: script, field, the part's prefab.
+	static readonly Dictionary<Type, KeyValuePair<string, string>> Parts = new Dictionary<Type, KeyValuePair<string, string>>
+	{
+		{ typeof(Loading), new KeyValuePair<string, string>("_uiAnchorTip", "Prefab/PopupTipLoad") },
+	};
+
+	// The colliders the prefabs held to be touched: script, the collider's size.
+	static readonly Dictionary<Type, Vector3> Colliders = new Dictionary<Type, Vector3>
+	{
+		{ typeof(Block), new Vector3(Global._blockOffsetX, Global._blockOffsetY, 1f) },
+	};
+
+	// The cameras the scenes held that deliver touches (NGUI's UICamera, whose camera sees the UIRoot's 2 units high screen):
+	// script, field of the camera.
+	static readonly Dictionary<Type, string> TouchCameras = new Dictionary<Type, string>
+	{
+		{ typeof(BlockManager), "_blockCamera" },
+	};
+
+	// The widget arrays whose length the game reads, as many as the prefab held: script, fields, count.
+	static readonly Dictionary<Type, KeyValuePair<string[], int>> ArrayLengths = new Dictionary<Type, KeyValuePair<string[], int>>
+	{
+		{ typeof(PopupCherryShop), new KeyValuePair<string[], int>(new[] { "_cherryCount", "_price", "_bonus" }, 4) },
+	};
+
+	// Components a prefab's object held beside its script (tweens idle until played); the script's fields of their
+	// types held them.
+	static readonly Dictionary<Type, Type[]> OwnParts = new Dictionary<Type, Type[]>
+	{
+		{ typeof(Block), new[] { typeof(TweenPosition) } },
+		{ typeof(EffectSprite), new[] { typeof(UISprite) } },
 	};
 
 	public static StandInServer Server;
@@ -81,10 +144,67 @@ public static class PlayerHost
 		JToken values = _inspector[script.GetType().Name];
 		if (values != null)
 			JsonConvert.PopulateObject(values.ToString(), script);
+		KeyValuePair<Type, string>[] tweens;
+		if (TweenEvents.TryGetValue(script.GetType(), out tweens))
+			foreach (KeyValuePair<Type, string> tween in tweens)
+			{
+				UITweener t = (UITweener)script.gameObject.AddComponent(tween.Key);
+				t.callWhenFinished = tween.Value;
+				t.enabled = false;
+			}
+		Vector3 size;
+		if (Colliders.TryGetValue(script.GetType(), out size))
+			script.gameObject.AddComponent<BoxCollider>().size = size;
+		KeyValuePair<string[], int> lengths;
+		if (ArrayLengths.TryGetValue(script.GetType(), out lengths))
+			foreach (string name in lengths.Key)
+			{
+				FieldInfo field = script.GetType().GetField(name);
+				Array held = (Array)field.GetValue(script), kept = Array.CreateInstance(held.GetType().GetElementType(), lengths.Value);
+				Array.Copy(held, kept, lengths.Value);
+				field.SetValue(script, kept);
+			}
+		Type[] own;
+		if (OwnParts.TryGetValue(script.GetType(), out own))
+			foreach (Type type in own)
+			{
+				Component c = script.gameObject.AddComponent(type);
+				if (c is UITweener) ((UITweener)c).enabled = false;
+				foreach (FieldInfo f in script.GetType().GetFields().Where(f => f.FieldType == type))
+					f.SetValue(script, c);
+			}
+		string camera;
+		if (TouchCameras.TryGetValue(script.GetType(), out camera))
+		{
+			Camera c = (Camera)script.GetType().GetField(camera).GetValue(script);
+			c.orthographicSize = 1f;
+			c.gameObject.AddComponent<UICamera>();
+		}
+		KeyValuePair<string, string> part;
+		if (Parts.TryGetValue(script.GetType(), out part))
+		{
+			Component holder = (Component)script.GetType().GetField(part.Key, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(script);
+			((GameObject)UnityEngine.Object.Instantiate(Resources.Load(part.Value))).transform.parent = holder.transform;
+		}
+		string self;
+		if (SelfFields.TryGetValue(script.GetType(), out self))
+			script.GetType().GetField(self).SetValue(script, script.gameObject);
+		KeyValuePair<string, string[]> sprites;
+		if (NamedSprites.TryGetValue(script.GetType(), out sprites))
+			foreach (string name in sprites.Value)
+			{
+				GameObject sprite = new GameObject(name);
+				sprite.AddComponent<UISprite>();
+				sprite.transform.parent = ((Component)script.GetType().GetField(sprites.Key).GetValue(script)).transform;
+			}
+		KeyValuePair<string, string> prefab;
+		if (PrefabFields.TryGetValue(script.GetType(), out prefab))
+			script.GetType().GetField(prefab.Key).SetValue(script, Resources.Load(prefab.Value));
 		KeyValuePair<string, string[]> clips;
 		if (ClipEvents.TryGetValue(script.GetType(), out clips))
 		{
-			GameObject[] animated = (GameObject[])script.GetType().GetField(clips.Key, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(script);
+			object held = script.GetType().GetField(clips.Key, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(script);
+			GameObject[] animated = held as GameObject[] ?? new[] { ((Component)held).gameObject };
 			for (int i = 0; i < clips.Value.Length; i++)
 			{
 				ClipEvent clip = animated[i].AddComponent<ClipEvent>();
@@ -94,15 +214,27 @@ public static class PlayerHost
 		}
 	}
 
-	// The live script named so: the active one created last.
+	// The live script named so (Script@text: the one whose object shows that text, e.g. a list row): the active one
+	// created last.
 	public static MonoBehaviour Find(string script)
 	{
+		string[] part = script.Split('@');
 		MonoBehaviour found = null;
 		foreach (GameObject go in Engine.Objects)
 			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-				if (mb != null && mb.GetType().Name == script && (found == null || go.activeInHierarchy))
+				if (mb != null && mb.GetType().Name == part[0] && (part.Length == 1 || Shows(go.transform, part[1])) && (found == null || go.activeInHierarchy))
 					found = mb;
 		return found;
+	}
+
+	static bool Shows(Transform t, string text)
+	{
+		if (Text(t.gameObject) == text)
+			return true;
+		for (int i = 0; i < t.childCount; i++)
+			if (Shows(t.GetChild(i), text))
+				return true;
+		return false;
 	}
 
 	// Carries out one command line; false on quit.
@@ -117,8 +249,9 @@ public static class PlayerHost
 		{
 			MonoBehaviour target = Find(word[1]);
 			if (target == null) { output.WriteLine("tap: no " + word[1] + " on the screen"); break; }
-			if (word.Length > 3) target.gameObject.SendMessage(word[2], Argument(target, word[2], word[3]), SendMessageOptions.DontRequireReceiver);
-			else target.gameObject.SendMessage(word[2], SendMessageOptions.DontRequireReceiver);
+			// the button's message is sent within a frame, as NGUI's click is (a scene load it asks for waits for the frame's end)
+			object arg = word.Length > 3 ? Argument(target, word[2], word[3]) : null;
+			Engine.Post(() => target.gameObject.SendMessage(word[2], arg, SendMessageOptions.DontRequireReceiver));
 			output.WriteLine("tap " + word[1] + "." + word[2]);
 			Engine.Step();
 			break;
@@ -171,6 +304,10 @@ public static class PlayerHost
 			break;
 		case "show":
 			Show(output);
+			break;
+		case "restart":
+			Start(Application.persistentDataPath);
+			output.WriteLine("restarted: scene Load, the same device and game server");
 			break;
 		case "quit":
 			return false;

@@ -14,7 +14,7 @@ public static class Program
 			else input = new StreamReader(args[i]);
 		}
 		PlayerHost.Start(save);
-		Console.WriteLine("scene Load started; commands: tap, type, touch, drag, release, key, wait, show, quit");
+		Console.WriteLine("scene Load started; commands: tap, type, touch, drag, release, key, wait, show, restart, quit");
 		string line;
 		while ((line = input.ReadLine()) != null)
 			if (!PlayerHost.Execute(line, Console.Out))

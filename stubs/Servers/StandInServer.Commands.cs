@@ -189,11 +189,15 @@ public partial class StandInServer
 					c.M["exp"] = 0;
 					rew = c.M["lev"] * LevelUpBonus;
 					c.M.Add("coin", rew);
+					c.M.Add("jewel", 1);	// ViewLevelUp's gem and full clovers
+					c.M["clover"] = Math.Max(c.M["clover"], 5);
+					c.M["cloverts"] = 0;
 				}
 				else
 					c.M.Add("exp", c.N(0));
 				c.M.Add("coin", c.N(1));
 				c.M.Add("dmcount", c.N(2));
+				c.M.Add("jewel", Math.Max(0, c.N(3) - c.M["mlev"]));	// PopupMonsterNew's gem for each new monster
 				c.M["mlev"] = Math.Max(c.M["mlev"], c.N(3));
 				Progress(c.M, c.N(7));
 				if (c.N(8) == 1 && c.M["bosskeycnt"] < 50)

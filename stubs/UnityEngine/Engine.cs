@@ -282,7 +282,7 @@ namespace UnityEngine
 			if (t.IsArray)
 			{
 				Type e = t.GetElementType();
-				Array a = Array.CreateInstance(e, typeof(Object).IsAssignableFrom(e) ? BlankCount : 0);
+				Array a = Array.CreateInstance(e, typeof(Object).IsAssignableFrom(e) || HoldsWidgets(e) ? BlankCount : 0);
 				for (int i = 0; i < a.Length; i++) a.SetValue(Blank(owner, f, e, i, batch), i);
 				return a;
 			}
@@ -302,7 +302,17 @@ namespace UnityEngine
 				o.name = name;
 				return o;
 			}
-			return IsSerializableClass(t) ? Activator.CreateInstance(t, true) : null;
+			if (!IsSerializableClass(t)) return null;
+			object n = Activator.CreateInstance(t, true);
+			if (HoldsWidgets(t))
+				foreach (FieldInfo g in Object.Fields(t, false))
+					if (g.GetValue(n) == null && typeof(Object).IsAssignableFrom(g.FieldType)) g.SetValue(n, Blank(owner, g, g.FieldType, index, batch));
+			return n;
+		}
+		// A serializable class holding scene objects (a row's labels), which the scene filled for each element.
+		static bool HoldsWidgets(Type t)
+		{
+			return IsSerializableClass(t) && Object.Fields(t, false).Any(g => typeof(Object).IsAssignableFrom(g.FieldType));
 		}
 		static HashSet<Assembly> _gameAssemblies;
 		static Tuple<object, object, int> _tables;

@@ -2,6 +2,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -60,14 +62,31 @@ namespace UnityEngine
 		public Transform root { get { return _parent == null ? this : _parent.root; } }
 		public int childCount { get { return _children.Count; } }
 		public int GetChildCount() { return _children.Count; }
-		public Transform GetChild(int index) { return _children[index]; }
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Transform GetChild(int index) { return GetChild(index, Assembly.GetCallingAssembly()); }
+		// The game asking a made-up object for a child it lacks gets made-up ones up to it, as the prefab held them.
+		internal Transform GetChild(int index, Assembly caller)
+		{
+			while (index >= _children.Count && gameObject._madeUp && Engine.IsGameAssembly(caller))
+				new GameObject("child" + _children.Count) { layer = gameObject.layer, _madeUp = true }.transform.SetParentRaw(this);
+			return _children[index];
+		}
 		public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
-		public Transform FindChild(string name) { return Find(name); }
-		public Transform Find(string name)
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Transform FindChild(string name) { return Find(name, Assembly.GetCallingAssembly()); }
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Transform Find(string name) { return Find(name, Assembly.GetCallingAssembly()); }
+		// The game asking a made-up object for a child it lacks gets a made-up one, as the prefab held it.
+		internal Transform Find(string name, Assembly caller)
 		{
 			Transform t = this;
 			foreach (string part in name.Split('/'))
-				if ((t = t._children.FirstOrDefault(c => c.name == part)) == null) return null;
+			{
+				Transform c = t._children.FirstOrDefault(x => x.name == part);
+				if (c == null && t.gameObject._madeUp && Engine.IsGameAssembly(caller))
+					(c = new GameObject(part) { layer = t.gameObject.layer, _madeUp = true }.transform).SetParentRaw(t);
+				if ((t = c) == null) return null;
+			}
 			return t;
 		}
 

@@ -25,6 +25,7 @@ public static class Play
 			SaveDir = Path.Combine(Path.GetTempPath(), "poko-test-" + Guid.NewGuid().ToString("N"));
 		PlayerHost.Start(SaveDir);
 		UICamera.ResetLockInput();
+		PopupBase.sDepthCount = 0;	// no popup is open on a fresh start
 		Output = "";
 	}
 

@@ -265,7 +265,7 @@ public class PopupResult : PopupBase
 
 			CommandManager.instanse.AddCommend("getGiftEvent.php", data, CommandDelegate_Ed, true);
 
-			while (_isEdEvent)
+			while (!_isEdEvent)
 			{
 				yield return null;
 			}

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-// A pool of effects used again and again: pop takes one (making one when the pool is empty), push gives it back.
+// A pool of effects made in advance and used again and again: pop takes one (making one when the pool is empty), push gives it back.
 public class CGameObjectPool<T>
 {
 	public delegate T Create();
@@ -12,6 +12,8 @@ public class CGameObjectPool<T>
 	{
 		_pool = new Stack<T>(in_capacity);
 		_create = in_create;
+		for (int i = 0; i < in_capacity; i++)
+			_pool.Push(in_create());
 	}
 
 	public T pop()

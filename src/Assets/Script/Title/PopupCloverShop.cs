@@ -23,7 +23,7 @@ public class PopupCloverShop : PopupBase {
 		instance = this;
 	}
 
-	private void OnDestory() {
+	private void OnDestroy() {
 		instance = null;
 		Resources.UnloadAsset(_texture1);
 		Resources.UnloadAsset(_texture2);
@@ -83,7 +83,7 @@ public class PopupCloverShop : PopupBase {
 
 	void StartBuy() {
 		string data = string.Empty;
-		if( Application.platform == RuntimePlatform.WindowsEditor ) {
+		if( Application.platform == RuntimePlatform.IPhonePlayer ) {
 			data += ",J0";
 		}else {
 			data += ",J1";

@@ -1,0 +1,299 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 26-27: after a stage (result, level up, rank up, best record, spins) and anywhere (quit, error, loading, message).
+public class AfterStageTests
+{
+	// The lobby with the first visit's popups (notice, daily mission, attendance...) answered.
+	static void ToQuietLobby(bool newMember = false)
+	{
+		Play.ToLobby(newMember);
+		for (int i = 0; i < 10 && PopupBase.sDepthCount > 0; i++)
+		{
+			PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
+			Play.Run("tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 2");
+		}
+	}
+
+	[Fact]
+	public void BackKeyOpensTheQuitBoxWhoseAnswersCloseItOrQuit()
+	{
+		ToQuietLobby();
+		Play.Run("key Escape", "wait 1");
+		Assert.Contains("Do you want to end the game?", Play.Screen());
+		Play.Run("key Escape", "wait 1");
+		Assert.Single(Engine.Objects.Where(o => o.GetComponent<PopupExit>() != null));
+		Play.Run("tap PopupExit BtnClose", "wait 1");
+		Assert.Null(Play.Find<PopupExit>());
+		Assert.DoesNotContain("Quit", Engine.DeviceCalls);
+		Play.Run("key Escape", "wait 1", "tap PopupExit BtnOk");
+		Assert.Contains("Quit", Engine.DeviceCalls);
+	}
+
+	[Fact]
+	public void LoadingBoxShowsWhileARequestIsOut()
+	{
+		ToQuietLobby();
+		Play.Run("tap M_UIManager BtnOption", "wait 2", "tap PopupOption BtnProperty");
+		Assert.NotNull(Play.Find<PopupLoading>());
+		Play.Run("wait 1");
+		Assert.True(Play.Sent("getproperty.php"));
+		Assert.Null(Play.Find<PopupLoading>());
+	}
+
+	[Fact]
+	public void ServerRefusalOpensTheErrorBoxWhoseButtonReboots()
+	{
+		ToQuietLobby();
+		PlayerHost.Server.Ret["getproperty.php"] = -1;
+		try
+		{
+			Play.Run("tap M_UIManager BtnOption", "wait 2", "tap PopupOption BtnProperty", "wait 1");
+		}
+		finally
+		{
+			PlayerHost.Server.Ret.Remove("getproperty.php");
+		}
+		Assert.NotNull(Play.Find<PopupError>());
+		Assert.Contains(Global.instanse.GetString(EString.eMessageBox_ErrorNetwork), Play.Screen());
+		Play.Run("tap PopupError BtnOk", "wait 1");
+		Assert.Equal("Load", Application.loadedLevelName);
+		Assert.Null(TopUIManager.instance);
+		Play.Run("wait 1", "tap ViewLoad BtnStart");
+		Assert.True(Play.Until(() => Application.loadedLevelName != "Load"));
+		while (Application.loadedLevelName == "Prologue")
+			Play.Run("tap Prologue BtnNext", "wait 3");
+		Assert.True(Play.Until(() => ViewRank._instance != null && Application.loadedLevelName == "Menu"));
+		Assert.True(DataManager._instance._friendsProfileList.Count > 0);
+	}
+
+	// The cherry roulette from the cherry shop: 5 gems for 1000 x the wheel's multiplier, after a confirm box whose
+	// answer comes back to the roulette (PopupMessage.functionYes "PlaySpin").
+	[Fact]
+	public void CherrySpinPaysGemsForTheServersMultipleOfCherries()
+	{
+		ToQuietLobby(newMember: true);
+		GetCouponGems();
+		int spins = Global._djspin;
+		Play.Run("tap TopUIManager BtnCherryShop", "wait 2", "tap PopupCherryShop BtnCherrySpin", "wait 2", "tap PopupCherrySpin BtnSpin", "wait 1");
+		Assert.False(Play.Sent("getcoinspin.php"));
+		Play.Run("tap PopupMessage BtnYes", "wait 10");
+		Assert.True(Play.Sent("getcoinspin.php"));
+		Assert.Equal(45, Global._gemCount);
+		Assert.Equal(spins - 1, Global._djspin);
+		string total = Play.Find<PopupCherrySpin>()._totalCherry.text;
+		Assert.Contains(int.Parse(total.Replace(",", "")) / 1000, new[] { 3, 5, 7, 10, 30, 100 });
+		Assert.Equal(Global._allCherryCount.ToString("#,##0"), total);
+	}
+
+	// Without 5 gems the roulette opens the "not enough gems" message instead, whose answer opens the gem shop.
+	[Fact]
+	public void CherrySpinWithoutGemsLeadsToTheGemShop()
+	{
+		ToQuietLobby(newMember: true);
+		Play.Run("tap TopUIManager BtnCherryShop", "wait 2", "tap PopupCherryShop BtnCherrySpin", "wait 2", "tap PopupCherrySpin BtnSpin", "wait 1");
+		Assert.Equal(Global.instanse.GetString(EString.eMessageBox_EmptyGem), Play.Find<PopupMessage>()._text.Text);
+		Play.Run("tap PopupMessage BtnYes", "wait 2");
+		Assert.NotNull(Play.Find<PopupJewelryShop>());
+		Assert.False(Play.Sent("getcoinspin.php"));
+	}
+
+	// 50 gems from the coupon code POKOPANGGEMS (options, coupon).
+	static void GetCouponGems()
+	{
+		Play.Run("tap M_UIManager BtnOption", "wait 2", "tap PopupOption BtnCoupon", "wait 2", "type PopupCoupon _helpCode POKOPANGGEMS", "wait 1",
+			"tap PopupCoupon BtnCommit", "wait 2", "tap PopupMessage BtnYes", "wait 1", "tap PopupOption BtnClose", "wait 2");
+		Assert.Equal(50, Global._gemCount);
+	}
+
+	// A new member's first stage, played to its end as StageTests plays it: the tutorial's lessons, then chains of
+	// three until the clock runs out; the result popup opens.
+	static void PlayFirstStage()
+	{
+		ToQuietLobby(newMember: true);
+		GetCouponGems();
+		Play.Run("tap ViewRank BtnReady", "wait 2", "tap PopupItemShopN BtnStart");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && Play.Find<PopupRecommend>() != null));
+		Play.Run("tap PopupRecommend BtnClose", "wait 1", "tap PopupMessage BtnYes");
+		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
+		Play.Run("wait 2", "tap Tutorial BtnOk", "wait 1");
+		Chain(0, 4, 1, 4, 2, 5);
+		Play.Run("wait 3");
+		Chain(2, 3, 3, 3, 4, 4, 5, 4, 6, 5, 6, 4, 6, 3);
+		Play.Run("wait 3");
+		Block bomb = BlockManager.instanse._randomBlocks.First(b => b.Type == BlockType.blockBomb);
+		Chain(bomb._indexX, bomb._indexY);
+		Play.Run("wait 4", "tap Tutorial BtnOk", "wait 1");
+		Chain(3, 4);
+		Play.Run("wait 8", "tap Tutorial BtnOk", "wait 1", "tap Tutorial BtnOk", "wait 1", "tap Tutorial BtnOk");
+		Assert.True(Play.Until(() => !LevelManager._tutorial));
+		for (int n = 0; n < 400 && GameManager.instanse.State == GameState.ePlay; n++)
+		{
+			int[] chain = FindChain();
+			if (chain != null)
+				Chain(chain);
+			Play.Run("wait 0.3");
+		}
+		Assert.True(Play.Until(() => Play.Find<PopupResult>() != null));
+	}
+
+	static string Point(int x, int y)
+	{
+		Block block = BlockManager.instanse._randomBlocks.First(b => b._indexX == x && b._indexY == y);
+		Vector3 p = BlockManager.instanse._blockCamera.WorldToScreenPoint(block.transform.position);
+		return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
+	}
+
+	static void Chain(params int[] xy)
+	{
+		List<string> lines = new List<string> { "touch " + Point(xy[0], xy[1]) };
+		for (int i = 2; i < xy.Length; i += 2)
+			lines.Add("drag " + Point(xy[i - 2], xy[i - 1]) + " " + Point(xy[i], xy[i + 1]));
+		lines.Add("release");
+		Play.Run(lines.ToArray());
+	}
+
+	// Three idle neighbouring blocks of one kind.
+	static int[] FindChain()
+	{
+		foreach (Block start in BlockManager.instanse._randomBlocks.Where(b => b.State == BlockState.eIdle && b.canSelect && (int)b.Type <= 5))
+		{
+			List<Block> chain = new List<Block> { start };
+			for (Block next = start; next != null && chain.Count < 3; )
+			{
+				next = Enumerable.Range(0, (int)CloseBlock.max).Select(i => BlockManager.instanse.GetCloseBlock(chain[chain.Count - 1], (CloseBlock)i))
+					.FirstOrDefault(b => b != null && b.State == BlockState.eIdle && b.canSelect && b.Type == start.Type && !chain.Contains(b));
+				if (next != null)
+					chain.Add(next);
+			}
+			if (chain.Count >= 3)
+				return chain.SelectMany(b => new[] { b._indexX, b._indexY }).ToArray();
+		}
+		return null;
+	}
+
+	// Answers the popups the result opens over itself (best record, event messages, new monsters) and waits for its end.
+	static void AnswerResult()
+	{
+		for (int i = 0; i < 20 && !Play.Until(() => (bool)typeof(PopupResult).GetField("startEnd", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(PopupResult.instanse), 2f); i++)
+		{
+			PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p.gameObject.activeInHierarchy && !(p is PopupResult));
+			if (top != null)
+				Play.Run("tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
+		}
+		while (Play.Find<PopupMessage>() != null)
+			Play.Run("tap PopupMessage BtnYes", "wait 1");
+		Play.Run("tap PopupTip BtnClose", "wait 1");
+	}
+
+	static void PlayChains()
+	{
+		for (int n = 0; n < 400 && GameManager.instanse.State == GameState.ePlay; n++)
+		{
+			int[] chain = FindChain();
+			if (chain != null)
+				Chain(chain);
+			Play.Run("wait 0.3");
+		}
+	}
+
+	// Job 26, as a new member plays on: the first stage's result (score, best record, cherries and experience flying to
+	// the top bar, boss strip) and passing a friend (RankUp, show-off); the second stage's experience crosses level 1
+	// (LevelUp) and completes the daily mission, whose bonus stage ends in the lucky spin; back to the lobby each time.
+	[Fact]
+	public void ResultRankUpLevelUpAndLuckySpinFollowThePlayedStages()
+	{
+		string memberFile = HSPStandIn.MemberFile, file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "member16.json");
+		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(memberFile).Replace("120500", "20500"));	// Sakura
+		HSPStandIn.MemberFile = file;
+		HSPStandIn.Reported[100000001] = 1000;	// the member played this week already, last of the friends
+		try
+		{
+			FirstResultAndRankUp();
+			SecondStageLevelsUp();
+			BonusStageLuckySpin();
+		}
+		finally
+		{
+			HSPStandIn.MemberFile = memberFile;
+			HSPStandIn.Reported.Remove(100000001);
+		}
+	}
+
+	static void FirstResultAndRankUp()
+	{
+		PlayFirstStage();
+		PopupResult result = PopupResult.instanse;
+		Assert.Equal(Global._score.ToString("N0"), result._gameScore.text);
+		Assert.Equal("44", result._newExp.text);	// a first stage stops one short of level 2 (45)
+		int cherries = Global._cherryCount, before = Global._allCherryCount;
+		Assert.Equal(cherries.ToString(), result._newCherry.text);
+		Assert.True(Play.Until(() => Play.Find<PopupNewBestRecord>() != null && Play.Find<PopupNewBestRecord>()._score.text != "", 5f));
+		Assert.Equal(Global._bestScore.ToString("N0"), Play.Find<PopupNewBestRecord>()._score.text);
+		AnswerResult();
+		Assert.Equal(before + cherries, Global._allCherryCount);
+		Assert.Equal(44, Global._userExp);
+		Assert.NotNull(Play.Find<ItemBoss>());
+		Assert.True(Global._rankingUp, "score " + Global._score + " before " + ViewRankUp.beforeRanking + " list " + string.Join(",", DataManager._instance._gameScoreList.Select(g => g._user._displayName + ":" + g._score + ":" + g._grade)) + " login " + DataManager._instance._isMyLogin);
+		Play.Run("tap PopupResult BtnClose");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "RankUp" && Play.Find<ViewRankUp>() != null, 10f));
+		Play.Run("wait 2");
+		Assert.Contains("Sakura", Play.Screen());
+		Play.Run("tap ViewRankUp BtnShowOff", "wait 1", "tap PopupMessage BtnYes", "wait 2");
+		Assert.True(Play.Sent("showoff.php"));
+		Assert.Contains(HSPStandIn.Sent, m => m.Contains("Sakura"));
+		Assert.Equal(Global._showOffFp, Global._FPoint);
+		Play.Run("tap ViewRankUp BtnClose");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Menu" && ViewRank.startWorkEnd, 10f));
+	}
+
+	static void SecondStageLevelsUp()
+	{
+		for (Play.Run("wait 2"); Play.Find<PopupMessage>() != null; )	// the menu tutorial's lesson
+			Play.Run("tap PopupMessage BtnYes", "wait 1");
+		Play.Run("tap ViewRank BtnReady", "wait 2", "tap PopupItemShopN BtnStart");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay, 20f));
+		Play.Run("key Escape", "wait 1");
+		Assert.Null(Play.Find<PopupExit>());	// no quit box in a stage
+		PlayChains();
+		Assert.True(Play.Until(() => Play.Find<PopupResult>() != null, 30f));
+		Assert.True(Global.scene_levelUp);
+		int gems = Global._gemCount;
+		AnswerResult();
+		Assert.Equal(2, Global._level);
+		Play.Run("tap PopupResult BtnClose");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "LevelUp" && Play.Find<ViewLevelUp>() != null, 10f));
+		Play.Run("wait 3");
+		Assert.Equal("2", Play.Find<ViewLevelUp>()._textLevel.text);
+		Assert.Equal(gems + 1, Global._gemCount);
+		Assert.Equal(5, Global._cloverCount);
+		if (Global.instanse.checkLevelUpEvent())	// the level-up event's message answers the scene, which lets it close
+			Play.Run("tap PopupMessage BtnYes", "wait 1");
+		Play.Run("tap ViewLevelUp BtnClose", "wait 5", "tap ViewRankUp BtnClose");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Menu" && ViewRank._instance != null, 10f));
+	}
+
+	static void BonusStageLuckySpin()
+	{
+		Assert.Equal(Global._dailyMissionTarget, Global._dailyMissionCount);
+		for (int i = 0; i < 5 && !Play.Until(() => Play.Find<PopupDailyComplete>() != null, 2f); i++)
+			Play.Run("tap PopupMessage BtnYes");	// the level-up cherries, the mission's end
+		Play.Run("wait 2", "tap PopupDailyComplete BtnBonusStage");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay, 20f));
+		PlayChains();
+		Assert.True(Play.Until(() => Play.Find<PopupLuckySpin>() != null, 30f));
+		int cherries = Global._allCherryCount, gems = Global._gemCount;
+		Play.Run("tap PopupLuckySpin BtnSpin", "wait 10");
+		Assert.True(Play.Sent("setdmresult.php"));
+		int won = int.Parse(Play.Find<PopupLuckySpin>()._totalCherry.text);
+		Assert.Equal(cherries + won, Global._allCherryCount);
+		Play.Run("tap PopupLuckySpin BtnRetry", "wait 10");
+		Assert.True(Play.Sent("setdmresult2_1120.php"));
+		Assert.Equal(gems - (won / 400 + 1), Global._gemCount);
+		Play.Run("tap PopupLuckySpin BtnClose");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Menu" && ViewRank.startWorkEnd, 10f));
+	}
+
+}

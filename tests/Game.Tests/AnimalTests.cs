@@ -1,0 +1,263 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 14-17: the animal shop and its slots, summoning, the monster book, the museum.
+public class AnimalTests : System.IDisposable
+{
+	// What a test set by hand, and the popup count the popups left open hold, go back for the next test.
+	public void Dispose()
+	{
+		PopupBase.sDepthCount = 0;
+		Global._summerEventRabbit = 0;
+	}
+
+	// A new member in the lobby, the first-visit messages answered.
+	static void Lobby(params string[] coupons)
+	{
+		PopupBase.sDepthCount = 0;
+		Play.ToLobby(newMember: true);
+		for (int i = 0; i < 6 && !ViewRank.startWorkEnd; i++)
+			Play.Run("tap PopupNotice BtnClose", "wait 0.5", "tap PopupMessage BtnYes", "wait 0.5", "tap PopupAttendance BtnClose", "wait 0.5");
+		Assert.True(ViewRank.startWorkEnd);
+		foreach (string code in coupons)
+		{
+			Play.Run("tap ViewRank BtnOption", "wait 0.5", "tap PopupOption BtnCoupon", "wait 0.5", "type PopupCoupon _helpCode " + code, "wait 0.2", "tap PopupCoupon BtnCommit");
+			Assert.True(Play.Until(() => Object.FindObjectOfType(typeof(PopupCoupon)) == null, 5f));
+			Play.Run("tap PopupMessage BtnYes", "wait 0.5", "tap PopupOption BtnClose", "wait 0.5");
+		}
+	}
+
+	static int Index(BlockType type)
+	{
+		return System.Array.FindIndex(Global.instanse._animalLevelData, a => a._type == type);
+	}
+
+	[Fact]
+	public void ShopPutsAnOwnedAnimalInAnEmptySlotFromTheMiniList()
+	{
+		Lobby("POKOPANGMOLE");
+		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn1", "wait 2");
+		AnimalListMiniItem mole = Play.Find<AnimalListMiniItem>();
+		Assert.Equal(Index(BlockType.blockMole1), mole._indexAnimal);
+		Play.Run("tap AnimalListMiniItem OnClick", "wait 2");
+		Assert.EndsWith(",104,0", PlayerHost.Server.Requests.Last(r => r.Key == "slotanib.php").Value);
+		Assert.Equal(0, Global.instanse._animalLevelData[Index(BlockType.blockMole1)]._slot);
+		Assert.Null(PopupAnimalListMini._instance);
+	}
+
+	[Fact]
+	public void ShopGridListsAnimalsByDescendingOrderThenTheMonsters()
+	{
+		Lobby();
+		Play.Run("tap ViewRank BtnUpgrade", "wait 2");
+		var items = PopupUpgradeShopN._instance._itemList_;
+		var animals = items.Where(i => !i._monster).Select(i => Global.instanse._animalLevelData[i._index]._order).ToList();
+		Assert.Equal(animals.OrderByDescending(o => o), animals);
+		Assert.Equal(Global.instanse._monsterData.Count, items.Count(i => i._monster));
+		Assert.True(items.FindIndex(i => i._monster) == animals.Count);
+		Assert.Equal("Boss Monster 1", items[animals.Count]._animalName.text);
+	}
+
+	[Fact]
+	public void BuyingTheSecondSlotSpendsItsPriceInGems()
+	{
+		Lobby("POKOPANGGEMS");
+		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn2", "wait 1");
+		Assert.Equal("30", Play.Find<PopupMessage>()._textPrice.text);
+		Play.Run("tap PopupMessage BtnYes", "wait 2");
+		Assert.EndsWith(",J1,30", PlayerHost.Server.Requests.Last(r => r.Key == "addslot.php").Value);
+		Assert.Equal(2, Global._slotCount);
+		Assert.Equal(20, Global._gemCount);
+	}
+
+	[Fact]
+	public void BuyingTheBossSlotOpensItAndExplainsTheBossKey()
+	{
+		Lobby("POKOPANGGEMS");
+		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn4", "wait 1", "tap PopupMessage BtnYes", "wait 2");
+		Assert.True(Play.Sent("addslotboss.php"));
+		Assert.Equal(0, Global._bossSlot);
+		Assert.Equal(0, Global._gemCount);
+		Assert.Equal(EString.eHelpBossKey, Play.Find<PopupHelp>()._textData);
+	}
+
+	[Fact]
+	public void ASlotIsNotBoughtWhenGemsAreShort()
+	{
+		Lobby();
+		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn3", "wait 1");
+		Assert.Equal("45", Play.Find<PopupMessage>()._textPrice.text);
+		Play.Run("tap PopupMessage BtnYes", "wait 2");
+		Assert.False(Play.Sent("addslot.php"));
+		Assert.Equal(1, Global._slotCount);
+		Assert.Contains(Engine.Objects, o => o.activeInHierarchy && o.GetComponent<PopupMessage>() != null && o.GetComponent<PopupMessage>()._text.Text == Global.instanse.GetString(EString.eMessageBox_EmptyGem));
+	}
+
+	[Fact]
+	public void SummonGivesTheFreeRabbitFirstThenAnAnimalForCherriesOrGems()
+	{
+		Lobby("POKOPANGCHRY", "POKOPANGGEMS");
+		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN BtnSummons", "wait 1", "tap PopupMessage BtnYes", "wait 8");
+		Assert.EndsWith(",0", PlayerHost.Server.Requests.Last(r => r.Key == "addanib101.php").Value);
+		Assert.Equal(1, Global.instanse._animalLevelData[0]._upgrade);
+		Assert.Equal(0, Global.instanse._animalLevelData[0]._slot);
+		Play.Run("tap PopupAniSumm BtnOk", "wait 2", "tap PopupAnimalDetail BtnClose", "wait 2", "tap PopupUpgradeShopN BtnSummons", "wait 1", "tap PopupMessage BtnYes", "wait 8");
+		Assert.EndsWith(",-1,6000,0,0", PlayerHost.Server.Requests.Last(r => r.Key == "getanib.php").Value);
+		Assert.Equal(4000, Global._allCherryCount);
+		PopupAniSumm summ = Play.Find<PopupAniSumm>();
+		Assert.True(Global.instanse._animalLevelData[summ._selectIndex]._upgrade > 0);
+		Play.Run("tap PopupAniSumm BtnOk", "wait 2");
+		Assert.Equal(summ._selectIndex, PopupAnimalDetail._selectIndex);
+		Assert.NotNull(PopupAnimalDetail._instance);
+		Play.Run("tap PopupAnimalDetail BtnClose", "wait 2", "tap PopupUpgradeShopN BtnSummonsP", "wait 1", "tap PopupMessage BtnYes", "wait 8");
+		Assert.EndsWith(",-1,20,0,0,J1", PlayerHost.Server.Requests.Last(r => r.Key == "getanib_minimumgold.php").Value);
+		Assert.Equal(30, Global._gemCount);
+		Assert.Equal(4000, Global._allCherryCount);
+	}
+
+	[Fact]
+	public void AnimalListDetailBuysAnAnimalForGemsAndEquipsIt()
+	{
+		Lobby("POKOPANGGEMS");
+		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN BtnList", "wait 2", "tap AnimalListItem@eAnimalName00+1 OnClick", "wait 2");
+		Assert.Equal(1, PopupAnimalDetail._selectIndex);
+		Play.Run("tap PopupAnimalDetail BtnBuy", "wait 1", "tap PopupMessage BtnYes", "wait 2");
+		BlockType type = Global.instanse._animalLevelData[1]._type;
+		Assert.EndsWith(",-1," + (int)type + ",J1", PlayerHost.Server.Requests.Last(r => r.Key == "buyanib.php").Value);
+		Assert.Equal(1, Global.instanse._animalLevelData[1]._upgrade);
+		Assert.Equal(50 - Global.instanse._animalLevelData[1]._cost, Global._gemCount);
+		Play.Run("tap PopupAnimalDetail BtnOk", "wait 2", "tap PopupEquip Btn1", "wait 2");
+		Assert.EndsWith("," + (int)type + ",0", PlayerHost.Server.Requests.Last(r => r.Key == "slotanib.php").Value);
+		Assert.Equal(0, Global.instanse._animalLevelData[1]._slot);
+		Assert.Null(PopupAnimalList._instance);
+	}
+
+	// A member of level 4 (the museum's door) with the first page started.
+	static void MuseumStarted()
+	{
+		Lobby("POKOPANGCHRY", "POKOPANGGEMS");
+		Global._level = 4;
+		Play.Run("tap ViewRank BtnMuseum", "wait 3", "tap MuseumItem@TICKET BtnStart", "wait 2", "tap PopupMessage BtnYes", "wait 1");
+		Assert.Equal(1, Global._storyBookPiece);
+	}
+
+	// The first page's button (a page's buttons are made by code on it).
+	static void TapPage(string method)
+	{
+		Play.Run("wait 4");
+		PopupMuseum._instance.GetComponentsInChildren<MuseumItem>()[0].gameObject.SendMessage(method);
+		Play.Run("wait 1", "tap PopupMessage BtnYes", "wait 2");
+	}
+
+	[Fact]
+	public void MuseumPageStartsForItsTicketAndClaimsAPieceWhenItsMissionIsDone()
+	{
+		MuseumStarted();
+		Assert.Matches(",1000,\\d+$", PlayerHost.Server.Requests.Last(r => r.Key == "mpgstart.php").Value);
+		Assert.Equal(9000, Global._allCherryCount);
+		XML_Piece piece = Global._storyBookData._pages[0]._piece[0];
+		Global._storyBookProgress = piece._count;
+		Play.Run("tap PopupMuseum BtnClose", "wait 2", "tap ViewRank BtnMuseum", "wait 4");
+		Assert.EndsWith(",2,0," + piece._rewardCount, PlayerHost.Server.Requests.Last(r => r.Key == "mpcfinish.php").Value);
+		Assert.Equal(2, Global._storyBookPiece);
+		Assert.Equal(9000 + piece._rewardCount, Global._allCherryCount);
+	}
+
+	[Fact]
+	public void SkippingEveryPieceForGemsEndsThePageWithTheRoadPresent()
+	{
+		MuseumStarted();
+		int pieces = Global._storyBookData._pages[0]._piece.Length;
+		for (int i = 1; i < pieces; i++)
+			Play.Run("tap PopupMuseum BtnSkip", "wait 1", "tap PopupMessage BtnYes", "wait 4", "tap PopupMessage BtnYes", "wait 3");
+		Assert.Equal(pieces, Global._storyBookPiece);
+		Assert.Equal(50 - (pieces - 1) * Global._imCompleteCost, Global._gemCount);
+		Play.Run("tap PopupRoadPresent BtnAnimal1", "wait 8");
+		Assert.EndsWith(",J1,0", PlayerHost.Server.Requests.Last(r => r.Key == "mpgreward_v204.php").Value);
+		Assert.Equal(1, Global._storyBookPage);
+		Assert.Equal(MuseumItem.StoryBookState.eClear, PopupMuseum._instance.GetComponentsInChildren<MuseumItem>()[0]._state);
+		Play.Run("tap PopupRoadPresent BtnOk", "wait 1", "tap PopupMuseum BtnZoom", "wait 1");
+		Assert.Equal("The forest story, part 1.", Play.Find<PopupStory>()._textData);
+	}
+
+	[Fact]
+	public void AFailedPageIsContinuedForGemsOrGivenUp()
+	{
+		MuseumStarted();
+		Global._storyBookTime = Global.GetTime() - 1;
+		Play.Run("tap PopupMuseum BtnClose", "wait 2", "tap ViewRank BtnMuseum", "wait 4");
+		TapPage("BtnRetryYes");
+		Assert.EndsWith(",J1", PlayerHost.Server.Requests.Last(r => r.Key == "mpgcontinue.php").Value);
+		Assert.True(Global.LeftTime(Global._storyBookTime) > 0);
+		Global._storyBookTime = Global.GetTime() - 1;
+		Play.Run("tap PopupMuseum BtnClose", "wait 2", "tap ViewRank BtnMuseum", "wait 4");
+		TapPage("BtnRetryNo");
+		Assert.True(Play.Sent("mpgfail.php"));
+		Assert.Equal(0, Global._storyBookPiece);
+	}
+
+	[Fact]
+	public void MonsterBookFromAFriendsProfileShowsTheBossesMetAndOneInDetail()
+	{
+		Lobby();
+		Global._bossKillLevel = 2;	// two bosses beaten (job 22)
+		Play.Run("tap ItemRank@Sakura BtnProfile", "wait 2", "tap PopupProfile BtnList", "wait 2");
+		MonsterItem[] items = Engine.Objects.Select(o => o.GetComponent<MonsterItem>()).Where(m => m != null && m.gameObject.activeInHierarchy).ToArray();
+		Assert.Equal(Global.instanse._bossData.Count, items.Length);
+		Assert.Equal(new[] { 0, 1 }, items.Select(m => m._index).Where(i => i >= 0));
+		Play.Run("tap MonsterItem@eBossName00+1 OnBtn", "wait 2");
+		Assert.Equal(1, Play.Find<PopupMonsterDetail>()._index);
+	}
+
+	[Fact]
+	public void AMonsterPickedFromTheShopGridGoesInTheBossSlot()
+	{
+		Lobby("POKOPANGGEMS");
+		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn4", "wait 1", "tap PopupMessage BtnYes", "wait 2", "tap PopupHelp BtnClose", "wait 1");
+		AnimalListItem second = PopupUpgradeShopN._instance._itemList_.Where(i => i._monster).ElementAt(1);
+		second.gameObject.SendMessage("OnClick");
+		Play.Run("wait 2");
+		Assert.True(PopupAnimalDetail._isMonster);
+		Play.Run("tap PopupAnimalDetail BtnClick", "wait 2");
+		Assert.EndsWith(",2", PlayerHost.Server.Requests.Last(r => r.Key == "slotboss.php").Value);
+		Assert.Equal(2, Global._bossSlot);
+		Assert.Null(PopupAnimalDetail._instance);
+	}
+
+	[Fact]
+	public void TheFriendPointEventAnimalIsBoughtWithFriendPoints()
+	{
+		Lobby();
+		Global._summerEventRabbit = 10;	// the event as data0l's summerEventRabbit would set it
+		Play.Run("tap ItemRank@Sakura BtnClover", "wait 0.5", "tap PopupMessage BtnYes", "wait 2");
+		Assert.Equal(10, Global._FPoint);
+		Play.Run("tap ViewRank BtnFpEvent", "wait 2");
+		Assert.Equal("10", Play.Find<PopupFPAnimalEvent>()._price.text);
+		Play.Run("tap PopupFPAnimalEvent BtnBuy", "wait 2");
+		Assert.EndsWith(",300,10", PlayerHost.Server.Requests.Last(r => r.Key == "addanibss.php").Value);
+		Assert.Equal(0, Global._FPoint);
+		int rabbit = Index(BlockType.blockEventRabbit1);
+		Assert.Equal(1, Global.instanse._animalLevelData[rabbit]._upgrade);
+		Play.Run("tap PopupMessage BtnYes", "wait 2");
+		Assert.Equal(rabbit, PopupAnimalDetail._selectIndex);
+		Assert.NotNull(PopupAnimalDetail._instance);
+	}
+
+	[Fact]
+	public void BackInTheLobbyAtLevel20TheMuseumIsShownOnceThenTheBossMessage()
+	{
+		Lobby();
+		Global._level = 20;	// levels come from stages (job 21)
+		Global.LoadingScene("Menu");
+		Assert.True(Play.Until(() => Play.Find<PopupMessage>() != null && Play.Find<PopupMessage>()._text.Text == Global.instanse.GetString(EString.eSBMessageBox_AlarmCheck), 20f));
+		Play.Run("tap PopupMessage BtnYes", "wait 4");
+		Assert.NotNull(PopupMuseum._instance);
+		Assert.Equal(EString.eHelp_Museum, Play.Find<PopupHelp>()._textData);
+		Play.Run("tap PopupHelp BtnClose", "wait 1", "tap PopupMuseum BtnClose");
+		Assert.True(Play.Until(() => PopupBossMessage.instance != null, 5f));
+		Assert.Equal(1, PlayerPrefs.GetInt("popup_bossmessage"));
+		Play.Run("tap PopupBossMessage BtnClose", "wait 1");
+		Assert.True(ViewRank.startWorkEnd);
+	}
+}

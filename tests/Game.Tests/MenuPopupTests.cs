@@ -1,0 +1,235 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 8-11: gift box, options, coupon, help, invite, recommend, ask for clovers, world cup.
+public class MenuPopupTests
+{
+	const long Me = 100000001, Hanako = 100000102;
+
+	// The lobby with its opening popups answered as a player does (notice, mission, nickname, last week, attendance).
+	static void Lobby(bool newMember = false)
+	{
+		PopupBase.sDepthCount = 0;	// a new start of the app
+		Play.ToLobby(newMember);
+		Assert.True(Play.Until(() =>
+		{
+			if (Play.Find<PopupNotice>() != null) Play.Run("tap PopupNotice BtnClose");
+			else if (Play.Find<PopupMessage>() != null) Play.Run("tap PopupMessage BtnYes");
+			else if (Play.Find<PopupAttendance>() != null) Play.Run("tap PopupAttendance BtnClose");
+			else if (Play.Find<PopupLastWeekRanking>() != null) Play.Run("tap PopupLastWeekRanking BtnClose");
+			return ViewRank.startWorkEnd && PopupBase.sDepthCount == 0;
+		}, 30f), "lobby ready: " + Play.Screen());
+	}
+
+	// Plays a while on another device as the friend Hanako, whose LINE friend is this member.
+	static void AsHanako(Action play)
+	{
+		string own = HSPStandIn.MemberFile;
+		string file = Path.Combine(Path.GetTempPath(), "poko-hanako-" + Guid.NewGuid().ToString("N") + ".json");
+		File.WriteAllText(file, "{ \"memberNo\": " + Hanako + ", \"nickname\": \"Hanako\", \"mid\": \"u1a2b3c4d5e6f708192a3b4c5d6e7f801\", \"friends\": [ { \"memberNo\": " + Me
+			+ ", \"name\": \"Poko Player\", \"mid\": \"u4c1d3a0e9b7f2a6c5d8e1f0a3b2c4d5e\", \"score\": 500000, \"plays\": true } ] }");
+		HSPStandIn.MemberFile = file;
+		try { Lobby(); play(); }
+		finally { HSPStandIn.MemberFile = own; File.Delete(file); }
+	}
+
+	// What a button on that very row sends (the Player's tap reaches the last row made).
+	static void Tap(MonoBehaviour row, string method)
+	{
+		row.gameObject.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+		Play.Run("wait 2");
+	}
+
+	static MessageItem[] GiftRows()
+	{
+		return Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<MessageItem>()).Where(m => m != null).ToArray();
+	}
+
+	[Fact]
+	public void GiftBoxListsTheAttendanceGiftsAndAcceptingOneAddsItsCherries()
+	{
+		Lobby(newMember: true);
+		Play.Run("tap ViewRank BtnGift", "wait 3");
+		Assert.True(Play.Sent("listclover_v205.php"));
+		MessageItem[] rows = GiftRows();
+		Assert.Equal(2, rows.Length);
+		Assert.Equal(2, Global._messagCount);
+		int cherries = Global._allCherryCount, value = rows[0]._data.value;
+		Tap(rows[0], "BtnAccept");
+		Assert.True(Play.Sent("getgift_20140923.php"));
+		Assert.Equal(cherries + value, Global._allCherryCount);
+		Assert.Single(GiftRows());
+		Assert.Equal(1, Global._messagCount);
+	}
+
+	[Fact]
+	public void AskingAFriendForCloversSendsTheRequestAndHidesThemForADay()
+	{
+		Lobby(newMember: true);
+		Play.Run("tap ViewRank BtnMax", "wait 2", "tap PopupCloverShop BtnRequest", "wait 2");
+		RequestItem hanako = Engine.Objects.Select(o => o.GetComponent<RequestItem>()).First(r => r != null && r._fsno == Hanako);
+		Tap(hanako, "BtnRequest");
+		Play.Run("tap PopupMessage BtnYes", "wait 2");
+		Assert.EndsWith("," + Hanako + ",0", PlayerHost.Server.Requests.Last(r => r.Key == "sendrequest.php").Value);
+		Assert.Contains("LINE message to Hanako", string.Join("\n", HSPStandIn.Sent));
+		Assert.True(SaveManager.GetInt("Request_" + Hanako, 0) > Global.GetTime() + 86000);
+		Play.Run("tap PopupRequest BtnClose", "wait 2", "tap PopupRequest BtnClose", "wait 1", "tap PopupCloverShop BtnRequest", "wait 2");
+		Assert.DoesNotContain("_nickName: Hanako", Play.Screen());
+		Assert.Contains("_nickName: Taro", Play.Screen());
+	}
+
+	[Fact]
+	public void AFriendAnswersTheRequestAndTheCloverIsTakenWithGetAll()
+	{
+		Lobby(newMember: true);
+		Play.Run("tap ViewRank BtnMax", "wait 2", "tap PopupCloverShop BtnRequest", "wait 2");
+		Tap(Engine.Objects.Select(o => o.GetComponent<RequestItem>()).First(r => r != null && r._fsno == Hanako), "BtnRequest");
+		Play.Run("tap PopupMessage BtnYes", "wait 2");
+		AsHanako(() =>
+		{
+			Play.Run("tap ViewRank BtnGift", "wait 3");
+			MessageItem request = GiftRows().Single(m => m._data.type == (int)EDeliveryType.eHonkombu);
+			Assert.Equal(Me, request._user._memberNo);
+			Tap(request, "BtnAccept");
+			Play.Run("tap PopupMessage BtnYes", "wait 2");
+			Assert.True(Play.Sent("sendrequestback.php"));
+		});
+		Lobby();
+		int clovers = Global._cloverCount, fp = Global._FPoint;
+		Play.Run("tap ViewRank BtnGift", "wait 3");
+		Assert.Contains(GiftRows(), m => m._data.type == 0 && m._user._displayName == "Hanako");
+		Play.Run("tap PopupGift BtnGetAll", "wait 1", "tap PopupMessage BtnYes", "wait 2", "tap PopupMessage BtnYes", "wait 2");
+		Assert.True(Play.Sent("getallclover__.php"));
+		Assert.Equal(clovers + 1, Global._cloverCount);
+		Assert.Equal(fp + 5, Global._FPoint);
+		Assert.DoesNotContain(GiftRows(), m => m._data.type < 100);
+	}
+
+	[Fact]
+	public void OptionsSetSoundAndPushAndACouponsGemsShowInTheProperty()
+	{
+		Lobby(newMember: true);
+		Play.Run("tap ViewRank BtnOption", "wait 2");
+		bool effect = Global.instanse._soundEffect, push = HSPMessage.IsEnablePushNotification();
+		bool line = DataManager._instance._myGameScore._reveiveClover;
+		Play.Run("tap PopupOption BtnEffect", "tap PopupOption BtnPush", "tap PopupOption BtnLineMessage", "wait 1");
+		PopupOption option = Play.Find<PopupOption>();
+		Assert.Equal(!effect, Global.instanse._soundEffect);
+		Assert.Equal(effect ? 0 : 1, SaveManager.GetInt("optionEff", -1));
+		Assert.Equal(effect ? "imgOff_en" : "imgOn_en", option._btnEffect.spriteName);
+		Assert.Equal(!push, HSPMessage.IsEnablePushNotification());
+		Assert.Equal(push ? "imgOff_en" : "imgOn_en", option._btnPush.spriteName);
+		Assert.Equal(!line, DataManager._instance._myGameScore._reveiveClover);
+		Assert.Equal(line ? "imgOff_en" : "imgOn_en", option.btnLineMessage.spriteName);
+		Play.Run("tap PopupOption BtnCoupon", "wait 1", "type PopupCoupon _helpCode POKOPANGGEMS", "wait 1", "tap PopupCoupon BtnCommit", "wait 2");
+		Assert.EndsWith(",POKOPANGGEMS", PlayerHost.Server.Requests.Last(r => r.Key == "usecoupon.php").Value);
+		Assert.Equal(50, Global._gemCount);
+		Assert.Equal("eCouponMessage_Success", Play.Find<PopupMessage>()._text.Text);
+		Play.Run("tap PopupMessage BtnYes", "wait 1", "tap PopupOption BtnProperty", "wait 2");
+		Assert.Equal("50\n0", Play.Find<PopupBuyInfo>()._textCountFree.Text);
+		Assert.Equal("0\n0", Play.Find<PopupBuyInfo>()._textCount.Text);
+	}
+
+	[Fact]
+	public void ACouponOfTheWrongLengthOrUsedTwiceIsRefused()
+	{
+		Lobby(newMember: true);
+		foreach (string code in new[] { "POKOPANG", "POKOPANGCHRY", "POKOPANGCHRY" })
+			Play.Run("tap ViewRank BtnOption", "wait 2", "tap PopupOption BtnCoupon", "wait 1", "type PopupCoupon _helpCode " + code, "wait 1", "tap PopupCoupon BtnCommit", "wait 2",
+				"show", "tap PopupMessage BtnYes", "wait 1", "tap PopupOption BtnClose", "wait 1");
+		Assert.Equal(new[] { ",POKOPANG", ",POKOPANGCHRY", ",POKOPANGCHRY" }, PlayerHost.Server.Requests.Where(r => r.Key == "usecoupon.php").Select(r => r.Value.Substring(r.Value.LastIndexOf(','))));
+		Assert.Equal(10000, Global._allCherryCount);
+		string[] messages = Play.Output.Split('\n').Where(l => l.Contains("eCouponMessage")).Select(l => l.Trim()).ToArray();
+		Assert.Equal(new[] { "_text: eCouponMessage_None", "_text: eCouponMessage_Success", "_text: eCouponMessage_ReceivedMe" }, messages);
+	}
+
+	[Fact]
+	public void HelpOpensFromTheAnimalShopAndCloses()
+	{
+		Lobby(newMember: true);
+		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN BtnBlockUpgradeQuestion", "wait 2");
+		PopupHelp help = Play.Find<PopupHelp>();
+		Assert.Equal(EString.eHelp_BlockUpgrade, help._textData);
+		Assert.Equal("eHelp_BlockUpgrade", help._text.Text);
+		Assert.Equal("helpBlock", help._sprite.mainTexture.name);
+		Play.Run("tap PopupHelp BtnClose", "wait 2");
+		Assert.Null(Play.Find<PopupHelp>());
+		Assert.NotNull(Play.Find<PopupUpgradeShopN>());
+	}
+
+	[Fact]
+	public void InvitingAFriendWhoDoesNotPlayGivesCherriesAndLocksTheRow()
+	{
+		Lobby(newMember: true);
+		Play.Run("tap ViewRank BtnInvite", "wait 3");
+		InviteItem[] rows = Engine.Objects.Select(o => o.GetComponent<InviteItem>()).Where(i => i != null).ToArray();
+		Assert.Equal(new[] { "Aiko", "Daisuke", "Mei" }, rows.Select(r => r._nickName.Text).OrderBy(n => n));
+		int cherries = Global._allCherryCount;
+		Tap(rows.First(r => r._nickName.Text == "Aiko"), "BtnInvite");
+		Play.Run("tap PopupMessage BtnYes", "wait 2");
+		Assert.EndsWith(",u6f708192a3b4c5d6e7f8091a2b3c4d56,0", PlayerHost.Server.Requests.Last(r => r.Key == "addinvite_v204.php").Value);
+		Assert.Equal(cherries + 1000, Global._allCherryCount);
+		Assert.Contains("LINE message to Aiko: eLineMessage_Invite", HSPStandIn.Sent.Last());
+		Assert.Equal(1, PopupInvite.instance.inviteCount);
+		Play.Run("tap PopupInvite BtnClose", "wait 2", "tap ViewRank BtnInvite", "wait 3");
+		InviteItem aiko = Engine.Objects.Select(o => o.GetComponent<InviteItem>()).First(i => i != null && i._nickName.Text == "Aiko");
+		Assert.False(aiko._button.collider.enabled);
+	}
+
+	[Fact]
+	public void TheWorldCupPopupShowsTheTenCollectionEventTiers()
+	{
+		Lobby(newMember: true);
+		Play.Run("tap ViewRank BtnWorldCup", "wait 2");
+		CEventItem[] tiers = Engine.Objects.Select(o => o.GetComponent<CEventItem>()).Where(i => i != null && i.gameObject.activeInHierarchy).ToArray();
+		Assert.Equal(Enumerable.Range(1, 10).Select(i => (i * 10).ToString()), tiers.Select(t => t._lblBallPrice.text));
+		Assert.Equal(new[] { "1000", "2", "3000", "4" }, tiers.Take(4).Select(t => t._lblCount.text));
+		Assert.Equal("0", Play.Find<PopupWorldCup>()._ballCount.text);
+		Assert.All(tiers, t => Assert.Equal("itemSelectBg", t._bg.spriteName));
+	}
+
+	[Fact]
+	public void GiftBoxOrderPutsTheYearPresentAndFriendsGemsFirstThenGiftsThenClovers()
+	{
+		Func<int, int, Protocol_CloverList_> m = (type, ts) => new Protocol_CloverList_ { type = type, ts = ts };
+		var list = new[] { m(0, 5), m(2200, 1), m(200, 3), m(1000, 2), m(10, 4), m(100, 9), m(2200, 2), m(1000, 8) }.ToList();
+		list.Sort(new MessageComparer());
+		Assert.Equal(new[] { 2200, 2200, 1000, 1000, 100, 200, 10, 0 }, list.Select(x => x.type));
+		Assert.Equal(8, list[2].ts);
+		Assert.Equal(0, new MessageComparer().Compare(list[0], list[0]));
+	}
+
+	[Fact]
+	public void AGiftTheServerRefusesStaysInTheBox()
+	{
+		Lobby(newMember: true);
+		Play.Run("tap ViewRank BtnGift", "wait 3");
+		int cherries = Global._allCherryCount;
+		PlayerHost.Server.Ret["getgift_20140923.php"] = -1;
+		try { Tap(GiftRows()[0], "BtnAccept"); }
+		finally { PlayerHost.Server.Ret.Remove("getgift_20140923.php"); }
+		Assert.Equal(cherries, Global._allCherryCount);
+		Assert.Equal(2, GiftRows().Length);
+		Assert.NotNull(Play.Find<PopupError>());
+	}
+
+	[Fact]
+	public void TheFirstTutorialGameOffersToRecommendTheGameToAFriend()
+	{
+		Lobby(newMember: true);
+		int messages = Global._messagCount;
+		Play.Run("tap ViewRank BtnOption", "wait 2", "tap PopupOption BtnTutorial");
+		Assert.True(Play.Until(() => PopupRecommend.instance != null, 20f), "recommend offered");
+		Assert.True(LevelManager._tutorial);
+		Play.Run("wait 2");
+		Tap(Engine.Objects.Select(o => o.GetComponent<RecommendItem>()).First(r => r != null && r._user._memberNo == Hanako), "BtnSendGift");
+		Play.Run("tap PopupMessage BtnYes", "wait 2");
+		Assert.EndsWith(",5," + Hanako + ",5", PlayerHost.Server.Requests.Last(r => r.Key == "send_recommend.php").Value);
+		Assert.Contains("LINE message to Hanako: eRecommend_LineMessage", HSPStandIn.Sent.Last());
+		Assert.Equal(messages + 1, Global._messagCount);
+		Assert.Null(PopupRecommend.instance);
+	}
+}

@@ -1,0 +1,248 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 18-20: the item shop and the start, friend power, support draw, item spin, boss battle select.
+public class ReadyTests : System.IDisposable
+{
+	// Statics a restart of the app would clear, which the next test's stage would otherwise take over.
+	public void Dispose()
+	{
+		Global._isBossStage = false;
+		PopupItemShopN._selectFriend = null;
+	}
+
+	// A new member's lobby with its welcome popups (notice, mission, attendance) closed.
+	static void Lobby()
+	{
+		PopupBase.sDepthCount = 0;	// a fresh start of the app (the previous test's popups left this static)
+		Play.ToLobby(newMember: true);
+		for (int i = 0; i < 8 && PopupBase.sDepthCount != 0; i++)
+		{
+			if (Play.Find<PopupNotice>() != null)
+				Play.Run("tap PopupNotice BtnClose", "wait 2");
+			else if (Play.Find<PopupAttendance>() != null)
+				Play.Run("tap PopupAttendance BtnClose", "wait 2");
+			else
+				Play.Run("tap PopupMessage BtnYes", "wait 2");
+		}
+	}
+
+	// The option window's coupon box (POKOPANGCHRY 10000 cherries, POKOPANGGEMS 50 gems).
+	static void Coupon(string code)
+	{
+		Play.Run("tap ViewRank BtnOption", "wait 2", "tap PopupOption BtnCoupon", "wait 2", "type PopupCoupon _helpCode " + code, "wait 1",
+			"tap PopupCoupon BtnCommit", "wait 3", "tap PopupMessage BtnYes", "wait 2", "tap PopupOption BtnClose", "wait 2");
+	}
+
+	// The item shop from the lobby's ready button, for a member of that level.
+	static void Shop(int level)
+	{
+		Global._level = level;
+		Play.Run("tap ViewRank BtnReady", "wait 3");
+		Assert.NotNull(PopupItemShopN._instance);
+	}
+
+	static ItemSelect Row(ItemTypeN type)
+	{
+		return PopupItemShopN._instance.itemList.First(i => i._type == type);
+	}
+
+	static void Pick(ItemTypeN type)
+	{
+		Row(type).gameObject.SendMessage("BtnSelect");
+		Play.Run("wait 0.5");
+	}
+
+	// The boss list from the lobby (boss battles open at level 20), then the first monster picked: the boss item shop.
+	static BossMonsterItem BossShop(int keys)
+	{
+		Global._level = 20;
+		Global._bossKeyCount = keys;
+		Play.Run("tap ViewRank BtnBossBattle", "wait 3");
+		BossMonsterItem first = Object.FindObjectsOfType(typeof(BossMonsterItem)).Cast<BossMonsterItem>().First(m => m._index == 0);
+		first.gameObject.SendMessage("OnClick");
+		Play.Run("wait 3");
+		Assert.True(Global.IsBossStage());
+		Assert.NotNull(PopupItemShopN._instance);
+		return first;
+	}
+
+	static string Request(string command)
+	{
+		return PlayerHost.Server.Requests.Last(r => r.Key == command).Value;
+	}
+
+	[Fact]
+	public void PickedItemsAreSpentAndTheStartGoesThroughLoadingToTheStage()
+	{
+		Lobby();
+		Coupon("POKOPANGCHRY");
+		Shop(3);
+		Pick(ItemTypeN.clock);
+		Assert.Equal("1200", Row(ItemTypeN.clock)._textPrice.text);
+		Assert.Equal(10000 - 1200, Global._allCherryCount);
+		Assert.True(Global._itemGameTime);
+		Play.Run("tap PopupItemShopN BtnStart");
+		Assert.True(Play.Until(() => Play.Find<PopupTipLoad>() != null, 10f));
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game", 20f));
+		Assert.EndsWith(",1200,0,2,0,,3", Request("startgame_1127.php"));
+		Assert.Equal(4, Global._cloverCount);
+	}
+
+	[Fact]
+	public void BlockUpgradeSpendsCherriesAndShowsTheNextLevel()
+	{
+		Lobby();
+		Coupon("POKOPANGCHRY");
+		Shop(1);
+		int cost = Global.instanse.GetBlockCost();
+		Play.Run("tap PopupItemShopN BtnUpgrade", "wait 1", "tap PopupMessage BtnYes", "wait 2");
+		Assert.EndsWith("," + cost + ",J1", Request("upatkb.php"));
+		Assert.Equal(2, Global._userUpgrade);
+		Assert.Equal(10000 - cost, Global._allCherryCount);
+		Assert.Equal("(2/30)", PopupItemShopN._instance._blockLevel.text);
+		Assert.EndsWith(" " + Global.instanse.GetBlockCost(), PopupItemShopN._instance._upgradeInfo.text);
+	}
+
+	[Fact]
+	public void TheMenuStartButtonOpensTheItemShopAsTheLobbyDoes()
+	{
+		Lobby();
+		Global._isBossStage = true;
+		Play.Run("tap M_UIManager BtnStart", "wait 3");
+		Assert.NotNull(PopupItemShopN._instance);
+		Assert.False(Global.IsBossStage());
+	}
+
+	[Fact]
+	public void AllFourSingleItemsBecomeTheCheaperBundle()
+	{
+		Lobby();
+		Coupon("POKOPANGCHRY");
+		Shop(3);
+		foreach (ItemTypeN type in new[] { ItemTypeN.addRainbow, ItemTypeN.clock, ItemTypeN.removeColor, ItemTypeN.superBomb })
+			Pick(type);
+		Assert.True(Row(ItemTypeN.allitemUse).bSelect);
+		Assert.False(Row(ItemTypeN.clock).bSelect);
+		Assert.Equal(Global.powerUpCost_AllSelect, (int)Global._itemCoin);
+		Assert.Equal(10000 - Global.powerUpCost_AllSelect, Global._allCherryCount);
+		Play.Run("tap PopupItemShopN BtnClose", "wait 2");
+		Assert.Equal(10000, Global._allCherryCount);
+	}
+
+	[Fact]
+	public void ShortCherriesOrCloversOpenTheEmptyMessageInstead()
+	{
+		Lobby();
+		Shop(3);
+		Pick(ItemTypeN.superBomb);
+		Assert.False(Row(ItemTypeN.superBomb).bSelect);
+		Assert.Equal("OpenCherryShopWindow", PopupMessage.instance.functionYes);
+		Play.Run("tap PopupMessage BtnClose", "wait 2");
+		Global._cloverCount = 0;
+		Play.Run("tap PopupItemShopN BtnStart", "wait 2");
+		Assert.Equal("OpenCloverShopWindow", PopupMessage.instance.functionYes);
+		Assert.False(Play.Sent("startgame_1127.php"));
+	}
+
+	[Fact]
+	public void FriendPowerShowsAFriendsAnimalAndResummonsForGems()
+	{
+		Lobby();
+		Coupon("POKOPANGGEMS");
+		foreach (ItemRank row in Object.FindObjectsOfType(typeof(ItemRank)).Cast<ItemRank>().Where(r => r.btnClover != null && r.btnClover.activeInHierarchy).ToList())
+		{
+			row.gameObject.SendMessage("BtnClover");
+			Play.Run("wait 1", "tap PopupMessage BtnYes", "wait 2");
+		}
+		Shop(3);
+		Pick(ItemTypeN.feverFP);
+		Assert.NotNull(PopupItemShopN._selectFriend);
+		Play.Run("tap PopupItemShopN BtnStart");
+		Assert.True(Play.Until(() => Play.Find<PopupFriendPoint>() != null, 30f));
+		Assert.Contains(",0," + Global.powerUpCost_FP + ",", Request("startgame_1127.php"));
+		Play.Run("wait 3", "tap PopupFriendPoint BtnRetry", "wait 3");
+		Assert.EndsWith("," + Global._fpRetryPrice + ",J1", Request("sethelpfp.php"));
+		Assert.Equal(50 - Global._fpRetryPrice, Global._gemCount);
+		Assert.Contains(PopupItemShopN._selectFriend._user._displayName, Play.Screen());
+	}
+
+	[Fact]
+	public void ItemSpinDealsAPrizeForGems()
+	{
+		Lobby();
+		Coupon("POKOPANGGEMS");
+		Shop(3);
+		int messages = Global._messagCount;
+		int[] free = (int[])Global._freeItem.Clone();
+		Play.Run("tap PopupItemShopN BtnSpinItem", "wait 3", "tap PopupItemSpin BtnSpinDai");
+		Assert.True(Play.Until(() => Play.Sent("additemspin_v204.php"), 20f));
+		Play.Run("wait 3");
+		string[] spin = Request("additemspin_v204.php").Split(',');
+		Assert.Equal(Global._spinItemCost.ToString(), spin[3]);
+		Assert.Equal(50 - Global._spinItemCost, Global._gemCount);
+		int won = spin.Skip(4).Take(11).Select(int.Parse).ToList().FindIndex(n => n > 0);
+		int count = int.Parse(spin[4 + won]);
+		Assert.Equal(count, won == 10 ? Global._messagCount - messages : Global._freeItem[won] - free[won]);
+	}
+
+	[Fact]
+	public void BossListPicksAMonsterUpgradesTheBossBlockAndStartsTheBattle()
+	{
+		Lobby();
+		Coupon("POKOPANGGEMS");
+		BossMonsterItem boss = BossShop(5);
+		Assert.Equal("Boss Monster 1", boss._monsterName.text);
+		Assert.Equal("5", boss._keyCount.text);
+		int cost = Global.instanse._bossBlockAttack[0]._cost;
+		Play.Run("tap PopupItemShopN BBkUpgrade", "wait 1", "tap PopupMessage BtnYes", "wait 2");
+		Assert.EndsWith("," + cost + ",J1", Request("upbossatk.php"));
+		Assert.Equal(2, Global._bossBlockLevel);
+		Assert.Equal(50 - cost, Global._gemCount);
+		Play.Run("tap PopupMessage BtnYes", "wait 1", "tap PopupItemShopN BtnStart");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game", 20f));
+		Assert.EndsWith(",0,5,,,J1,0", Request("startgame_boss.php"));
+	}
+
+	[Fact]
+	public void BossBattleDrawsThreeSupportAnimalsForGems()
+	{
+		Lobby();
+		Coupon("POKOPANGGEMS");
+		BossShop(5);
+		Play.Run("tap PopupItemShopN BtnStart");
+		Assert.True(Play.Until(() => PopupSupport.instance != null, 30f));
+		Play.Run("wait 2");
+		Assert.NotNull(SupportAnimation.instance);
+		Play.Run("tap PopupSupport BtnLegendary", "wait 8");
+		Assert.True(SupportAnimation.instance == null);
+		Assert.EndsWith(",2,2," + Global._vsBossSuppJewel + "," + (int)Global.currLang + ",J1", Request("setforestsupport.php"));
+		Assert.Equal(50 - Global._vsBossSuppJewel, Global._gemCount);
+		Assert.Equal(3, Object.FindObjectsOfType(typeof(SupportAnimal)).Length);
+		Assert.DoesNotContain(-1, PopupSupport.selectId);
+		Play.Run("tap PopupSupport BtnClose", "wait 2");
+		Assert.True(PopupSupport._isEndPopup);
+	}
+
+	[Fact]
+	public void ABossStartNeedsKeysOrAFreeKeyThatTheServerMayEndWithMinus22()
+	{
+		Lobby();
+		BossShop(0);
+		Play.Run("tap PopupItemShopN BtnStart", "wait 2");
+		Assert.False(Play.Sent("startgame_boss.php"));
+		Assert.Contains("Not enough boss keys.", Play.Screen());
+		Play.Run("tap PopupMessage BtnYes", "wait 2");
+		Global._freeBossKeyTimer = Global.GetTime() + 600;
+		PlayerHost.Server.Ret["startgame_boss.php"] = -22;
+		Play.Run("tap PopupItemShopN BtnStart", "wait 3");
+		PlayerHost.Server.Ret.Remove("startgame_boss.php");
+		Assert.True(Play.Sent("startgame_boss.php"));
+		Assert.Equal("Menu", Application.loadedLevelName);
+		Assert.Equal(0, Global._freeBossKeyTimer);
+		Assert.Contains("The free boss key has ended.", Play.Screen());
+		Play.Run("tap PopupMessage BtnYes", "wait 2");
+		Assert.Null(PopupItemShopN._instance);
+	}
+}

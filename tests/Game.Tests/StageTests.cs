@@ -1,0 +1,276 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 21-25: the stage (play, boss, bonus stage and offers, pause, tutorials), reached from the lobby's ready button
+// and the item shop's start, played by touches on the board's blocks.
+public class StageTests
+{
+	// From a new member's lobby (its first visit's popups answered) through the item shop's start to the stage.
+	// A level above 1 stands for a member who has played before (the stand-in server starts every member at level 1).
+	static void ToStage(int level = 1, bool start = true)
+	{
+		EffectAttackBase._allCount = 0;   // attacks a previous test left in flight when it ended
+		Play.ToLobby(newMember: true);
+		for (int i = 0; i < 10 && PopupBase.sDepthCount > 0; i++)
+		{
+			PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
+			Play.Run("tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
+		}
+		if (level > 1)
+		{
+			Global._level = level;
+			Global._userExp = 0;
+		}
+		if (!start)
+			return;
+		Play.Run("tap ViewRank BtnReady", "wait 1", "tap PopupItemShopN BtnStart");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && BlockManager.instanse._randomBlocks != null));
+		if (level == 1)
+		{
+			Assert.True(Play.Until(() => Play.Find<PopupRecommend>() != null));
+			Play.Run("tap PopupRecommend BtnClose", "wait 1", "tap PopupMessage BtnYes");
+		}
+	}
+
+	// The first stage's lessons as the tutorial shows them: three blocks, seven (a bomb), the bomb, the rainbow.
+	static void Lessons()
+	{
+		Shows(EString.eToturialGame01);
+		Play.Run("tap Tutorial BtnOk");
+		Shows(EString.eToturialGame02);
+		Chain(0, 4, 1, 4, 2, 5);
+		Shows(EString.eToturialGame03);
+		Chain(2, 3, 3, 3, 4, 4, 5, 4, 6, 5, 6, 4, 6, 3);
+		Shows(EString.eToturialGame04);
+		Block bomb = Blocks.First(b => b.Type == BlockType.blockBomb);
+		Chain(bomb._indexX, bomb._indexY);
+		Shows(EString.eToturialGame05);
+		Play.Run("tap Tutorial BtnOk");
+		Shows(EString.eToturialGame06);
+		Chain(3, 4);
+		foreach (EString lesson in new[] { EString.eToturialGame06_, EString.eToturialGame06__, EString.eToturialGame07 })
+		{
+			Shows(lesson);
+			Play.Run("tap Tutorial BtnOk");
+		}
+		Assert.True(Play.Until(() => !LevelManager._tutorial));
+	}
+
+	// Waits for the tutorial's window to show that lesson.
+	static void Shows(EString lesson)
+	{
+		Assert.True(Play.Until(() => Play.Find<Tutorial>()._textInfo.Text == Global.instanse.GetString(lesson) && Play.Find<Tutorial>()._twWindowPosition.gameObject.activeSelf), lesson.ToString());
+	}
+
+	static Block[] Blocks { get { return BlockManager.instanse._randomBlocks; } }
+
+	static Block At(int x, int y) { return Blocks.First(b => b._indexX == x && b._indexY == y); }
+
+	// The screen point of a block, as the board's camera shows it.
+	static string Point(int x, int y)
+	{
+		Vector3 p = BlockManager.instanse._blockCamera.WorldToScreenPoint(At(x, y).transform.position);
+		return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
+	}
+
+	// Touches the first block, drags over the others (column, row pairs) and lets go.
+	static void Chain(params int[] xy)
+	{
+		var lines = new List<string> { "touch " + Point(xy[0], xy[1]) };
+		for (int i = 2; i < xy.Length; i += 2)
+			lines.Add("drag " + Point(xy[i - 2], xy[i - 1]) + " " + Point(xy[i], xy[i + 1]));
+		lines.Add("release");
+		Play.Run(lines.ToArray());
+	}
+
+	// Idle blocks of one kind, each a neighbour of the one before (as BlockManager.GetCloseBlock sees them).
+	static int[] FindChain(int length)
+	{
+		foreach (Block start in Blocks.Where(b => b.State == BlockState.eIdle && b.canSelect && (int)b.Type <= 5))
+		{
+			var chain = new List<Block> { start };
+			for (Block next = start; next != null && chain.Count < length; )
+			{
+				Block last = chain[chain.Count - 1];
+				next = Enumerable.Range(0, (int)CloseBlock.max).Select(i => BlockManager.instanse.GetCloseBlock(last, (CloseBlock)i))
+					.FirstOrDefault(b => b != null && b.State == BlockState.eIdle && b.canSelect && b.Type == start.Type && !chain.Contains(b));
+				if (next != null)
+					chain.Add(next);
+			}
+			if (chain.Count >= length)
+				return chain.SelectMany(b => new[] { b._indexX, b._indexY }).ToArray();
+		}
+		return null;
+	}
+
+	// Plays chains of the length while the stage runs, closing the help the game shows on the way, until the condition holds.
+	static void PlayUntil(System.Func<bool> condition, int length = 3)
+	{
+		for (int n = 0; n < 400 && !condition(); n++)
+		{
+			if (PopupHelp.instance != null)
+				Play.Run("tap PopupHelp BtnClose");
+			int[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length) : null;
+			if (chain != null)
+				Chain(chain);
+			Play.Run("wait 0.3");
+		}
+		Assert.True(condition(), GameManager.instanse.State + " " + Global._leftGameTime + " " + BlockStone._stoneList.Count + "\n" + Play.Screen());
+	}
+
+	[Fact]
+	public void AStageIsPlayedByChainsUntilTimesUpAndTheResultIsSentAndReported()
+	{
+		ToStage();
+		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
+		Lessons();
+		PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
+		Assert.True(Global._score > 0);
+		Assert.True(Play.Until(() => Play.Find<PopupResult>() != null));
+		Assert.True(Play.Sent("setresult__20140923.php"));
+		Assert.Equal(PopupResult.TotalGetScore(), HSPStandIn.Reported[DataManager._instance._myProfile._memberNo]);
+	}
+
+	[Fact]
+	public void PauseStopsTheStageAndContinuesRetriesOrExits()
+	{
+		ToStage();
+		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
+		Play.Run("tap UIManager OnPause", "wait 1");
+		Assert.NotNull(Play.Find<PopupPause>());
+		Assert.Equal(GameState.eStop, GameManager.instanse.State);
+		Play.Run("tap PopupPause OnContinue", "wait 1");
+		Assert.Null(Play.Find<PopupPause>());
+		Assert.Equal(GameState.ePlay, GameManager.instanse.State);
+		GameManager first = GameManager.instanse;
+		Play.Run("tap UIManager OnPause", "wait 1", "tap PopupPause BtnPlayTu");
+		Assert.True(Play.Until(() => GameManager.instanse != first && Application.loadedLevelName == "Game"));
+		Assert.True(Play.Until(() => Play.Find<Tutorial>() != null && GameManager.instanse.State == GameState.ePlay));
+		Play.Run("tap UIManager OnPause", "wait 1", "tap PopupPause OnExit");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Menu" && ViewRank._instance != null));
+	}
+
+	[Fact]
+	public void TheFirstStageTeachesOnlyTheBlocksItShows()
+	{
+		ToStage();
+		Shows(EString.eToturialGame01);
+		Play.Run("tap Tutorial BtnOk");
+		Shows(EString.eToturialGame02);
+		Assert.Equal(3, Blocks.Count(b => b.canSelect));
+		Chain(0, 3, 1, 3, 2, 3);
+		Assert.Equal(0, Global._score);
+		Chain(0, 4, 1, 4, 2, 5);
+		Assert.True(Play.Until(() => Global._score > 0));
+		Shows(EString.eToturialGame03);
+		Chain(2, 3, 3, 3, 4, 4, 5, 4, 6, 5, 6, 4, 6, 3);
+		Assert.True(Play.Until(() => Blocks.Any(b => b.Type == BlockType.blockBomb)));
+	}
+
+	[Fact]
+	public void TheTimeBonusOfferedFreeAtLevel4PutsThreeTimeItemsOnTheBoard()
+	{
+		ToStage(4);
+		Assert.True(Play.Until(() => Play.Find<PopupTimeBonus>() != null));
+		Assert.Equal(GameState.eStart, GameManager.instanse.State);
+		Play.Run("tap PopupTimeBonus BtnFree");
+		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
+		Assert.Equal(3, Blocks.Count(b => b.itemItem != null));
+	}
+
+	// A member at level 20 with the 5 keys of the first boss (the stand-in server starts every member at level 1 without
+	// keys) and a coupon's 50 gems picks it from the boss list, starts it from the item shop and passes the support draw
+	// and the boss lesson.
+	static void ToBoss()
+	{
+		ToStage(20, false);
+		Play.Run("tap M_UIManager BtnOption", "wait 2", "tap PopupOption BtnCoupon", "wait 2", "type PopupCoupon _helpCode POKOPANGGEMS", "wait 1",
+			"tap PopupCoupon BtnCommit", "wait 2", "tap PopupMessage BtnYes", "wait 1", "tap PopupOption BtnClose", "wait 2");
+		Assert.Equal(50, Global._gemCount);
+		Global._bossKeyCount = 5;
+		Play.Run("tap ViewRank BtnBossBattle", "wait 1", "tap BossMonsterItem@5 OnClick", "wait 1", "tap PopupItemShopN BtnStart");
+		Assert.True(Play.Until(() => Play.Find<PopupSupport>() != null));
+		Assert.True(Play.Sent("startgame_boss.php"));
+		Play.Run("tap PopupSupport BtnClose");
+		for (int i = 0; i < 40 && GameManager.instanse.State != GameState.ePlay; i++)
+		{
+			if (Play.Find<TutorialBoss>() != null)
+				Play.Run("tap TutorialBoss BtnOk");
+			foreach (string offer in new[] { "PopupTimeBonus", "PopupRainbowParty", "PopupimaPainter", "PopupDoubleRainbow" })
+				if (PlayerHost.Find(offer) != null)
+					Play.Run("tap " + offer + " BtnClose");
+			Play.Run("wait 0.5");
+		}
+	}
+
+	[Fact]
+	public void TheBossLosesEnergyMagicSecondsBuyTimeAndTheResultIsSent()
+	{
+		ToBoss();
+		int hp = Global._bossHP;
+		PlayUntil(() => GameManager.instanse.State == GameState.eEnd);
+		Assert.True(Global._bossHP < hp);
+		Assert.True(Play.Until(() => Play.Find<PopupMagicSeconds>() != null));
+		Play.Run("tap PopupMagicSeconds BtnBuy", "wait 2", "tap PopupMagicSeconds StartMagicSeconds");	// the close button turned start
+		Assert.True(Play.Sent("useitem.php"));
+		Assert.Equal(50 - Global._bonusItemCost, Global._gemCount);
+		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay && Global._leftGameTime > 5));
+		PlayUntil(() => GameManager.instanse.State == GameState.eEnd);
+		Assert.True(Play.Until(() => Play.Find<TutorialBoss>() != null));
+		Play.Run("wait 3", "tap TutorialBoss BtnOk");
+		Assert.True(Play.Until(() => Play.Find<PopupBossMonster>() != null));
+		Assert.EndsWith("," + Global._bossHP + ",J1", PlayerHost.Server.Requests.Last(r => r.Key == "setresult_boss.php").Value);
+	}
+
+	// The daily mission's completion box (opened as ViewRank opens it when the mission is done) leads to the bonus stage,
+	// whose end opens the lucky spin.
+	[Fact]
+	public void TheBonusStageFromTheMissionBoxIsPlayedForCherriesAndEndsOnTheSpin()
+	{
+		ToStage(2, false);
+		TopUIManager.instance.OpenPopupMissionComplete();
+		Play.Run("wait 1", "tap PopupDailyComplete BtnBonusStage");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay));
+		Assert.NotNull(Play.Find<BonusStage>());
+		PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
+		Assert.True(Global._cherryCount > 0);
+		Assert.True(Play.Until(() => Play.Find<PopupLuckySpin>() != null));
+		Assert.False(Play.Sent("setresult__20140923.php"));
+	}
+
+	// Options' credits: an untimed stage of three kinds of blocks after the credit lesson, left through the pause.
+	[Fact]
+	public void TheCreditGameFromTheOptionsTeachesRunsUntimedAndIsLeftByThePause()
+	{
+		ToStage(2, false);
+		Play.Run("tap M_UIManager BtnOption", "wait 1", "tap PopupOption BtnCredit");
+		Assert.True(Play.Until(() => Play.Find<TutorialCredit>() != null));
+		Assert.True(Blocks.All(b => (int)b.Type < 4));
+		Play.Run("wait 3", "tap TutorialCredit BtnOk");
+		PlayUntil(() => !LevelManager._tutorial && Global._score > 1000);
+		Assert.Equal(60f, Global._leftGameTime);
+		Play.Run("tap UIManager OnPause", "wait 1", "tap PopupPause OnExit");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Menu" && ViewRank._instance != null));
+		Assert.False(Play.Sent("setresult__20140923.php"));
+	}
+
+	// A member past the first stage: two blocks clear nothing, three or more clear and score; chains in quick succession
+	// raise the combo until the fever.
+	[Fact]
+	public void TwoBlocksClearNothingAndQuickChainsRaiseTheComboUntilTheFever()
+	{
+		ToStage(2);
+		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
+		int[] pair = FindChain(2).Take(4).ToArray();
+		Chain(pair);
+		Play.Run("wait 1");
+		Assert.Equal(0, Global._score);
+		Assert.Equal(BlockState.eIdle, At(pair[0], pair[1]).State);
+		int combo = 0;
+		PlayUntil(() => (combo = System.Math.Max(combo, Global._comboCount)) > 0 && Global._fever);
+		Assert.True(Global._score > 0);
+		Assert.True(combo >= 2);
+	}
+}
