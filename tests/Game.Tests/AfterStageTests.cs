@@ -6,21 +6,10 @@ using Xunit;
 // Jobs 26-27: after a stage (result, level up, rank up, best record, spins) and anywhere (quit, error, loading, message).
 public class AfterStageTests
 {
-	// The lobby with the first visit's popups (notice, daily mission, attendance...) answered.
-	static void ToQuietLobby(bool newMember = false)
-	{
-		Play.ToLobby(newMember);
-		for (int i = 0; i < 10 && PopupBase.sDepthCount > 0; i++)
-		{
-			PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
-			Play.Run("tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 2");
-		}
-	}
-
 	[Fact]
 	public void BackKeyOpensTheQuitBoxWhoseAnswersCloseItOrQuit()
 	{
-		ToQuietLobby();
+		Play.ToQuietLobby();
 		Play.Run("key Escape", "wait 1");
 		Assert.Contains("Do you want to end the game?", Play.Screen());
 		Play.Run("key Escape", "wait 1");
@@ -35,7 +24,7 @@ public class AfterStageTests
 	[Fact]
 	public void LoadingBoxShowsWhileARequestIsOut()
 	{
-		ToQuietLobby();
+		Play.ToQuietLobby();
 		Play.Run("tap M_UIManager BtnOption", "wait 2", "tap PopupOption BtnProperty");
 		Assert.NotNull(Play.Find<PopupLoading>());
 		Play.Run("wait 1");
@@ -46,7 +35,7 @@ public class AfterStageTests
 	[Fact]
 	public void ServerRefusalOpensTheErrorBoxWhoseButtonReboots()
 	{
-		ToQuietLobby();
+		Play.ToQuietLobby();
 		PlayerHost.Server.Ret["getproperty.php"] = -1;
 		try
 		{
@@ -74,8 +63,9 @@ public class AfterStageTests
 	[Fact]
 	public void CherrySpinPaysGemsForTheServersMultipleOfCherries()
 	{
-		ToQuietLobby(newMember: true);
-		GetCouponGems();
+		Play.ToQuietLobby(newMember: true);
+		Play.Coupon("POKOPANGGEMS");
+		Assert.Equal(50, Global._gemCount);
 		int spins = Global._djspin;
 		Play.Run("tap TopUIManager BtnCherryShop", "wait 2", "tap PopupCherryShop BtnCherrySpin", "wait 2", "tap PopupCherrySpin BtnSpin", "wait 1");
 		Assert.False(Play.Sent("getcoinspin.php"));
@@ -92,7 +82,7 @@ public class AfterStageTests
 	[Fact]
 	public void CherrySpinWithoutGemsLeadsToTheGemShop()
 	{
-		ToQuietLobby(newMember: true);
+		Play.ToQuietLobby(newMember: true);
 		Play.Run("tap TopUIManager BtnCherryShop", "wait 2", "tap PopupCherryShop BtnCherrySpin", "wait 2", "tap PopupCherrySpin BtnSpin", "wait 1");
 		Assert.Equal(Global.instanse.GetString(EString.eMessageBox_EmptyGem), Play.Find<PopupMessage>()._text.Text);
 		Play.Run("tap PopupMessage BtnYes", "wait 2");
@@ -100,78 +90,36 @@ public class AfterStageTests
 		Assert.False(Play.Sent("getcoinspin.php"));
 	}
 
-	// 50 gems from the coupon code POKOPANGGEMS (options, coupon).
-	static void GetCouponGems()
-	{
-		Play.Run("tap M_UIManager BtnOption", "wait 2", "tap PopupOption BtnCoupon", "wait 2", "type PopupCoupon _helpCode POKOPANGGEMS", "wait 1",
-			"tap PopupCoupon BtnCommit", "wait 2", "tap PopupMessage BtnYes", "wait 1", "tap PopupOption BtnClose", "wait 2");
-		Assert.Equal(50, Global._gemCount);
-	}
-
 	// A new member's first stage, played to its end as StageTests plays it: the tutorial's lessons, then chains of
 	// three until the clock runs out; the result popup opens.
 	static void PlayFirstStage()
 	{
-		ToQuietLobby(newMember: true);
-		GetCouponGems();
+		Play.ToQuietLobby(newMember: true);
+		Play.Coupon("POKOPANGGEMS");
+		Assert.Equal(50, Global._gemCount);
 		Play.Run("tap ViewRank BtnReady", "wait 2", "tap PopupItemShopN BtnStart");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && Play.Find<PopupRecommend>() != null));
 		Play.Run("tap PopupRecommend BtnClose", "wait 1", "tap PopupMessage BtnYes");
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
 		Play.Run("wait 2", "tap Tutorial BtnOk", "wait 1");
-		Chain(0, 4, 1, 4, 2, 5);
+		Play.Chain(0, 4, 1, 4, 2, 5);
 		Play.Run("wait 3");
-		Chain(2, 3, 3, 3, 4, 4, 5, 4, 6, 5, 6, 4, 6, 3);
+		Play.Chain(2, 3, 3, 3, 4, 4, 5, 4, 6, 5, 6, 4, 6, 3);
 		Play.Run("wait 3");
 		Block bomb = BlockManager.instanse._randomBlocks.First(b => b.Type == BlockType.blockBomb);
-		Chain(bomb._indexX, bomb._indexY);
+		Play.Chain(bomb._indexX, bomb._indexY);
 		Play.Run("wait 4", "tap Tutorial BtnOk", "wait 1");
-		Chain(3, 4);
+		Play.Chain(3, 4);
 		Play.Run("wait 8", "tap Tutorial BtnOk", "wait 1", "tap Tutorial BtnOk", "wait 1", "tap Tutorial BtnOk");
 		Assert.True(Play.Until(() => !LevelManager._tutorial));
 		for (int n = 0; n < 400 && GameManager.instanse.State == GameState.ePlay; n++)
 		{
-			int[] chain = FindChain();
+			int[] chain = Play.FindChain();
 			if (chain != null)
-				Chain(chain);
+				Play.Chain(chain);
 			Play.Run("wait 0.3");
 		}
 		Assert.True(Play.Until(() => Play.Find<PopupResult>() != null));
-	}
-
-	static string Point(int x, int y)
-	{
-		Block block = BlockManager.instanse._randomBlocks.First(b => b._indexX == x && b._indexY == y);
-		Vector3 p = BlockManager.instanse._blockCamera.WorldToScreenPoint(block.transform.position);
-		return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
-	}
-
-	static void Chain(params int[] xy)
-	{
-		List<string> lines = new List<string> { "touch " + Point(xy[0], xy[1]) };
-		for (int i = 2; i < xy.Length; i += 2)
-			lines.Add("drag " + Point(xy[i - 2], xy[i - 1]) + " " + Point(xy[i], xy[i + 1]));
-		lines.Add("release");
-		Play.Run(lines.ToArray());
-	}
-
-	// Three idle neighbouring blocks of one kind.
-	static int[] FindChain()
-	{
-		foreach (Block start in BlockManager.instanse._randomBlocks.Where(b => b.State == BlockState.eIdle && b.canSelect && (int)b.Type <= 5))
-		{
-			List<Block> chain = new List<Block> { start };
-			for (Block next = start; next != null && chain.Count < 3; )
-			{
-				next = Enumerable.Range(0, (int)CloseBlock.max).Select(i => BlockManager.instanse.GetCloseBlock(chain[chain.Count - 1], (CloseBlock)i))
-					.FirstOrDefault(b => b != null && b.State == BlockState.eIdle && b.canSelect && b.Type == start.Type && !chain.Contains(b));
-				if (next != null)
-					chain.Add(next);
-			}
-			if (chain.Count >= 3)
-				return chain.SelectMany(b => new[] { b._indexX, b._indexY }).ToArray();
-		}
-		return null;
 	}
 
 	// Answers the popups the result opens over itself (best record, event messages, new monsters) and waits for its end.
@@ -192,9 +140,9 @@ public class AfterStageTests
 	{
 		for (int n = 0; n < 400 && GameManager.instanse.State == GameState.ePlay; n++)
 		{
-			int[] chain = FindChain();
+			int[] chain = Play.FindChain();
 			if (chain != null)
-				Chain(chain);
+				Play.Chain(chain);
 			Play.Run("wait 0.3");
 		}
 	}

@@ -12,20 +12,12 @@ public class AnimalTests : System.IDisposable
 		Global._summerEventRabbit = 0;
 	}
 
-	// A new member in the lobby, the first-visit messages answered.
+	// A new member in the lobby, the first-visit messages answered, with the coupons typed.
 	static void Lobby(params string[] coupons)
 	{
-		PopupBase.sDepthCount = 0;
-		Play.ToLobby(newMember: true);
-		for (int i = 0; i < 6 && !ViewRank.startWorkEnd; i++)
-			Play.Run("tap PopupNotice BtnClose", "wait 0.5", "tap PopupMessage BtnYes", "wait 0.5", "tap PopupAttendance BtnClose", "wait 0.5");
-		Assert.True(ViewRank.startWorkEnd);
+		Play.ToQuietLobby(newMember: true);
 		foreach (string code in coupons)
-		{
-			Play.Run("tap ViewRank BtnOption", "wait 0.5", "tap PopupOption BtnCoupon", "wait 0.5", "type PopupCoupon _helpCode " + code, "wait 0.2", "tap PopupCoupon BtnCommit");
-			Assert.True(Play.Until(() => Object.FindObjectOfType(typeof(PopupCoupon)) == null, 5f));
-			Play.Run("tap PopupMessage BtnYes", "wait 0.5", "tap PopupOption BtnClose", "wait 0.5");
-		}
+			Play.Coupon(code);
 	}
 
 	static int Index(BlockType type)

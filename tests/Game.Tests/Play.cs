@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -77,5 +78,62 @@ public static class Play
 	public static bool Sent(string command)
 	{
 		return PlayerHost.Server.Requests.Any(r => r.Key == command);
+	}
+
+	// The lobby with the first visit's popups (notice, daily mission, attendance...) answered, the top one first.
+	public static void ToQuietLobby(bool newMember = false)
+	{
+		ToLobby(newMember);
+		for (int i = 0; i < 10 && PopupBase.sDepthCount > 0; i++)
+		{
+			PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
+			Run("tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
+		}
+	}
+
+	// A coupon typed in the options' coupon box (the server's codes: POKOPANGGEMS 50 gems, POKOPANGCHRY 10000 cherries,
+	// POKOPANGMOLE an animal), its message answered.
+	public static void Coupon(string code)
+	{
+		Run("tap ViewRank BtnOption", "wait 2", "tap PopupOption BtnCoupon", "wait 2", "type PopupCoupon _helpCode " + code, "wait 1",
+			"tap PopupCoupon BtnCommit", "wait 3", "tap PopupMessage BtnYes", "wait 2", "tap PopupOption BtnClose", "wait 2");
+	}
+
+	static Block At(int x, int y) { return BlockManager.instanse._randomBlocks.First(b => b._indexX == x && b._indexY == y); }
+
+	// The screen point of a block (column, row), as the board's camera shows it.
+	public static string Point(int x, int y)
+	{
+		Vector3 p = BlockManager.instanse._blockCamera.WorldToScreenPoint(At(x, y).transform.position);
+		return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
+	}
+
+	// Touches the first block, drags over the others (column, row pairs) and lets go.
+	public static void Chain(params int[] xy)
+	{
+		List<string> lines = new List<string> { "touch " + Point(xy[0], xy[1]) };
+		for (int i = 2; i < xy.Length; i += 2)
+			lines.Add("drag " + Point(xy[i - 2], xy[i - 1]) + " " + Point(xy[i], xy[i + 1]));
+		lines.Add("release");
+		Run(lines.ToArray());
+	}
+
+	// Idle blocks of one kind, each a neighbour of the one before (as BlockManager.GetCloseBlock sees them).
+	public static int[] FindChain(int length = 3)
+	{
+		foreach (Block start in BlockManager.instanse._randomBlocks.Where(b => b.State == BlockState.eIdle && b.canSelect && (int)b.Type <= 5))
+		{
+			List<Block> chain = new List<Block> { start };
+			for (Block next = start; next != null && chain.Count < length; )
+			{
+				next = Enumerable.Range(0, (int)CloseBlock.max).Select(i => BlockManager.instanse.GetCloseBlock(chain[chain.Count - 1], (CloseBlock)i))
+					.FirstOrDefault(b => b != null && b.State == BlockState.eIdle && b.canSelect && b.Type == start.Type && !chain.Contains(b));
+				if (next != null)
+					chain.Add(next);
+			}
+			if (chain.Count >= length)
+				return chain.SelectMany(b => new[] { b._indexX, b._indexY }).ToArray();
+		}
+		return null;
 	}
 }

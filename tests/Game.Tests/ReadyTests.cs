@@ -12,29 +12,6 @@ public class ReadyTests : System.IDisposable
 		PopupItemShopN._selectFriend = null;
 	}
 
-	// A new member's lobby with its welcome popups (notice, mission, attendance) closed.
-	static void Lobby()
-	{
-		PopupBase.sDepthCount = 0;	// a fresh start of the app (the previous test's popups left this static)
-		Play.ToLobby(newMember: true);
-		for (int i = 0; i < 8 && PopupBase.sDepthCount != 0; i++)
-		{
-			if (Play.Find<PopupNotice>() != null)
-				Play.Run("tap PopupNotice BtnClose", "wait 2");
-			else if (Play.Find<PopupAttendance>() != null)
-				Play.Run("tap PopupAttendance BtnClose", "wait 2");
-			else
-				Play.Run("tap PopupMessage BtnYes", "wait 2");
-		}
-	}
-
-	// The option window's coupon box (POKOPANGCHRY 10000 cherries, POKOPANGGEMS 50 gems).
-	static void Coupon(string code)
-	{
-		Play.Run("tap ViewRank BtnOption", "wait 2", "tap PopupOption BtnCoupon", "wait 2", "type PopupCoupon _helpCode " + code, "wait 1",
-			"tap PopupCoupon BtnCommit", "wait 3", "tap PopupMessage BtnYes", "wait 2", "tap PopupOption BtnClose", "wait 2");
-	}
-
 	// The item shop from the lobby's ready button, for a member of that level.
 	static void Shop(int level)
 	{
@@ -76,8 +53,8 @@ public class ReadyTests : System.IDisposable
 	[Fact]
 	public void PickedItemsAreSpentAndTheStartGoesThroughLoadingToTheStage()
 	{
-		Lobby();
-		Coupon("POKOPANGCHRY");
+		Play.ToQuietLobby(newMember: true);
+		Play.Coupon("POKOPANGCHRY");
 		Shop(3);
 		Pick(ItemTypeN.clock);
 		Assert.Equal("1200", Row(ItemTypeN.clock)._textPrice.text);
@@ -93,8 +70,8 @@ public class ReadyTests : System.IDisposable
 	[Fact]
 	public void BlockUpgradeSpendsCherriesAndShowsTheNextLevel()
 	{
-		Lobby();
-		Coupon("POKOPANGCHRY");
+		Play.ToQuietLobby(newMember: true);
+		Play.Coupon("POKOPANGCHRY");
 		Shop(1);
 		int cost = Global.instanse.GetBlockCost();
 		Play.Run("tap PopupItemShopN BtnUpgrade", "wait 1", "tap PopupMessage BtnYes", "wait 2");
@@ -108,7 +85,7 @@ public class ReadyTests : System.IDisposable
 	[Fact]
 	public void TheMenuStartButtonOpensTheItemShopAsTheLobbyDoes()
 	{
-		Lobby();
+		Play.ToQuietLobby(newMember: true);
 		Global._isBossStage = true;
 		Play.Run("tap M_UIManager BtnStart", "wait 3");
 		Assert.NotNull(PopupItemShopN._instance);
@@ -118,8 +95,8 @@ public class ReadyTests : System.IDisposable
 	[Fact]
 	public void AllFourSingleItemsBecomeTheCheaperBundle()
 	{
-		Lobby();
-		Coupon("POKOPANGCHRY");
+		Play.ToQuietLobby(newMember: true);
+		Play.Coupon("POKOPANGCHRY");
 		Shop(3);
 		foreach (ItemTypeN type in new[] { ItemTypeN.addRainbow, ItemTypeN.clock, ItemTypeN.removeColor, ItemTypeN.superBomb })
 			Pick(type);
@@ -134,7 +111,7 @@ public class ReadyTests : System.IDisposable
 	[Fact]
 	public void ShortCherriesOrCloversOpenTheEmptyMessageInstead()
 	{
-		Lobby();
+		Play.ToQuietLobby(newMember: true);
 		Shop(3);
 		Pick(ItemTypeN.superBomb);
 		Assert.False(Row(ItemTypeN.superBomb).bSelect);
@@ -149,8 +126,8 @@ public class ReadyTests : System.IDisposable
 	[Fact]
 	public void FriendPowerShowsAFriendsAnimalAndResummonsForGems()
 	{
-		Lobby();
-		Coupon("POKOPANGGEMS");
+		Play.ToQuietLobby(newMember: true);
+		Play.Coupon("POKOPANGGEMS");
 		foreach (ItemRank row in Object.FindObjectsOfType(typeof(ItemRank)).Cast<ItemRank>().Where(r => r.btnClover != null && r.btnClover.activeInHierarchy).ToList())
 		{
 			row.gameObject.SendMessage("BtnClover");
@@ -171,8 +148,8 @@ public class ReadyTests : System.IDisposable
 	[Fact]
 	public void ItemSpinDealsAPrizeForGems()
 	{
-		Lobby();
-		Coupon("POKOPANGGEMS");
+		Play.ToQuietLobby(newMember: true);
+		Play.Coupon("POKOPANGGEMS");
 		Shop(3);
 		int messages = Global._messagCount;
 		int[] free = (int[])Global._freeItem.Clone();
@@ -190,8 +167,8 @@ public class ReadyTests : System.IDisposable
 	[Fact]
 	public void BossListPicksAMonsterUpgradesTheBossBlockAndStartsTheBattle()
 	{
-		Lobby();
-		Coupon("POKOPANGGEMS");
+		Play.ToQuietLobby(newMember: true);
+		Play.Coupon("POKOPANGGEMS");
 		BossMonsterItem boss = BossShop(5);
 		Assert.Equal("Boss Monster 1", boss._monsterName.text);
 		Assert.Equal("5", boss._keyCount.text);
@@ -208,8 +185,8 @@ public class ReadyTests : System.IDisposable
 	[Fact]
 	public void BossBattleDrawsThreeSupportAnimalsForGems()
 	{
-		Lobby();
-		Coupon("POKOPANGGEMS");
+		Play.ToQuietLobby(newMember: true);
+		Play.Coupon("POKOPANGGEMS");
 		BossShop(5);
 		Play.Run("tap PopupItemShopN BtnStart");
 		Assert.True(Play.Until(() => PopupSupport.instance != null, 30f));
@@ -228,7 +205,7 @@ public class ReadyTests : System.IDisposable
 	[Fact]
 	public void ABossStartNeedsKeysOrAFreeKeyThatTheServerMayEndWithMinus22()
 	{
-		Lobby();
+		Play.ToQuietLobby(newMember: true);
 		BossShop(0);
 		Play.Run("tap PopupItemShopN BtnStart", "wait 2");
 		Assert.False(Play.Sent("startgame_boss.php"));

@@ -6,25 +6,11 @@ using Xunit;
 // special offer, the purchase info; the cherry and clover shops and the "empty" messages leading to them.
 public class ShopTests
 {
-	// The lobby with its first-visit popups (notice, daily mission, nickname, attendance) closed.
-	static void ToQuietLobby(bool newMember = false)
-	{
-		Play.ToLobby(newMember);
-		for (int i = 0; i < 8 && PopupBase.sDepthCount != 0; i++)
-		{
-			string screen = Play.Screen();
-			if (screen.Contains("[PopupNotice]")) Play.Run("tap PopupNotice BtnClose", "wait 2");
-			else if (screen.Contains("[PopupAttendance]")) Play.Run("tap PopupAttendance BtnClose", "wait 2");
-			else Play.Run("tap PopupMessage BtnYes", "wait 2");
-		}
-	}
-
 	// A new member redeems the gem coupon (50 gems) from the options.
 	static void ToLobbyWithGems()
 	{
-		ToQuietLobby(newMember: true);
-		Play.Run("tap ViewRank BtnOption", "wait 2", "tap PopupOption BtnCoupon", "wait 2", "type PopupCoupon _helpCode POKOPANGGEMS",
-			"wait 1", "tap PopupCoupon BtnCommit", "wait 3", "tap PopupMessage BtnYes", "wait 1", "tap PopupOption BtnClose", "wait 2");
+		Play.ToQuietLobby(newMember: true);
+		Play.Coupon("POKOPANGGEMS");
 		Assert.Equal(50, Global._gemCount);
 	}
 
@@ -165,7 +151,7 @@ public class ShopTests
 	[Fact]
 	public void ShortOfGemsTheShopsRefuseAndOfferTheGemShop()
 	{
-		ToQuietLobby(newMember: true);
+		Play.ToQuietLobby(newMember: true);
 		Assert.Equal(0, Global._gemCount);
 		Play.Run("tap ViewRank BtnMax", "wait 2", "tap PopupCloverShop BtnBuy", "wait 1");
 		Assert.Equal("Not enough gems. Go to the gem shop?", Message());
@@ -179,7 +165,7 @@ public class ShopTests
 	[Fact]
 	public void TheEmptyCloverAndCherryMessagesLeadToTheirShops()
 	{
-		ToQuietLobby();
+		Play.ToQuietLobby();
 		TopUIManager.instance.OpenCloverEmpty();	// as ViewRank.BtnStart does with no clover left
 		Play.Run("wait 1");
 		Assert.Equal("No clovers left. Go to the clover shop?", Message());

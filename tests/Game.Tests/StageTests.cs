@@ -12,12 +12,7 @@ public class StageTests
 	static void ToStage(int level = 1, bool start = true)
 	{
 		EffectAttackBase._allCount = 0;   // attacks a previous test left in flight when it ended
-		Play.ToLobby(newMember: true);
-		for (int i = 0; i < 10 && PopupBase.sDepthCount > 0; i++)
-		{
-			PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
-			Play.Run("tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
-		}
+		Play.ToQuietLobby(newMember: true);
 		if (level > 1)
 		{
 			Global._level = level;
@@ -40,16 +35,16 @@ public class StageTests
 		Shows(EString.eToturialGame01);
 		Play.Run("tap Tutorial BtnOk");
 		Shows(EString.eToturialGame02);
-		Chain(0, 4, 1, 4, 2, 5);
+		Play.Chain(0, 4, 1, 4, 2, 5);
 		Shows(EString.eToturialGame03);
-		Chain(2, 3, 3, 3, 4, 4, 5, 4, 6, 5, 6, 4, 6, 3);
+		Play.Chain(2, 3, 3, 3, 4, 4, 5, 4, 6, 5, 6, 4, 6, 3);
 		Shows(EString.eToturialGame04);
 		Block bomb = Blocks.First(b => b.Type == BlockType.blockBomb);
-		Chain(bomb._indexX, bomb._indexY);
+		Play.Chain(bomb._indexX, bomb._indexY);
 		Shows(EString.eToturialGame05);
 		Play.Run("tap Tutorial BtnOk");
 		Shows(EString.eToturialGame06);
-		Chain(3, 4);
+		Play.Chain(3, 4);
 		foreach (EString lesson in new[] { EString.eToturialGame06_, EString.eToturialGame06__, EString.eToturialGame07 })
 		{
 			Shows(lesson);
@@ -68,43 +63,6 @@ public class StageTests
 
 	static Block At(int x, int y) { return Blocks.First(b => b._indexX == x && b._indexY == y); }
 
-	// The screen point of a block, as the board's camera shows it.
-	static string Point(int x, int y)
-	{
-		Vector3 p = BlockManager.instanse._blockCamera.WorldToScreenPoint(At(x, y).transform.position);
-		return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
-	}
-
-	// Touches the first block, drags over the others (column, row pairs) and lets go.
-	static void Chain(params int[] xy)
-	{
-		var lines = new List<string> { "touch " + Point(xy[0], xy[1]) };
-		for (int i = 2; i < xy.Length; i += 2)
-			lines.Add("drag " + Point(xy[i - 2], xy[i - 1]) + " " + Point(xy[i], xy[i + 1]));
-		lines.Add("release");
-		Play.Run(lines.ToArray());
-	}
-
-	// Idle blocks of one kind, each a neighbour of the one before (as BlockManager.GetCloseBlock sees them).
-	static int[] FindChain(int length)
-	{
-		foreach (Block start in Blocks.Where(b => b.State == BlockState.eIdle && b.canSelect && (int)b.Type <= 5))
-		{
-			var chain = new List<Block> { start };
-			for (Block next = start; next != null && chain.Count < length; )
-			{
-				Block last = chain[chain.Count - 1];
-				next = Enumerable.Range(0, (int)CloseBlock.max).Select(i => BlockManager.instanse.GetCloseBlock(last, (CloseBlock)i))
-					.FirstOrDefault(b => b != null && b.State == BlockState.eIdle && b.canSelect && b.Type == start.Type && !chain.Contains(b));
-				if (next != null)
-					chain.Add(next);
-			}
-			if (chain.Count >= length)
-				return chain.SelectMany(b => new[] { b._indexX, b._indexY }).ToArray();
-		}
-		return null;
-	}
-
 	// Plays chains of the length while the stage runs, closing the help the game shows on the way, until the condition holds.
 	static void PlayUntil(System.Func<bool> condition, int length = 3)
 	{
@@ -112,9 +70,9 @@ public class StageTests
 		{
 			if (PopupHelp.instance != null)
 				Play.Run("tap PopupHelp BtnClose");
-			int[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length) : null;
+			int[] chain = GameManager.instanse.State == GameState.ePlay ? Play.FindChain(length) : null;
 			if (chain != null)
-				Chain(chain);
+				Play.Chain(chain);
 			Play.Run("wait 0.3");
 		}
 		Assert.True(condition(), GameManager.instanse.State + " " + Global._leftGameTime + " " + BlockStone._stoneList.Count + "\n" + Play.Screen());
@@ -160,12 +118,12 @@ public class StageTests
 		Play.Run("tap Tutorial BtnOk");
 		Shows(EString.eToturialGame02);
 		Assert.Equal(3, Blocks.Count(b => b.canSelect));
-		Chain(0, 3, 1, 3, 2, 3);
+		Play.Chain(0, 3, 1, 3, 2, 3);
 		Assert.Equal(0, Global._score);
-		Chain(0, 4, 1, 4, 2, 5);
+		Play.Chain(0, 4, 1, 4, 2, 5);
 		Assert.True(Play.Until(() => Global._score > 0));
 		Shows(EString.eToturialGame03);
-		Chain(2, 3, 3, 3, 4, 4, 5, 4, 6, 5, 6, 4, 6, 3);
+		Play.Chain(2, 3, 3, 3, 4, 4, 5, 4, 6, 5, 6, 4, 6, 3);
 		Assert.True(Play.Until(() => Blocks.Any(b => b.Type == BlockType.blockBomb)));
 	}
 
@@ -263,8 +221,8 @@ public class StageTests
 	{
 		ToStage(2);
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
-		int[] pair = FindChain(2).Take(4).ToArray();
-		Chain(pair);
+		int[] pair = Play.FindChain(2).Take(4).ToArray();
+		Play.Chain(pair);
 		Play.Run("wait 1");
 		Assert.Equal(0, Global._score);
 		Assert.Equal(BlockState.eIdle, At(pair[0], pair[1]).State);

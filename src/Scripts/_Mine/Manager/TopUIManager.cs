@@ -214,7 +214,7 @@ public class TopUIManager : MonoBehaviour {
 	{
 		ShowAll(false);
 
-		GameObject objPopup = Resources.Load( "Prefab/PopupUpgradeShopN" ) as GameObject;
+		GameObject objPopup = Resources.Load( "Prefab/PopupUpgradeShop" ) as GameObject;
 		GameObject obj = NGUITools.AddChild(_anchor.gameObject, objPopup);
 	}
 
