@@ -50,6 +50,7 @@ public static class PlayerHost
 	{
 		{ typeof(Prologue), new KeyValuePair<string, string[]>("_cut", new[] { "Cut1End", "Cut2End", "Cut3End", "Cut4End", "Cut5End" }) },
 		{ typeof(PopupAniSumm), new KeyValuePair<string, string[]>("_s", new[] { "EndNoise" }) },
+		{ typeof(PopupFriendPoint), new KeyValuePair<string, string[]>("_noise", new[] { "EndNoise" }) },
 	};
 
 	// Sprites a field's object held that the game finds by name (Global.FindChildName): script, field, their names.
@@ -102,6 +103,7 @@ public static class PlayerHost
 	static readonly Dictionary<Type, KeyValuePair<string[], int>> ArrayLengths = new Dictionary<Type, KeyValuePair<string[], int>>
 	{
 		{ typeof(PopupCherryShop), new KeyValuePair<string[], int>(new[] { "_cherryCount", "_price", "_bonus" }, 4) },
+		{ typeof(Box_g), new KeyValuePair<string[], int>(new[] { "_box" }, 3) },
 	};
 
 	// Components a prefab's object held beside its script (tweens idle until played); the script's fields of their
@@ -110,6 +112,7 @@ public static class PlayerHost
 	{
 		{ typeof(Block), new[] { typeof(TweenPosition) } },
 		{ typeof(EffectSprite), new[] { typeof(UISprite) } },
+		{ typeof(PopupFriendPoint), new[] { typeof(TweenNoise) } },
 	};
 
 	public static StandInServer Server;
@@ -162,6 +165,9 @@ public static class PlayerHost
 				FieldInfo field = script.GetType().GetField(name);
 				Array held = (Array)field.GetValue(script), kept = Array.CreateInstance(held.GetType().GetElementType(), lengths.Value);
 				Array.Copy(held, kept, lengths.Value);
+				if (kept.GetType().GetElementType().Assembly != typeof(Engine).Assembly)	// game scripts: the prefab's own child objects, not templates
+					for (int i = 0; i < kept.Length; i++)
+						kept.SetValue(NGUITools.AddChild(script.gameObject, ((Component)kept.GetValue(i)).gameObject).GetComponent(kept.GetType().GetElementType()), i);
 				field.SetValue(script, kept);
 			}
 		Type[] own;

@@ -3,15 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 14-17: the animal shop and its slots, summoning, the monster book, the museum.
-public class AnimalTests : System.IDisposable
+public class AnimalTests
 {
-	// What a test set by hand, and the popup count the popups left open hold, go back for the next test.
-	public void Dispose()
-	{
-		PopupBase.sDepthCount = 0;
-		Global._summerEventRabbit = 0;
-	}
-
 	// A new member in the lobby, the first-visit messages answered, with the coupons typed.
 	static void Lobby(params string[] coupons)
 	{

@@ -93,7 +93,7 @@ public class LobbyTests
 		Play.ToLobby(newMember: true);
 		Settle();
 		Play.Run("tap ViewRank BtnStart");
-		Assert.True(Play.Until(() => Play.Sent("startgame_1127.php")), Play.Screen());
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game"), Play.Screen());	// the start answered
 		Play.ToLobby(sameDevice: true);
 		Settle();
 		Assert.True(4 == Global._cloverCount, Play.Screen());

@@ -12,7 +12,6 @@ public class MenuPopupTests
 	// The lobby with its opening popups answered as a player does (notice, mission, nickname, last week, attendance).
 	static void Lobby(bool newMember = false)
 	{
-		PopupBase.sDepthCount = 0;	// a new start of the app
 		Play.ToLobby(newMember);
 		Assert.True(Play.Until(() =>
 		{

@@ -3,15 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 18-20: the item shop and the start, friend power, support draw, item spin, boss battle select.
-public class ReadyTests : System.IDisposable
+public class ReadyTests
 {
-	// Statics a restart of the app would clear, which the next test's stage would otherwise take over.
-	public void Dispose()
-	{
-		Global._isBossStage = false;
-		PopupItemShopN._selectFriend = null;
-	}
-
 	// The item shop from the lobby's ready button, for a member of that level.
 	static void Shop(int level)
 	{

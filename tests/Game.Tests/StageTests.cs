@@ -11,7 +11,6 @@ public class StageTests
 	// A level above 1 stands for a member who has played before (the stand-in server starts every member at level 1).
 	static void ToStage(int level = 1, bool start = true)
 	{
-		EffectAttackBase._allCount = 0;   // attacks a previous test left in flight when it ended
 		Play.ToQuietLobby(newMember: true);
 		if (level > 1)
 		{

@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 8 and 9 (rest): gems a friend bought for this member, taken from the gift box; help pausing and resuming a stage.
+public class GiftTests
+{
+	const long Me = 100000001, Hanako = 100000102;
+
+	static MessageItem[] GiftRows()
+	{
+		return Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<MessageItem>()).Where(m => m != null).ToArray();
+	}
+
+	// Plays a while on another device as the friend Hanako, whose LINE friend "Poko" is this member.
+	static void AsHanako(Action play)
+	{
+		string own = HSPStandIn.MemberFile;
+		string file = Path.Combine(Path.GetTempPath(), "poko-hanako-" + Guid.NewGuid().ToString("N") + ".json");
+		File.WriteAllText(file, "{ \"memberNo\": " + Hanako + ", \"nickname\": \"Hanako\", \"mid\": \"u1a2b3c4d5e6f708192a3b4c5d6e7f801\", \"friends\": [ { \"memberNo\": " + Me
+			+ ", \"name\": \"Poko\", \"mid\": \"u4c1d3a0e9b7f2a6c5d8e1f0a3b2c4d5e\", \"score\": 500000, \"plays\": true } ] }");
+		HSPStandIn.MemberFile = file;
+		try { Play.ToQuietLobby(); play(); }
+		finally { HSPStandIn.MemberFile = own; File.Delete(file); }
+	}
+
+	[Fact]
+	public void GemsAFriendBoughtForThisMemberAreTakenFromTheGiftBox()
+	{
+		Play.ToQuietLobby(newMember: true);
+		AsHanako(() =>
+		{
+			Play.Run("tap TopUIManager BtnJewelryShop", "wait 2", "tap PopupJewelryShop BtnGift2", "wait 2");
+			HSPStandIn.Paid = true;
+			try { Play.Run("tap GiftGemItem@Poko BtnGift", "wait 3"); }
+			finally { HSPStandIn.Paid = false; }
+		});
+		Play.ToQuietLobby();
+		int gems = Global._gemCount, messages = Global._messagCount;
+		Play.Run("tap ViewRank BtnGift", "wait 3");
+		MessageItem gift = GiftRows().Single(m => m._data.type == (int)EDeliveryType.eGiftSend);
+		Assert.Equal("Hanako", gift._user._displayName);
+		gift.gameObject.SendMessage("BtnAccept");
+		Play.Run("wait 2");
+		Assert.EndsWith("," + gift._data.id + ",J1", PlayerHost.Server.Requests.Last(r => r.Key == "getsendjewel.php").Value);
+		Assert.Equal(gems + 65, Global._gemCount);
+		Assert.Equal(messages - 1, Global._messagCount);
+		Assert.DoesNotContain(GiftRows(), m => m._data.type == (int)EDeliveryType.eGiftSend);
+	}
+
+	// From level 20 a stage lays the boss key among the blocks that refill its last 20 seconds; the first time, help explains it and the game waits.
+	[Fact]
+	public void TheBossKeysHelpPausesTheStageAndClosingItResumes()
+	{
+		Play.ToQuietLobby(newMember: true);
+		Global._level = 20;
+		Global._userExp = 0;
+		Play.Run("tap ViewRank BtnReady", "wait 1", "tap PopupItemShopN BtnStart");
+		Assert.True(Play.Until(() =>
+		{
+			foreach (string offer in new[] { "PopupTimeBonus", "PopupRainbowParty", "PopupimaPainter", "PopupDoubleRainbow" })
+				if (PlayerHost.Find(offer) != null)
+					Play.Run("tap " + offer + " BtnClose");
+			int[] chain = Global._leftGameTime < 19 && GameManager.instanse.State == GameState.ePlay ? Play.FindChain() : null;
+			if (chain != null)
+				Play.Chain(chain);
+			return Play.Find<PopupHelp>() != null;
+		}, 120f), Play.Screen());
+		Assert.Equal(EString.eHelpBossKey, PopupHelp.instance._textData);
+		Assert.Equal(GameState.eStop, GameManager.instanse.State);
+		Assert.True(Global._leftGameTime < 20);
+		float left = Global._leftGameTime;
+		Play.Run("wait 2");
+		Assert.Equal(left, Global._leftGameTime);
+		Play.Run("tap PopupHelp BtnClose", "wait 2");
+		Assert.Null(Play.Find<PopupHelp>());
+		Assert.Equal(GameState.ePlay, GameManager.instanse.State);
+		Assert.True(Global._leftGameTime < left);
+	}
+}
