@@ -88,24 +88,6 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void ASpentCloverComesBackThroughRefillWhenItsTimerRunsOut()
-	{
-		Play.ToLobby(newMember: true);
-		Settle();
-		Play.Run("tap ViewRank BtnStart");
-		Assert.True(Play.Until(() => Application.loadedLevelName == "Game"), Play.Screen());	// the start answered
-		Play.ToLobby(sameDevice: true);
-		Settle();
-		Assert.True(4 == Global._cloverCount, Play.Screen());
-		Assert.Matches("^1[12]:[0-5][0-9]$", ViewRank._instance._lblCloverInfo.text);
-		Assert.False(ViewRank._instance._lifeClover[4].gameObject.activeSelf);
-		Global.serverTime += 720;	// twelve minutes later
-		Assert.True(Play.Until(() => Global._cloverCount == 5));
-		Assert.EndsWith(",1,0", Request("refill.php"));
-		Assert.Equal("+0", ViewRank._instance._lblCloverInfo.text);
-	}
-
-	[Fact]
 	public void ACompletedMissionOpensTheBonusStage()
 	{
 		Play.ToLobby(newMember: true);

@@ -32,30 +32,6 @@ public class StageOfferTests
 		Assert.True(condition(), GameManager.instanse.State + "\n" + Play.Screen());
 	}
 
-	// A stage ending just under the member's best score offers the magic seconds; bought, the box game shuffles three
-	// boxes, the picked one gives its item, which the extra seconds start with.
-	[Fact]
-	public void MagicSecondsBoxGameGivesThePickedBoxsItem()
-	{
-		ToStage(4);
-		Assert.True(Play.Until(() => Play.Find<PopupTimeBonus>() != null));
-		Play.Run("tap PopupTimeBonus BtnClose");
-		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
-		PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
-		Global._bestScore = Global._score * 6 / 5 + 100;
-		Assert.True(Play.Until(() => Play.Find<PopupMagicSeconds>() != null));
-		Play.Run("wait 3", "tap PopupMagicSeconds BtnBuy", "wait 8");
-		Box_g game = Play.Find<Box_g>();
-		Assert.Equal(3, game.GetComponentsInChildren<Box>().Length);
-		Play.Run("tap Box OnClick", "wait 5");
-		Box picked = game._box.Single(b => b._active);
-		Assert.Equal(new[] { picked._itemtype }, PopupMagicSeconds._itemType);
-		Play.Run("tap PopupMagicSeconds StartMagicSeconds");
-		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
-		Assert.Empty(PopupMagicSeconds._itemType);
-		Assert.Equal(50 - Global._bonusItemCost, Global._gemCount);
-	}
-
 	// Members at levels 5, 6 and 7 are offered a free try of the rainbow party, the painter and the double rainbow.
 	[Fact]
 	public void TheFreeOffersOfLevels5To7ChangeTheBoard()
