@@ -7,30 +7,18 @@ using Xunit;
 // Jobs 8 and 9 (rest): gems a friend bought for this member, taken from the gift box; help pausing and resuming a stage.
 public class GiftTests
 {
-	const long Me = 100000001, Hanako = 100000102;
+	const long Hanako = 100000102;
 
 	static MessageItem[] GiftRows()
 	{
 		return Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<MessageItem>()).Where(m => m != null).ToArray();
 	}
 
-	// Plays a while on another device as the friend Hanako, whose LINE friend "Poko" is this member.
-	static void AsHanako(Action play)
-	{
-		string own = HSPStandIn.MemberFile;
-		string file = Path.Combine(Path.GetTempPath(), "poko-hanako-" + Guid.NewGuid().ToString("N") + ".json");
-		File.WriteAllText(file, "{ \"memberNo\": " + Hanako + ", \"nickname\": \"Hanako\", \"mid\": \"u1a2b3c4d5e6f708192a3b4c5d6e7f801\", \"friends\": [ { \"memberNo\": " + Me
-			+ ", \"name\": \"Poko\", \"mid\": \"u4c1d3a0e9b7f2a6c5d8e1f0a3b2c4d5e\", \"score\": 500000, \"plays\": true } ] }");
-		HSPStandIn.MemberFile = file;
-		try { Play.ToQuietLobby(); play(); }
-		finally { HSPStandIn.MemberFile = own; File.Delete(file); }
-	}
-
 	[Fact]
 	public void GemsAFriendBoughtForThisMemberAreTakenFromTheGiftBox()
 	{
 		Play.ToQuietLobby(newMember: true);
-		AsHanako(() =>
+		Play.AsHanako("Poko", () => Play.ToQuietLobby(), () =>
 		{
 			Play.Run("tap TopUIManager BtnJewelryShop", "wait 2", "tap PopupJewelryShop BtnGift2", "wait 2");
 			HSPStandIn.Paid = true;

@@ -23,18 +23,6 @@ public class MenuPopupTests
 		}, 30f), "lobby ready: " + Play.Screen());
 	}
 
-	// Plays a while on another device as the friend Hanako, whose LINE friend is this member.
-	static void AsHanako(Action play)
-	{
-		string own = HSPStandIn.MemberFile;
-		string file = Path.Combine(Path.GetTempPath(), "poko-hanako-" + Guid.NewGuid().ToString("N") + ".json");
-		File.WriteAllText(file, "{ \"memberNo\": " + Hanako + ", \"nickname\": \"Hanako\", \"mid\": \"u1a2b3c4d5e6f708192a3b4c5d6e7f801\", \"friends\": [ { \"memberNo\": " + Me
-			+ ", \"name\": \"Poko Player\", \"mid\": \"u4c1d3a0e9b7f2a6c5d8e1f0a3b2c4d5e\", \"score\": 500000, \"plays\": true } ] }");
-		HSPStandIn.MemberFile = file;
-		try { Lobby(); play(); }
-		finally { HSPStandIn.MemberFile = own; File.Delete(file); }
-	}
-
 	// What a button on that very row sends (the Player's tap reaches the last row made).
 	static void Tap(MonoBehaviour row, string method)
 	{
@@ -87,7 +75,7 @@ public class MenuPopupTests
 		Play.Run("tap ViewRank BtnMax", "wait 2", "tap PopupCloverShop BtnRequest", "wait 2");
 		Tap(Engine.Objects.Select(o => o.GetComponent<RequestItem>()).First(r => r != null && r._fsno == Hanako), "BtnRequest");
 		Play.Run("tap PopupMessage BtnYes", "wait 2");
-		AsHanako(() =>
+		Play.AsHanako("Poko Player", () => Lobby(), () =>
 		{
 			Play.Run("tap ViewRank BtnGift", "wait 3");
 			MessageItem request = GiftRows().Single(m => m._data.type == (int)EDeliveryType.eHonkombu);

@@ -142,4 +142,17 @@ public static class Play
 		}
 		return null;
 	}
+
+	// Plays a while on another device as the friend Hanako (100000102), whose one LINE friend is this member
+	// (100000001) under that name: lobby reaches her lobby, then play.
+	public static void AsHanako(string memberName, Action lobby, Action play)
+	{
+		string own = HSPStandIn.MemberFile;
+		string file = Path.Combine(Path.GetTempPath(), "poko-hanako-" + Guid.NewGuid().ToString("N") + ".json");
+		File.WriteAllText(file, "{ \"memberNo\": 100000102, \"nickname\": \"Hanako\", \"mid\": \"u1a2b3c4d5e6f708192a3b4c5d6e7f801\", \"friends\": [ { \"memberNo\": 100000001"
+			+ ", \"name\": \"" + memberName + "\", \"mid\": \"u4c1d3a0e9b7f2a6c5d8e1f0a3b2c4d5e\", \"score\": 500000, \"plays\": true } ] }");
+		HSPStandIn.MemberFile = file;
+		try { lobby(); play(); }
+		finally { HSPStandIn.MemberFile = own; File.Delete(file); }
+	}
 }
