@@ -1452,7 +1452,7 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB {
 	}
 	private void StarFeverItem()
 	{
-		while(true)
+		while(System.Array.Exists(BlockManager.instanse._randomBlocks, b => b.Type >= BlockType.blockRabbit1 && b.Type < BlockType.blockNull))
 		{
 			int randomX = UnityEngine.Random.Range(0, Global._blockWidthCount);
 			int randomY = UnityEngine.Random.Range(0, Global._blockHeightCount);
