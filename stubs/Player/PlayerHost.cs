@@ -74,10 +74,11 @@ public static class PlayerHost
 		{ typeof(FlyItem), new[] { new KeyValuePair<Type, string>(typeof(TweenPosition), "EndMove"), new KeyValuePair<Type, string>(typeof(TweenColor), "End") } },
 	};
 
-	// Fields of a prefab's script that held the prefab's own object: script, field.
+	// Fields of a prefab's script that held the prefab's own object (or its component of the field's type): script, field.
 	static readonly Dictionary<Type, string> SelfFields = new Dictionary<Type, string>
 	{
 		{ typeof(SupportAnimation), "parents" },
+		{ typeof(TopUIManager), "_menuUIRoot" },
 	};
 
 	// Parts of a prefab held under the object of one of its script's fields: script, field, the part's prefab.
@@ -194,7 +195,10 @@ public static class PlayerHost
 		}
 		string self;
 		if (SelfFields.TryGetValue(script.GetType(), out self))
-			script.GetType().GetField(self).SetValue(script, script.gameObject);
+		{
+			FieldInfo field = script.GetType().GetField(self);
+			field.SetValue(script, field.FieldType == typeof(GameObject) ? (object)script.gameObject : script.GetComponent(field.FieldType));
+		}
 		KeyValuePair<string, string[]> sprites;
 		if (NamedSprites.TryGetValue(script.GetType(), out sprites))
 			foreach (string name in sprites.Value)

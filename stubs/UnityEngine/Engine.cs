@@ -223,6 +223,8 @@ namespace UnityEngine
 			try
 			{
 				foreach (GameObject g in _objects.ToArray())
+					if (!g._dead && g._keep && g.transform._parent != null) g.transform.parent = null;	// kept, though put under a scene object since
+				foreach (GameObject g in _objects.ToArray())
 					if (!g._dead && g.transform._parent == null && !g._asset && !g._keep) Object.DestroyNow(g);
 				MonoBehaviour[] survivors = _scripts.Where(b => !b._dead && b._awoken).ToArray();
 				Application.loadedLevelName = name;
