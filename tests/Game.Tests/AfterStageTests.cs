@@ -112,13 +112,7 @@ public class AfterStageTests
 		Play.Chain(3, 4);
 		Play.Run("wait 8", "tap Tutorial BtnOk", "wait 1", "tap Tutorial BtnOk", "wait 1", "tap Tutorial BtnOk");
 		Assert.True(Play.Until(() => !LevelManager._tutorial));
-		for (int n = 0; n < 400 && GameManager.instanse.State == GameState.ePlay; n++)
-		{
-			int[] chain = Play.FindChain();
-			if (chain != null)
-				Play.Chain(chain);
-			Play.Run("wait 0.3");
-		}
+		Play.PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
 		Assert.True(Play.Until(() => Play.Find<PopupResult>() != null));
 	}
 
@@ -136,17 +130,6 @@ public class AfterStageTests
 		Play.Run("tap PopupTip BtnClose", "wait 1");
 	}
 
-	static void PlayChains()
-	{
-		for (int n = 0; n < 400 && GameManager.instanse.State == GameState.ePlay; n++)
-		{
-			int[] chain = Play.FindChain();
-			if (chain != null)
-				Play.Chain(chain);
-			Play.Run("wait 0.3");
-		}
-	}
-
 	// Job 26, as a new member plays on: the first stage's result (score, best record, cherries and experience flying to
 	// the top bar, boss strip) and passing a friend (RankUp, show-off); the second stage's experience crosses level 1
 	// (LevelUp) and completes the daily mission, whose bonus stage ends in the lucky spin; back to the lobby each time.
@@ -162,6 +145,7 @@ public class AfterStageTests
 			FirstResultAndRankUp();
 			SecondStageLevelsUp();
 			BonusStageLuckySpin();
+			LevelUpTicketSummons();
 		}
 		finally
 		{
@@ -205,7 +189,7 @@ public class AfterStageTests
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay, 20f));
 		Play.Run("key Escape", "wait 1");
 		Assert.Null(Play.Find<PopupExit>());	// no quit box in a stage
-		PlayChains();
+		Play.PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
 		Assert.True(Play.Until(() => Play.Find<PopupResult>() != null, 30f));
 		Assert.True(Global.scene_levelUp);
 		int gems = Global._gemCount;
@@ -217,8 +201,8 @@ public class AfterStageTests
 		Assert.Equal("2", Play.Find<ViewLevelUp>()._textLevel.text);
 		Assert.Equal(gems + 1, Global._gemCount);
 		Assert.Equal(5, Global._cloverCount);
-		if (Global.instanse.checkLevelUpEvent())	// the level-up event's message answers the scene, which lets it close
-			Play.Run("tap PopupMessage BtnYes", "wait 1");
+		Assert.Equal(Global.instanse.GetString(EString.eLevelUpCheerMessage), Play.Find<PopupMessage>()._message);	// data0l's cheer: level 2's summon ticket
+		Play.Run("tap PopupMessage BtnYes", "wait 1");
 		Play.Run("tap ViewLevelUp BtnClose", "wait 5", "tap ViewRankUp BtnClose");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Menu" && ViewRank._instance != null, 10f));
 	}
@@ -230,7 +214,7 @@ public class AfterStageTests
 			Play.Run("tap PopupMessage BtnYes");	// the level-up cherries, the mission's end
 		Play.Run("wait 2", "tap PopupDailyComplete BtnBonusStage");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay, 20f));
-		PlayChains();
+		Play.PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
 		Assert.True(Play.Until(() => Play.Find<PopupLuckySpin>() != null, 30f));
 		int cherries = Global._allCherryCount, gems = Global._gemCount;
 		Play.Run("tap PopupLuckySpin BtnSpin", "wait 10");
@@ -242,6 +226,23 @@ public class AfterStageTests
 		Assert.Equal(gems - (won / 400 + 1), Global._gemCount);
 		Play.Run("tap PopupLuckySpin BtnClose");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Menu" && ViewRank.startWorkEnd, 10f));
+	}
+
+	// Job 8's summon ticket: the one the level-up cheer put in the gift box summons an animal when accepted.
+	static void LevelUpTicketSummons()
+	{
+		for (Play.Run("wait 2"); Play.Find<PopupMessage>() != null; )	// the menu tutorial's next lesson
+			Play.Run("tap PopupMessage BtnYes", "wait 1");
+		Play.Run("tap ViewRank BtnGift", "wait 3");
+		MessageItem ticket = Engine.Objects.Select(o => o.GetComponent<MessageItem>()).Single(m => m != null && m._data.type == (int)EDeliveryType.ePresent);
+		int messages = Global._messagCount;
+		ticket.gameObject.SendMessage("BtnAccept");
+		Play.Run("wait 3");
+		Assert.EndsWith("," + ticket._data.id + "," + (int)Global.currLang, PlayerHost.Server.Requests.Last(r => r.Key == "getanib_coupon.php").Value);
+		PopupAniSumm summon = Play.Find<PopupAniSumm>();
+		Assert.Equal((BlockType)PopupAniSumm._messageReceive.ano, Global.instanse._animalLevelData[summon._selectIndex]._type);
+		Assert.Equal(PopupAniSumm._messageReceive.upg, Global.instanse._animalLevelData[summon._selectIndex]._upgrade);
+		Assert.Equal(messages - 1, Global._messagCount);
 	}
 
 }

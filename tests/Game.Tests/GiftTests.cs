@@ -42,10 +42,7 @@ public class GiftTests
 	[Fact]
 	public void TheBossKeysHelpPausesTheStageAndClosingItResumes()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Global._level = 20;
-		Global._userExp = 0;
-		Play.Run("tap ViewRank BtnReady", "wait 1", "tap PopupItemShopN BtnStart");
+		Play.ToStage(20);
 		Assert.True(Play.Until(() =>
 		{
 			foreach (string offer in new[] { "PopupTimeBonus", "PopupRainbowParty", "PopupimaPainter", "PopupDoubleRainbow" })

@@ -5,24 +5,6 @@ using Xunit;
 // Jobs 3-7: the lobby's ranking, clovers and profile, the daily mission, last week's ranking, attendance and notices.
 public class LobbyTests
 {
-	// Answers the lobby's opening popups (notices, last week's ranking, the day's mission, notes, attendance) until none
-	// is left, or until the one to keep is up.
-	static void Settle(string keep = null)
-	{
-		string[] answers = { "PopupNotice BtnClose", "PopupLastWeekRanking BtnClose", "PopupMessage BtnYes", "PopupAttendance BtnClose" };
-		for (int round = 0; round < 20; round++)
-		{
-			Play.Run("wait 1");
-			if (keep != null && PlayerHost.Find(keep) != null)
-				return;
-			string answer = answers.FirstOrDefault(a => PlayerHost.Find(a.Split(' ')[0]) != null);
-			if (answer == null && ViewRank.startWorkEnd)
-				return;
-			if (answer != null)
-				Play.Run("tap " + answer);
-		}
-	}
-
 	static readonly Color Grey = new Color(0.5f, 0.5f, 0.5f);	// a day stamped
 
 	static string Request(string command)
@@ -39,8 +21,7 @@ public class LobbyTests
 	public void RankingListsFriendsInScoreOrderWithProfilesAndTheInviteRowBelow()
 	{
 		HSPStandIn.Reported.Clear();	// the new member has no score this week (nor one from another test's stage)
-		Play.ToLobby(newMember: true);
-		Settle();
+		Play.ToQuietLobby(newMember: true);
 		ViewRank._instance._gridTransform.localPosition = new Vector3(0f, -650f, 0f);	// the list dragged down: the rows above are made
 		Play.Run("wait 3");
 		ItemRank[] rows = ViewRank._instance._grid.GetComponentsInChildren<ItemRank>(true).OrderByDescending(r => r.transform.localPosition.y).ToArray();
@@ -60,8 +41,7 @@ public class LobbyTests
 	[Fact]
 	public void SendingACloverGivesFriendPointsAndStartsTheRowsHourTimer()
 	{
-		Play.ToLobby(newMember: true);
-		Settle();
+		Play.ToQuietLobby(newMember: true);
 		Play.Run("tap ItemRank@Sakura BtnClover", "wait 1");
 		Assert.Equal("Send a clover to your friend? You get friend points too.", Play.Find<PopupMessage>()._text.Text);
 		Play.Run("tap PopupMessage BtnYes", "wait 2");
@@ -76,11 +56,9 @@ public class LobbyTests
 	[Fact]
 	public void AFriendSentACloverThisHourKeepsItsTimerOnAnotherDevice()
 	{
-		Play.ToLobby(newMember: true);
-		Settle();
+		Play.ToQuietLobby(newMember: true);
 		Play.Run("tap ItemRank@Sakura BtnClover", "tap PopupMessage BtnYes", "wait 2");
-		Play.ToLobby();
-		Settle();
+		Play.ToQuietLobby();
 		Assert.Equal("BtnTimer", Row("Sakura").btnClover.GetComponent<UIButtonPoko>().functionName);
 		Assert.Equal("BtnClover", Row("Kenji").btnClover.GetComponent<UIButtonPoko>().functionName);
 		Play.Run("tap ItemRank@Sakura BtnTimer");
@@ -88,10 +66,25 @@ public class LobbyTests
 	}
 
 	[Fact]
+	public void ASpentCloverComesBackThroughRefillWhenItsTimerRunsOut()
+	{
+		Play.ToQuietLobby(newMember: true);
+		Play.Run("tap ViewRank BtnStart");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game"), Play.Screen());	// the start answered
+		Play.ToQuietLobby(sameDevice: true);
+		Assert.True(4 == Global._cloverCount, Play.Screen());
+		Assert.Matches("^1[12]:[0-5][0-9]$", ViewRank._instance._lblCloverInfo.text);
+		Assert.False(ViewRank._instance._lifeClover[4].gameObject.activeSelf);
+		Global.serverTime += 720;	// twelve minutes later
+		Assert.True(Play.Until(() => Global._cloverCount == 5));
+		Assert.EndsWith(",1,0", Request("refill.php"));
+		Assert.Equal("+0", ViewRank._instance._lblCloverInfo.text);
+	}
+
+	[Fact]
 	public void ACompletedMissionOpensTheBonusStage()
 	{
-		Play.ToLobby(newMember: true);
-		Settle();
+		Play.ToQuietLobby(newMember: true);
 		Global._dailyMissionCount = 2;	// the two Bears beaten, back from the stage
 		Global.LoadingScene("Menu");
 		Assert.True(Play.Until(() => Play.Find<PopupDailyComplete>() != null));
@@ -105,8 +98,7 @@ public class LobbyTests
 	[Fact]
 	public void SkippingTheBonusStageAsksFirstAndLeavesTheLobbyFree()
 	{
-		Play.ToLobby(newMember: true);
-		Settle();
+		Play.ToQuietLobby(newMember: true);
 		Global._dailyMissionCount = 2;
 		Global.LoadingScene("Menu");
 		Assert.True(Play.Until(() => Play.Find<PopupDailyComplete>() != null));
@@ -121,8 +113,7 @@ public class LobbyTests
 	[Fact]
 	public void LastWeeksRankingShowsOnTheWeeksFirstVisitAndClaimsTheReward()
 	{
-		Play.ToLobby(newMember: true);
-		Settle();
+		Play.ToQuietLobby(newMember: true);
 		Play.ToLobby(sameDevice: true);
 		Play.Run("tap PopupNotice BtnClose");
 		Assert.True(Play.Until(() => PopupLastWeekRanking.instance != null));
@@ -140,8 +131,7 @@ public class LobbyTests
 	[Fact]
 	public void LastWeeksRankingCanBeClosedWhenTheRewardIsRefused()
 	{
-		Play.ToLobby(newMember: true);
-		Settle();
+		Play.ToQuietLobby(newMember: true);
 		PlayerHost.Server.Ret["getwreward.php"] = -10;
 		try
 		{
@@ -158,7 +148,7 @@ public class LobbyTests
 	public void TheDaysFirstLoginStampsTodayInTheAttendanceBook()
 	{
 		Play.ToLobby(newMember: true);
-		Settle("PopupAttendance");
+		Play.Quiet("PopupAttendance");
 		Play.Run("wait 2");
 		AttendItem[] days = PopupAttendance._instance.GetComponentsInChildren<AttendItem>(true).OrderBy(d => d._idx).ToArray();
 		Assert.Equal(new[] { "500", "1", "10", "1000", "2", "20", "3" }, days.Select(d => d._price.text));
@@ -173,10 +163,8 @@ public class LobbyTests
 	[Fact]
 	public void ASecondLoginTheSameDayOpensTheBookOnlyFromItsButton()
 	{
-		Play.ToLobby(newMember: true);
-		Settle();
-		Play.ToLobby(sameDevice: true);
-		Settle();
+		Play.ToQuietLobby(newMember: true);
+		Play.ToQuietLobby(sameDevice: true);
 		Assert.False(Global._attendCheckState);
 		Play.Run("tap ViewRank BtnAttendance");
 		Play.Run("wait 0.1");
@@ -208,7 +196,7 @@ public class LobbyTests
 	{
 		Play.ToLobby(newMember: true);
 		Play.Run("tap PopupNotice BtnCheck", "tap PopupNotice BtnClose");
-		Settle();
+		Play.Quiet();
 		Play.ToLobby(sameDevice: true);
 		Assert.Null(Play.Find<PopupNotice>());
 		Play.ToLobby();

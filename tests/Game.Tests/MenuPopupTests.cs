@@ -9,20 +9,6 @@ public class MenuPopupTests
 {
 	const long Me = 100000001, Hanako = 100000102;
 
-	// The lobby with its opening popups answered as a player does (notice, mission, nickname, last week, attendance).
-	static void Lobby(bool newMember = false)
-	{
-		Play.ToLobby(newMember);
-		Assert.True(Play.Until(() =>
-		{
-			if (Play.Find<PopupNotice>() != null) Play.Run("tap PopupNotice BtnClose");
-			else if (Play.Find<PopupMessage>() != null) Play.Run("tap PopupMessage BtnYes");
-			else if (Play.Find<PopupAttendance>() != null) Play.Run("tap PopupAttendance BtnClose");
-			else if (Play.Find<PopupLastWeekRanking>() != null) Play.Run("tap PopupLastWeekRanking BtnClose");
-			return ViewRank.startWorkEnd && PopupBase.sDepthCount == 0;
-		}, 30f), "lobby ready: " + Play.Screen());
-	}
-
 	// What a button on that very row sends (the Player's tap reaches the last row made).
 	static void Tap(MonoBehaviour row, string method)
 	{
@@ -38,7 +24,7 @@ public class MenuPopupTests
 	[Fact]
 	public void GiftBoxListsTheAttendanceGiftsAndAcceptingOneAddsItsCherries()
 	{
-		Lobby(newMember: true);
+		Play.ToQuietLobby(newMember: true);
 		Play.Run("tap ViewRank BtnGift", "wait 3");
 		Assert.True(Play.Sent("listclover_v205.php"));
 		MessageItem[] rows = GiftRows();
@@ -55,7 +41,7 @@ public class MenuPopupTests
 	[Fact]
 	public void AskingAFriendForCloversSendsTheRequestAndHidesThemForADay()
 	{
-		Lobby(newMember: true);
+		Play.ToQuietLobby(newMember: true);
 		Play.Run("tap ViewRank BtnMax", "wait 2", "tap PopupCloverShop BtnRequest", "wait 2");
 		RequestItem hanako = Engine.Objects.Select(o => o.GetComponent<RequestItem>()).First(r => r != null && r._fsno == Hanako);
 		Tap(hanako, "BtnRequest");
@@ -71,11 +57,11 @@ public class MenuPopupTests
 	[Fact]
 	public void AFriendAnswersTheRequestAndTheCloverIsTakenWithGetAll()
 	{
-		Lobby(newMember: true);
+		Play.ToQuietLobby(newMember: true);
 		Play.Run("tap ViewRank BtnMax", "wait 2", "tap PopupCloverShop BtnRequest", "wait 2");
 		Tap(Engine.Objects.Select(o => o.GetComponent<RequestItem>()).First(r => r != null && r._fsno == Hanako), "BtnRequest");
 		Play.Run("tap PopupMessage BtnYes", "wait 2");
-		Play.AsHanako("Poko Player", () => Lobby(), () =>
+		Play.AsHanako("Poko Player", () => Play.ToQuietLobby(), () =>
 		{
 			Play.Run("tap ViewRank BtnGift", "wait 3");
 			MessageItem request = GiftRows().Single(m => m._data.type == (int)EDeliveryType.eHonkombu);
@@ -84,7 +70,7 @@ public class MenuPopupTests
 			Play.Run("tap PopupMessage BtnYes", "wait 2");
 			Assert.True(Play.Sent("sendrequestback.php"));
 		});
-		Lobby();
+		Play.ToQuietLobby();
 		int clovers = Global._cloverCount, fp = Global._FPoint;
 		Play.Run("tap ViewRank BtnGift", "wait 3");
 		Assert.Contains(GiftRows(), m => m._data.type == 0 && m._user._displayName == "Hanako");
@@ -98,7 +84,7 @@ public class MenuPopupTests
 	[Fact]
 	public void OptionsSetSoundAndPushAndACouponsGemsShowInTheProperty()
 	{
-		Lobby(newMember: true);
+		Play.ToQuietLobby(newMember: true);
 		Play.Run("tap ViewRank BtnOption", "wait 2");
 		bool effect = Global.instanse._soundEffect, push = HSPMessage.IsEnablePushNotification();
 		bool line = DataManager._instance._myGameScore._reveiveClover;
@@ -123,7 +109,7 @@ public class MenuPopupTests
 	[Fact]
 	public void ACouponOfTheWrongLengthOrUsedTwiceIsRefused()
 	{
-		Lobby(newMember: true);
+		Play.ToQuietLobby(newMember: true);
 		foreach (string code in new[] { "POKOPANG", "POKOPANGCHRY", "POKOPANGCHRY" })
 			Play.Run("tap ViewRank BtnOption", "wait 2", "tap PopupOption BtnCoupon", "wait 1", "type PopupCoupon _helpCode " + code, "wait 1", "tap PopupCoupon BtnCommit", "wait 2",
 				"show", "tap PopupMessage BtnYes", "wait 1", "tap PopupOption BtnClose", "wait 1");
@@ -136,7 +122,7 @@ public class MenuPopupTests
 	[Fact]
 	public void HelpOpensFromTheAnimalShopAndCloses()
 	{
-		Lobby(newMember: true);
+		Play.ToQuietLobby(newMember: true);
 		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN BtnBlockUpgradeQuestion", "wait 2");
 		PopupHelp help = Play.Find<PopupHelp>();
 		Assert.Equal(EString.eHelp_BlockUpgrade, help._textData);
@@ -150,7 +136,7 @@ public class MenuPopupTests
 	[Fact]
 	public void InvitingAFriendWhoDoesNotPlayGivesCherriesAndLocksTheRow()
 	{
-		Lobby(newMember: true);
+		Play.ToQuietLobby(newMember: true);
 		Play.Run("tap ViewRank BtnInvite", "wait 3");
 		InviteItem[] rows = Engine.Objects.Select(o => o.GetComponent<InviteItem>()).Where(i => i != null).ToArray();
 		Assert.Equal(new[] { "Aiko", "Daisuke", "Mei" }, rows.Select(r => r._nickName.Text).OrderBy(n => n));
@@ -169,7 +155,7 @@ public class MenuPopupTests
 	[Fact]
 	public void TheWorldCupPopupShowsTheTenCollectionEventTiers()
 	{
-		Lobby(newMember: true);
+		Play.ToQuietLobby(newMember: true);
 		Play.Run("tap ViewRank BtnWorldCup", "wait 2");
 		CEventItem[] tiers = Engine.Objects.Select(o => o.GetComponent<CEventItem>()).Where(i => i != null && i.gameObject.activeInHierarchy).ToArray();
 		Assert.Equal(Enumerable.Range(1, 10).Select(i => (i * 10).ToString()), tiers.Select(t => t._lblBallPrice.text));
@@ -192,7 +178,7 @@ public class MenuPopupTests
 	[Fact]
 	public void AGiftTheServerRefusesStaysInTheBox()
 	{
-		Lobby(newMember: true);
+		Play.ToQuietLobby(newMember: true);
 		Play.Run("tap ViewRank BtnGift", "wait 3");
 		int cherries = Global._allCherryCount;
 		PlayerHost.Server.Ret["getgift_20140923.php"] = -1;
@@ -206,7 +192,7 @@ public class MenuPopupTests
 	[Fact]
 	public void TheFirstTutorialGameOffersToRecommendTheGameToAFriend()
 	{
-		Lobby(newMember: true);
+		Play.ToQuietLobby(newMember: true);
 		int messages = Global._messagCount;
 		Play.Run("tap ViewRank BtnOption", "wait 2", "tap PopupOption BtnTutorial");
 		Assert.True(Play.Until(() => PopupRecommend.instance != null, 20f), "recommend offered");

@@ -10,18 +10,9 @@ public class MonsterNewTests
 	[Fact]
 	public void AFirstBeatenMonsterIsShownAsNewWithAGemAndClosingLetsTheResultGoOn()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Global._level = 2;
-		Global._userExp = 0;
-		Play.Run("tap ViewRank BtnReady", "wait 1", "tap PopupItemShopN BtnStart");
-		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay));
-		for (int n = 0; n < 400 && GameManager.instanse.State == GameState.ePlay; n++)
-		{
-			int[] chain = Play.FindChain();
-			if (chain != null)
-				Play.Chain(chain);
-			Play.Run("wait 0.3");
-		}
+		Play.ToStage(2);
+		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
+		Play.PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
 		Assert.True(Global._bossKillCount > 0);	// the first monster beaten, never beaten before (_bossKillLevel 0)
 		Assert.True(Play.Until(() => Play.Find<PopupResult>() != null));
 		int gems = Global._gemCount;

@@ -86,15 +86,25 @@ public static class Play
 		return PlayerHost.Server.Requests.Any(r => r.Key == command);
 	}
 
-	// The lobby with the first visit's popups (notice, daily mission, attendance...) answered, the top one first.
-	public static void ToQuietLobby(bool newMember = false)
+	// The lobby with the visit's popups (notice, daily mission, last week, attendance...) answered.
+	public static void ToQuietLobby(bool newMember = false, bool sameDevice = false)
 	{
-		ToLobby(newMember);
-		for (int i = 0; i < 10 && PopupBase.sDepthCount > 0; i++)
+		ToLobby(newMember, sameDevice);
+		Quiet();
+	}
+
+	// Answers the lobby's popups, the top one first, until the lobby takes input (or the one to keep is up).
+	public static void Quiet(string keep = null)
+	{
+		Assert.True(Until(() =>
 		{
+			if (keep != null && PlayerHost.Find(keep) != null)
+				return true;
 			PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
-			Run("tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
-		}
+			if (top != null)
+				Run("tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
+			return top == null && ViewRank.startWorkEnd && PopupBase.sDepthCount == 0;
+		}, 30f), "lobby ready: " + Screen());
 	}
 
 	// A coupon typed in the options' coupon box (the server's codes: POKOPANGGEMS 50 gems, POKOPANGCHRY 10000 cherries,
@@ -141,6 +151,38 @@ public static class Play
 				return chain.SelectMany(b => new[] { b._indexX, b._indexY }).ToArray();
 		}
 		return null;
+	}
+
+	// A new member at that level (the stand-in server starts every member at level 1: a level above stands for one who
+	// has played before) in the quiet lobby, where inLobby runs, then through the ready button and the item shop's start
+	// to the stage.
+	public static void ToStage(int level, Action inLobby = null)
+	{
+		ToQuietLobby(newMember: true);
+		if (level > 1)
+		{
+			Global._level = level;
+			Global._userExp = 0;
+		}
+		if (inLobby != null)
+			inLobby();
+		Run("tap ViewRank BtnReady", "wait 1", "tap PopupItemShopN BtnStart");
+		Assert.True(Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && BlockManager.instanse._randomBlocks != null));
+	}
+
+	// Plays chains of the length while the stage runs, closing the help the game shows on the way, until the condition holds.
+	public static void PlayUntil(Func<bool> condition, int length = 3)
+	{
+		for (int n = 0; n < 400 && !condition(); n++)
+		{
+			if (PopupHelp.instance != null)
+				Run("tap PopupHelp BtnClose");
+			int[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length) : null;
+			if (chain != null)
+				Chain(chain);
+			Run("wait 0.3");
+		}
+		Assert.True(condition(), GameManager.instanse.State + "\n" + Screen());
 	}
 
 	// Plays a while on another device as the friend Hanako (100000102), whose one LINE friend is this member

@@ -5,31 +5,36 @@ using Xunit;
 // Issue 15's offers: the magic seconds' box game and the in-stage item offers, and the lessons they open.
 public class StageOfferTests
 {
-	// A member at that level (the stand-in server starts every member at level 1), with a coupon's 50 gems, in a stage.
+	// A member at that level with a coupon's 50 gems, in a stage.
 	static void ToStage(int level, System.Action inLobby = null)
 	{
-		Play.ToQuietLobby(newMember: true);
-		Play.Coupon("POKOPANGGEMS");
-		Global._level = level;
-		Global._userExp = 0;
-		if (inLobby != null)
-			inLobby();
-		Play.Run("tap ViewRank BtnReady", "wait 1", "tap PopupItemShopN BtnStart");
-		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && BlockManager.instanse._randomBlocks != null));
+		Play.ToStage(level, () => { Play.Coupon("POKOPANGGEMS"); if (inLobby != null) inLobby(); });
 	}
 
 	static Block[] Blocks { get { return BlockManager.instanse._randomBlocks; } }
 
-	static void PlayUntil(System.Func<bool> condition)
+	// A stage ending just under the member's best score offers the magic seconds; bought, the box game shuffles three
+	// boxes, the picked one gives its item, which the extra seconds start with.
+	[Fact]
+	public void MagicSecondsBoxGameGivesThePickedBoxsItem()
 	{
-		for (int n = 0; n < 400 && !condition(); n++)
-		{
-			int[] chain = GameManager.instanse.State == GameState.ePlay ? Play.FindChain(3) : null;
-			if (chain != null)
-				Play.Chain(chain);
-			Play.Run("wait 0.3");
-		}
-		Assert.True(condition(), GameManager.instanse.State + "\n" + Play.Screen());
+		ToStage(4);
+		Assert.True(Play.Until(() => Play.Find<PopupTimeBonus>() != null));
+		Play.Run("tap PopupTimeBonus BtnClose");
+		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
+		Play.PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
+		Global._bestScore = Global._score * 6 / 5 + 100;
+		Assert.True(Play.Until(() => Play.Find<PopupMagicSeconds>() != null));
+		Play.Run("wait 3", "tap PopupMagicSeconds BtnBuy", "wait 8");
+		Box_g game = Play.Find<Box_g>();
+		Assert.Equal(3, game.GetComponentsInChildren<Box>().Length);
+		Play.Run("tap Box OnClick", "wait 5");
+		Box picked = game._box.Single(b => b._active);
+		Assert.Equal(new[] { picked._itemtype }, PopupMagicSeconds._itemType);
+		Play.Run("tap PopupMagicSeconds StartMagicSeconds");
+		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
+		Assert.Empty(PopupMagicSeconds._itemType);
+		Assert.Equal(50 - Global._bonusItemCost, Global._gemCount);
 	}
 
 	// Members at levels 5, 6 and 7 are offered a free try of the rainbow party, the painter and the double rainbow.
@@ -50,7 +55,31 @@ public class StageOfferTests
 		Play.Run("tap PopupDoubleRainbow BtnFree");
 		Assert.Equal("rainbowDIcon", UIManager.instanse._rainbowIcon.spriteName);
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
-		PlayUntil(() => Blocks.Any(b => b.Type == BlockType.blockRainbowDouble));
+		Play.PlayUntil(() => Blocks.Any(b => b.Type == BlockType.blockRainbowDouble));
+	}
+
+	// A boss stage at an odd level from 21 offers one item, not free: 21 the double rainbow, 25 the rainbow party, 27
+	// the painter. Bought, useitem.php (with the item's use type) takes its gems and the item works on the board.
+	[Fact]
+	public void ABossStageAtAnOddLevelSellsTheOffersForGems()
+	{
+		BossStage(25, "PopupRainbowParty", 2);
+		Assert.Equal(6, Blocks.Count(b => b.Type == BlockType.blockRainbow));
+		BossStage(27, "PopupimaPainter", 1);
+		Assert.All(Blocks.Where(b => b._indexX == 0 || b._indexX == 6), b => Assert.Equal(BlockType.blockA, b.Type));
+		BossStage(21, "PopupDoubleRainbow", 3);
+		Assert.Equal("rainbowDIcon", UIManager.instanse._rainbowIcon.spriteName);
+	}
+
+	static void BossStage(int level, string offer, int useType)
+	{
+		ToStage(level, () => { Global._bossKeyCount = 5; Play.Run("tap ViewRank BtnBossBattle", "wait 1", "tap BossMonsterItem@5 OnClick", "wait 1"); });
+		Assert.True(Play.Until(() => Play.Find<PopupSupport>() != null));
+		Play.Run("tap PopupSupport BtnClose");
+		Assert.True(Play.Until(() => PlayerHost.Find(offer) != null));
+		Play.Run("tap " + offer + " BtnBuy", "wait 2");
+		Assert.Matches("," + Global._randomItemCost + ",J[01]," + useType + "$", PlayerHost.Server.Requests.Last(r => r.Key == "useitem.php").Value);
+		Assert.Equal(50 - Global._randomItemCost, Global._gemCount);
 	}
 
 	// After the lobby's animal summon lesson (the one a result hands the lobby), the next stage starts with the

@@ -7,25 +7,20 @@ using Xunit;
 // and the item shop's start, played by touches on the board's blocks.
 public class StageTests
 {
-	// From a new member's lobby (its first visit's popups answered) through the item shop's start to the stage.
-	// A level above 1 stands for a member who has played before (the stand-in server starts every member at level 1).
-	static void ToStage(int level = 1, bool start = true)
+	// A new member's first stage, its recommend box answered.
+	static void FirstStage()
+	{
+		Play.ToStage(1);
+		Assert.True(Play.Until(() => Play.Find<PopupRecommend>() != null));
+		Play.Run("tap PopupRecommend BtnClose", "wait 1", "tap PopupMessage BtnYes");
+	}
+
+	// The lobby of a member past the first stage (the stand-in server starts every member at level 1).
+	static void PastFirstStage()
 	{
 		Play.ToQuietLobby(newMember: true);
-		if (level > 1)
-		{
-			Global._level = level;
-			Global._userExp = 0;
-		}
-		if (!start)
-			return;
-		Play.Run("tap ViewRank BtnReady", "wait 1", "tap PopupItemShopN BtnStart");
-		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && BlockManager.instanse._randomBlocks != null));
-		if (level == 1)
-		{
-			Assert.True(Play.Until(() => Play.Find<PopupRecommend>() != null));
-			Play.Run("tap PopupRecommend BtnClose", "wait 1", "tap PopupMessage BtnYes");
-		}
+		Global._level = 2;
+		Global._userExp = 0;
 	}
 
 	// The first stage's lessons as the tutorial shows them: three blocks, seven (a bomb), the bomb, the rainbow.
@@ -62,28 +57,14 @@ public class StageTests
 
 	static Block At(int x, int y) { return Blocks.First(b => b._indexX == x && b._indexY == y); }
 
-	// Plays chains of the length while the stage runs, closing the help the game shows on the way, until the condition holds.
-	static void PlayUntil(System.Func<bool> condition, int length = 3)
-	{
-		for (int n = 0; n < 400 && !condition(); n++)
-		{
-			if (PopupHelp.instance != null)
-				Play.Run("tap PopupHelp BtnClose");
-			int[] chain = GameManager.instanse.State == GameState.ePlay ? Play.FindChain(length) : null;
-			if (chain != null)
-				Play.Chain(chain);
-			Play.Run("wait 0.3");
-		}
-		Assert.True(condition(), GameManager.instanse.State + " " + Global._leftGameTime + " " + BlockStone._stoneList.Count + "\n" + Play.Screen());
-	}
-
 	[Fact]
 	public void AStageIsPlayedByChainsUntilTimesUpAndTheResultIsSentAndReported()
 	{
-		ToStage();
+		HSPStandIn.Reported.Clear();	// the ranking keeps the week's best: no score from another test's stage
+		FirstStage();
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
 		Lessons();
-		PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
+		Play.PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
 		Assert.True(Global._score > 0);
 		Assert.True(Play.Until(() => Play.Find<PopupResult>() != null));
 		Assert.True(Play.Sent("setresult__20140923.php"));
@@ -93,7 +74,7 @@ public class StageTests
 	[Fact]
 	public void PauseStopsTheStageAndContinuesRetriesOrExits()
 	{
-		ToStage();
+		FirstStage();
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
 		Play.Run("tap UIManager OnPause", "wait 1");
 		Assert.NotNull(Play.Find<PopupPause>());
@@ -112,7 +93,7 @@ public class StageTests
 	[Fact]
 	public void TheFirstStageTeachesOnlyTheBlocksItShows()
 	{
-		ToStage();
+		FirstStage();
 		Shows(EString.eToturialGame01);
 		Play.Run("tap Tutorial BtnOk");
 		Shows(EString.eToturialGame02);
@@ -129,7 +110,7 @@ public class StageTests
 	[Fact]
 	public void TheTimeBonusOfferedFreeAtLevel4PutsThreeTimeItemsOnTheBoard()
 	{
-		ToStage(4);
+		Play.ToStage(4);
 		Assert.True(Play.Until(() => Play.Find<PopupTimeBonus>() != null));
 		Assert.Equal(GameState.eStart, GameManager.instanse.State);
 		Play.Run("tap PopupTimeBonus BtnFree");
@@ -142,12 +123,12 @@ public class StageTests
 	// and the boss lesson.
 	static void ToBoss()
 	{
-		ToStage(20, false);
-		Play.Run("tap M_UIManager BtnOption", "wait 2", "tap PopupOption BtnCoupon", "wait 2", "type PopupCoupon _helpCode POKOPANGGEMS", "wait 1",
-			"tap PopupCoupon BtnCommit", "wait 2", "tap PopupMessage BtnYes", "wait 1", "tap PopupOption BtnClose", "wait 2");
-		Assert.Equal(50, Global._gemCount);
-		Global._bossKeyCount = 5;
-		Play.Run("tap ViewRank BtnBossBattle", "wait 1", "tap BossMonsterItem@5 OnClick", "wait 1", "tap PopupItemShopN BtnStart");
+		Play.ToStage(20, () =>
+		{
+			Play.Coupon("POKOPANGGEMS");
+			Global._bossKeyCount = 5;
+			Play.Run("tap ViewRank BtnBossBattle", "wait 1", "tap BossMonsterItem@5 OnClick", "wait 1");
+		});
 		Assert.True(Play.Until(() => Play.Find<PopupSupport>() != null));
 		Assert.True(Play.Sent("startgame_boss.php"));
 		Play.Run("tap PopupSupport BtnClose");
@@ -167,14 +148,14 @@ public class StageTests
 	{
 		ToBoss();
 		int hp = Global._bossHP;
-		PlayUntil(() => GameManager.instanse.State == GameState.eEnd);
+		Play.PlayUntil(() => GameManager.instanse.State == GameState.eEnd);
 		Assert.True(Global._bossHP < hp);
 		Assert.True(Play.Until(() => Play.Find<PopupMagicSeconds>() != null));
 		Play.Run("tap PopupMagicSeconds BtnBuy", "wait 2", "tap PopupMagicSeconds StartMagicSeconds");	// the close button turned start
 		Assert.True(Play.Sent("useitem.php"));
 		Assert.Equal(50 - Global._bonusItemCost, Global._gemCount);
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay && Global._leftGameTime > 5));
-		PlayUntil(() => GameManager.instanse.State == GameState.eEnd);
+		Play.PlayUntil(() => GameManager.instanse.State == GameState.eEnd);
 		Assert.True(Play.Until(() => Play.Find<TutorialBoss>() != null));
 		Play.Run("wait 3", "tap TutorialBoss BtnOk");
 		Assert.True(Play.Until(() => Play.Find<PopupBossMonster>() != null));
@@ -186,12 +167,12 @@ public class StageTests
 	[Fact]
 	public void TheBonusStageFromTheMissionBoxIsPlayedForCherriesAndEndsOnTheSpin()
 	{
-		ToStage(2, false);
+		PastFirstStage();
 		TopUIManager.instance.OpenPopupMissionComplete();
 		Play.Run("wait 1", "tap PopupDailyComplete BtnBonusStage");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay));
 		Assert.NotNull(Play.Find<BonusStage>());
-		PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
+		Play.PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
 		Assert.True(Global._cherryCount > 0);
 		Assert.True(Play.Until(() => Play.Find<PopupLuckySpin>() != null));
 		Assert.False(Play.Sent("setresult__20140923.php"));
@@ -201,12 +182,12 @@ public class StageTests
 	[Fact]
 	public void TheCreditGameFromTheOptionsTeachesRunsUntimedAndIsLeftByThePause()
 	{
-		ToStage(2, false);
+		PastFirstStage();
 		Play.Run("tap M_UIManager BtnOption", "wait 1", "tap PopupOption BtnCredit");
 		Assert.True(Play.Until(() => Play.Find<TutorialCredit>() != null));
 		Assert.True(Blocks.All(b => (int)b.Type < 4));
 		Play.Run("wait 3", "tap TutorialCredit BtnOk");
-		PlayUntil(() => !LevelManager._tutorial && Global._score > 1000);
+		Play.PlayUntil(() => !LevelManager._tutorial && Global._score > 1000);
 		Assert.Equal(60f, Global._leftGameTime);
 		Play.Run("tap UIManager OnPause", "wait 1", "tap PopupPause OnExit");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Menu" && ViewRank._instance != null));
@@ -218,7 +199,7 @@ public class StageTests
 	[Fact]
 	public void TwoBlocksClearNothingAndQuickChainsRaiseTheComboUntilTheFever()
 	{
-		ToStage(2);
+		Play.ToStage(2);
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
 		int[] pair = Play.FindChain(2).Take(4).ToArray();
 		Play.Chain(pair);
@@ -226,7 +207,7 @@ public class StageTests
 		Assert.Equal(0, Global._score);
 		Assert.Equal(BlockState.eIdle, At(pair[0], pair[1]).State);
 		int combo = 0;
-		PlayUntil(() => (combo = System.Math.Max(combo, Global._comboCount)) > 0 && Global._fever);
+		Play.PlayUntil(() => (combo = System.Math.Max(combo, Global._comboCount)) > 0 && Global._fever);
 		Assert.True(Global._score > 0);
 		Assert.True(combo >= 2);
 	}
