@@ -129,6 +129,7 @@ public static class PlayerHost
 	public static void Start(string saveDir)
 	{
 		Engine.Reset();
+		FreshStatics();
 		Directory.CreateDirectory(saveDir);
 		Application.persistentDataPath = saveDir;
 		if (Server == null)
@@ -141,6 +142,29 @@ public static class PlayerHost
 		Engine.ScriptCreated = ApplyInspector;
 		Application.LoadLevel("Load");
 		Engine.Step();
+	}
+
+	// The game's static fields as a new start of the app finds them (a restart runs in this process): taken at the first
+	// start, put back at each; arrays, lists and tables as copies.
+	static List<KeyValuePair<FieldInfo, object>> _freshStatics;
+
+	static void FreshStatics()
+	{
+		if (_freshStatics == null)
+			_freshStatics = typeof(Global).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+				.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				.Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null)))).ToList();
+		foreach (KeyValuePair<FieldInfo, object> s in _freshStatics)
+			s.Key.SetValue(null, Copy(s.Value));
+	}
+
+	static object Copy(object value)
+	{
+		if (value is Array)
+			return ((Array)value).Clone();
+		if (value is System.Collections.ICollection && value.GetType().IsGenericType)
+			return Activator.CreateInstance(value.GetType(), value);
+		return value;
 	}
 
 	static void ApplyInspector(MonoBehaviour script)

@@ -26,13 +26,6 @@ public static class Play
 			SaveDir = Path.Combine(Path.GetTempPath(), "poko-test-" + Guid.NewGuid().ToString("N"));
 		PlayerHost.Start(SaveDir);
 		UICamera.ResetLockInput();
-		// The game's statics that a new start of the app clears (one process runs every test).
-		PopupBase.sDepthCount = 0;
-		EffectAttackBase._allCount = 0;
-		LevelManager._tutorial = LevelManager._tutorialBlockExit = Global._isBossStage = Global._isSuppFree = Global._specialDoubleRainbow = false;
-		PopupItemShopN._selectFriend = null;
-		PopupMagicSeconds._itemType.Clear();
-		Global._summerEventRabbit = 0;
 		Output = "";
 	}
 
