@@ -132,7 +132,8 @@ public class AfterStageTests
 
 	// Job 26, as a new member plays on: the first stage's result (score, best record, cherries and experience flying to
 	// the top bar, boss strip) and passing a friend (RankUp, show-off); the second stage's experience crosses level 1
-	// (LevelUp) and completes the daily mission, whose bonus stage ends in the lucky spin; back to the lobby each time.
+	// (LevelUp, whose cheer puts a summon ticket in the gift box) and completes the daily mission, whose bonus stage ends
+	// in the lucky spin; back to the lobby each time, where the ticket summons an animal.
 	[Fact]
 	public void ResultRankUpLevelUpAndLuckySpinFollowThePlayedStages()
 	{
