@@ -130,6 +130,7 @@ public static class PlayerHost
 	{
 		Engine.Reset();
 		FreshStatics();
+		UICamera.ResetLockInput();
 		Directory.CreateDirectory(saveDir);
 		Application.persistentDataPath = saveDir;
 		if (Server == null)

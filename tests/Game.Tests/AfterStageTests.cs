@@ -184,8 +184,7 @@ public class AfterStageTests
 
 	static void SecondStageLevelsUp()
 	{
-		for (Play.Run("wait 2"); Play.Find<PopupMessage>() != null; )	// the menu tutorial's lesson
-			Play.Run("tap PopupMessage BtnYes", "wait 1");
+		Play.Quiet();	// the menu tutorial's lesson
 		Play.Run("tap ViewRank BtnReady", "wait 2", "tap PopupItemShopN BtnStart");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay, 20f));
 		Play.Run("key Escape", "wait 1");
@@ -232,10 +231,9 @@ public class AfterStageTests
 	// Job 8's summon ticket: the one the level-up cheer put in the gift box summons an animal when accepted.
 	static void LevelUpTicketSummons()
 	{
-		for (Play.Run("wait 2"); Play.Find<PopupMessage>() != null; )	// the menu tutorial's next lesson
-			Play.Run("tap PopupMessage BtnYes", "wait 1");
+		Play.Quiet();	// the menu tutorial's next lesson
 		Play.Run("tap ViewRank BtnGift", "wait 3");
-		MessageItem ticket = Engine.Objects.Select(o => o.GetComponent<MessageItem>()).Single(m => m != null && m._data.type == (int)EDeliveryType.ePresent);
+		MessageItem ticket = Play.GiftRows().Single(m => m._data.type == (int)EDeliveryType.ePresent);
 		int messages = Global._messagCount;
 		ticket.gameObject.SendMessage("BtnAccept");
 		Play.Run("wait 3");

@@ -9,11 +9,6 @@ public class GiftTests
 {
 	const long Hanako = 100000102;
 
-	static MessageItem[] GiftRows()
-	{
-		return Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<MessageItem>()).Where(m => m != null).ToArray();
-	}
-
 	[Fact]
 	public void GemsAFriendBoughtForThisMemberAreTakenFromTheGiftBox()
 	{
@@ -28,14 +23,14 @@ public class GiftTests
 		Play.ToQuietLobby();
 		int gems = Global._gemCount, messages = Global._messagCount;
 		Play.Run("tap ViewRank BtnGift", "wait 3");
-		MessageItem gift = GiftRows().Single(m => m._data.type == (int)EDeliveryType.eGiftSend);
+		MessageItem gift = Play.GiftRows().Single(m => m._data.type == (int)EDeliveryType.eGiftSend);
 		Assert.Equal("Hanako", gift._user._displayName);
 		gift.gameObject.SendMessage("BtnAccept");
 		Play.Run("wait 2");
 		Assert.EndsWith("," + gift._data.id + ",J1", PlayerHost.Server.Requests.Last(r => r.Key == "getsendjewel.php").Value);
 		Assert.Equal(gems + 65, Global._gemCount);
 		Assert.Equal(messages - 1, Global._messagCount);
-		Assert.DoesNotContain(GiftRows(), m => m._data.type == (int)EDeliveryType.eGiftSend);
+		Assert.DoesNotContain(Play.GiftRows(), m => m._data.type == (int)EDeliveryType.eGiftSend);
 	}
 
 	// From level 20 a stage lays the boss key among the blocks that refill its last 20 seconds; the first time, help explains it and the game waits.

@@ -16,25 +16,20 @@ public class MenuPopupTests
 		Play.Run("wait 2");
 	}
 
-	static MessageItem[] GiftRows()
-	{
-		return Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<MessageItem>()).Where(m => m != null).ToArray();
-	}
-
 	[Fact]
 	public void GiftBoxListsTheAttendanceGiftsAndAcceptingOneAddsItsCherries()
 	{
 		Play.ToQuietLobby(newMember: true);
 		Play.Run("tap ViewRank BtnGift", "wait 3");
 		Assert.True(Play.Sent("listclover_v205.php"));
-		MessageItem[] rows = GiftRows();
+		MessageItem[] rows = Play.GiftRows();
 		Assert.Equal(2, rows.Length);
 		Assert.Equal(2, Global._messagCount);
 		int cherries = Global._allCherryCount, value = rows[0]._data.value;
 		Tap(rows[0], "BtnAccept");
 		Assert.True(Play.Sent("getgift_20140923.php"));
 		Assert.Equal(cherries + value, Global._allCherryCount);
-		Assert.Single(GiftRows());
+		Assert.Single(Play.GiftRows());
 		Assert.Equal(1, Global._messagCount);
 	}
 
@@ -64,7 +59,7 @@ public class MenuPopupTests
 		Play.AsHanako("Poko Player", () => Play.ToQuietLobby(), () =>
 		{
 			Play.Run("tap ViewRank BtnGift", "wait 3");
-			MessageItem request = GiftRows().Single(m => m._data.type == (int)EDeliveryType.eHonkombu);
+			MessageItem request = Play.GiftRows().Single(m => m._data.type == (int)EDeliveryType.eHonkombu);
 			Assert.Equal(Me, request._user._memberNo);
 			Tap(request, "BtnAccept");
 			Play.Run("tap PopupMessage BtnYes", "wait 2");
@@ -73,12 +68,12 @@ public class MenuPopupTests
 		Play.ToQuietLobby();
 		int clovers = Global._cloverCount, fp = Global._FPoint;
 		Play.Run("tap ViewRank BtnGift", "wait 3");
-		Assert.Contains(GiftRows(), m => m._data.type == 0 && m._user._displayName == "Hanako");
+		Assert.Contains(Play.GiftRows(), m => m._data.type == 0 && m._user._displayName == "Hanako");
 		Play.Run("tap PopupGift BtnGetAll", "wait 1", "tap PopupMessage BtnYes", "wait 2", "tap PopupMessage BtnYes", "wait 2");
 		Assert.True(Play.Sent("getallclover__.php"));
 		Assert.Equal(clovers + 1, Global._cloverCount);
 		Assert.Equal(fp + 5, Global._FPoint);
-		Assert.DoesNotContain(GiftRows(), m => m._data.type < 100);
+		Assert.DoesNotContain(Play.GiftRows(), m => m._data.type < 100);
 	}
 
 	[Fact]
@@ -182,10 +177,10 @@ public class MenuPopupTests
 		Play.Run("tap ViewRank BtnGift", "wait 3");
 		int cherries = Global._allCherryCount;
 		PlayerHost.Server.Ret["getgift_20140923.php"] = -1;
-		try { Tap(GiftRows()[0], "BtnAccept"); }
+		try { Tap(Play.GiftRows()[0], "BtnAccept"); }
 		finally { PlayerHost.Server.Ret.Remove("getgift_20140923.php"); }
 		Assert.Equal(cherries, Global._allCherryCount);
-		Assert.Equal(2, GiftRows().Length);
+		Assert.Equal(2, Play.GiftRows().Length);
 		Assert.NotNull(Play.Find<PopupError>());
 	}
 

@@ -25,7 +25,6 @@ public static class Play
 		if (!sameDevice)
 			SaveDir = Path.Combine(Path.GetTempPath(), "poko-test-" + Guid.NewGuid().ToString("N"));
 		PlayerHost.Start(SaveDir);
-		UICamera.ResetLockInput();
 		Output = "";
 	}
 
@@ -161,6 +160,27 @@ public static class Play
 			inLobby();
 		Run("tap ViewRank BtnReady", "wait 1", "tap PopupItemShopN BtnStart");
 		Assert.True(Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && BlockManager.instanse._randomBlocks != null));
+	}
+
+	// A member at that level with a coupon's 50 gems and the 5 keys of the first boss (the stand-in server starts every
+	// member without keys) picks it from the boss list, starts it from the item shop and closes the support draw.
+	public static void ToBossStage(int level)
+	{
+		ToStage(level, () =>
+		{
+			Coupon("POKOPANGGEMS");
+			Assert.Equal(50, Global._gemCount);
+			Global._bossKeyCount = 5;
+			Run("tap ViewRank BtnBossBattle", "wait 1", "tap BossMonsterItem@5 OnClick", "wait 1");
+		});
+		Assert.True(Until(() => Find<PopupSupport>() != null));
+		Run("tap PopupSupport BtnClose");
+	}
+
+	// The gift box's rows on the screen.
+	public static MessageItem[] GiftRows()
+	{
+		return Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<MessageItem>()).Where(m => m != null).ToArray();
 	}
 
 	// Plays chains of the length while the stage runs, closing the help the game shows on the way, until the condition holds.

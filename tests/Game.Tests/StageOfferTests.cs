@@ -73,9 +73,7 @@ public class StageOfferTests
 
 	static void BossStage(int level, string offer, int useType)
 	{
-		ToStage(level, () => { Global._bossKeyCount = 5; Play.Run("tap ViewRank BtnBossBattle", "wait 1", "tap BossMonsterItem@5 OnClick", "wait 1"); });
-		Assert.True(Play.Until(() => Play.Find<PopupSupport>() != null));
-		Play.Run("tap PopupSupport BtnClose");
+		Play.ToBossStage(level);
 		Assert.True(Play.Until(() => PlayerHost.Find(offer) != null));
 		Play.Run("tap " + offer + " BtnBuy", "wait 2");
 		Assert.Matches("," + Global._randomItemCost + ",J[01]," + useType + "$", PlayerHost.Server.Requests.Last(r => r.Key == "useitem.php").Value);

@@ -118,20 +118,11 @@ public class StageTests
 		Assert.Equal(3, Blocks.Count(b => b.itemItem != null));
 	}
 
-	// A member at level 20 with the 5 keys of the first boss (the stand-in server starts every member at level 1 without
-	// keys) and a coupon's 50 gems picks it from the boss list, starts it from the item shop and passes the support draw
-	// and the boss lesson.
+	// The first boss at level 20, past the support draw and the boss lesson.
 	static void ToBoss()
 	{
-		Play.ToStage(20, () =>
-		{
-			Play.Coupon("POKOPANGGEMS");
-			Global._bossKeyCount = 5;
-			Play.Run("tap ViewRank BtnBossBattle", "wait 1", "tap BossMonsterItem@5 OnClick", "wait 1");
-		});
-		Assert.True(Play.Until(() => Play.Find<PopupSupport>() != null));
+		Play.ToBossStage(20);
 		Assert.True(Play.Sent("startgame_boss.php"));
-		Play.Run("tap PopupSupport BtnClose");
 		for (int i = 0; i < 40 && GameManager.instanse.State != GameState.ePlay; i++)
 		{
 			if (Play.Find<TutorialBoss>() != null)
