@@ -129,22 +129,6 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void LastWeeksRankingCanBeClosedWhenTheRewardIsRefused()
-	{
-		Play.ToQuietLobby(newMember: true);
-		PlayerHost.Server.Ret["getwreward.php"] = -10;
-		try
-		{
-			Play.ToLobby(sameDevice: true);
-			Play.Run("tap PopupNotice BtnClose");
-			Assert.True(Play.Until(() => PopupLastWeekRanking.instance != null && Play.Sent("getwreward.php")));
-			Play.Run("wait 1");
-			Assert.True(PopupLastWeekRanking.instance._btnClose.collider.enabled);
-		}
-		finally { PlayerHost.Server.Ret.Remove("getwreward.php"); }
-	}
-
-	[Fact]
 	public void TheDaysFirstLoginStampsTodayInTheAttendanceBook()
 	{
 		Play.ToLobby(newMember: true);

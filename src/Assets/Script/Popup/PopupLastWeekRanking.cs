@@ -89,12 +89,12 @@ public class PopupLastWeekRanking : PopupBase {
 
     IEnumerator CommandDelegate_Reward(int in_result, string in_data)
     {
-        _receiveReward = true;
         if (in_result == 1)
         {
             Protocol_RankReward data = JsonReader.Deserialize<Protocol_RankReward>(in_data);
 
             //報酬がある場合は知らせる
+            _receiveReward = true;
 
             if (gradePlay > 0)
             {

@@ -83,7 +83,7 @@ public class PopupCloverShop : PopupBase {
 
 	void StartBuy() {
 		string data = string.Empty;
-		if( Application.platform == RuntimePlatform.IPhonePlayer ) {
+		if( Application.platform == RuntimePlatform.WindowsEditor ) {
 			data += ",J0";
 		}else {
 			data += ",J1";
