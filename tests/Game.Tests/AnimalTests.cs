@@ -211,22 +211,26 @@ public class AnimalTests
 	}
 
 	[Fact]
-	public void TheFriendPointEventAnimalIsBoughtWithFriendPoints()
+	public void TheFriendPointEventAnimalIsBoughtWithTheFriendPointsOfSentClovers()
 	{
 		Lobby();
-		Global._summerEventRabbit = 10;	// the event as data0l's summerEventRabbit would set it
-		Play.Run("tap ItemRank@Sakura BtnClover", "wait 0.5", "tap PopupMessage BtnYes", "wait 2");
-		Assert.Equal(10, Global._FPoint);
+		Play.Run("tap ViewRank BtnFpEvent", "wait 2", "tap PopupFPAnimalEvent BtnBuy", "wait 1");
+		Assert.Equal(Global.instanse.GetString(EString.eMessageBox_EmptyFP), Play.Find<PopupMessage>()._text.Text);
+		Assert.False(Play.Sent("addanibss.php"));
+		Play.Run("tap PopupMessage BtnYes", "wait 1", "tap PopupFPAnimalEvent BtnClose", "wait 2");
+		foreach (string friend in new[] { "Sakura", "Kenji" })
+			Play.Run("tap ItemRank@" + friend + " BtnClover", "wait 0.5", "tap PopupMessage BtnYes", "wait 2");
 		Play.Run("tap ViewRank BtnFpEvent", "wait 2");
-		Assert.Equal("10", Play.Find<PopupFPAnimalEvent>()._price.text);
+		Assert.Equal("20", Play.Find<PopupFPAnimalEvent>()._price.text);	// data0l's summerEventRabbit
 		Play.Run("tap PopupFPAnimalEvent BtnBuy", "wait 2");
-		Assert.EndsWith(",300,10", PlayerHost.Server.Requests.Last(r => r.Key == "addanibss.php").Value);
+		Assert.EndsWith(",300,20", PlayerHost.Server.Requests.Last(r => r.Key == "addanibss.php").Value);
 		Assert.Equal(0, Global._FPoint);
 		int rabbit = Index(BlockType.blockEventRabbit1);
 		Assert.Equal(1, Global.instanse._animalLevelData[rabbit]._upgrade);
+		Assert.Equal("You got Summer Rabbit!", Play.Find<PopupMessage>()._text.Text);
 		Play.Run("tap PopupMessage BtnYes", "wait 2");
 		Assert.Equal(rabbit, PopupAnimalDetail._selectIndex);
-		Assert.NotNull(PopupAnimalDetail._instance);
+		Assert.Equal("Summer Rabbit", PopupAnimalDetail._instance._animalName.text);
 	}
 
 	[Fact]
