@@ -105,7 +105,7 @@ public class AnimalTests
 	public void AnimalListDetailBuysAnAnimalForGemsAndEquipsIt()
 	{
 		Lobby("POKOPANGGEMS");
-		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN BtnList", "wait 2", "tap AnimalListItem@eAnimalName00+1 OnClick", "wait 2");
+		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN BtnList", "wait 2", "tap AnimalListItem@Rabbit+ OnClick", "wait 2");
 		Assert.Equal(1, PopupAnimalDetail._selectIndex);
 		Play.Run("tap PopupAnimalDetail BtnBuy", "wait 1", "tap PopupMessage BtnYes", "wait 2");
 		BlockType type = Global.instanse._animalLevelData[1]._type;
@@ -191,7 +191,7 @@ public class AnimalTests
 		MonsterItem[] items = Engine.Objects.Select(o => o.GetComponent<MonsterItem>()).Where(m => m != null && m.gameObject.activeInHierarchy).ToArray();
 		Assert.Equal(Global.instanse._bossData.Count, items.Length);
 		Assert.Equal(new[] { 0, 1 }, items.Select(m => m._index).Where(i => i >= 0));
-		Play.Run("tap MonsterItem@eBossName00+1 OnBtn", "wait 2");
+		Play.Run("tap MonsterItem@Beetle OnBtn", "wait 2");
 		Assert.Equal(1, Play.Find<PopupMonsterDetail>()._index);
 	}
 

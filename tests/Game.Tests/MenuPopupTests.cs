@@ -95,7 +95,7 @@ public class MenuPopupTests
 		Play.Run("tap PopupOption BtnCoupon", "wait 1", "type PopupCoupon _helpCode POKOPANGGEMS", "wait 1", "tap PopupCoupon BtnCommit", "wait 2");
 		Assert.EndsWith(",POKOPANGGEMS", PlayerHost.Server.Requests.Last(r => r.Key == "usecoupon.php").Value);
 		Assert.Equal(50, Global._gemCount);
-		Assert.Equal("eCouponMessage_Success", Play.Find<PopupMessage>()._text.Text);
+		Assert.Equal("Coupon accepted! Your present has arrived.", Play.Find<PopupMessage>()._text.Text);
 		Play.Run("tap PopupMessage BtnYes", "wait 1", "tap PopupOption BtnProperty", "wait 2");
 		Assert.Equal("50\n0", Play.Find<PopupBuyInfo>()._textCountFree.Text);
 		Assert.Equal("0\n0", Play.Find<PopupBuyInfo>()._textCount.Text);
@@ -110,8 +110,8 @@ public class MenuPopupTests
 				"show", "tap PopupMessage BtnYes", "wait 1", "tap PopupOption BtnClose", "wait 1");
 		Assert.Equal(new[] { ",POKOPANG", ",POKOPANGCHRY", ",POKOPANGCHRY" }, PlayerHost.Server.Requests.Where(r => r.Key == "usecoupon.php").Select(r => r.Value.Substring(r.Value.LastIndexOf(','))));
 		Assert.Equal(10000, Global._allCherryCount);
-		string[] messages = Play.Output.Split('\n').Where(l => l.Contains("eCouponMessage")).Select(l => l.Trim()).ToArray();
-		Assert.Equal(new[] { "_text: eCouponMessage_None", "_text: eCouponMessage_Success", "_text: eCouponMessage_ReceivedMe" }, messages);
+		string[] messages = Play.Output.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("_text: ") && l.Contains("oupon")).ToArray();
+		Assert.Equal(new[] { "_text: This coupon code does not exist.", "_text: Coupon accepted! Your present has arrived.", "_text: You have already used this coupon." }, messages);
 	}
 
 	[Fact]
@@ -121,7 +121,7 @@ public class MenuPopupTests
 		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN BtnBlockUpgradeQuestion", "wait 2");
 		PopupHelp help = Play.Find<PopupHelp>();
 		Assert.Equal(EString.eHelp_BlockUpgrade, help._textData);
-		Assert.Equal("eHelp_BlockUpgrade", help._text.Text);
+		Assert.Equal("Upgrade your thrown block with cherries. A stronger block does more damage to the enemy.", help._text.Text);
 		Assert.Equal("helpBlock", help._sprite.mainTexture.name);
 		Play.Run("tap PopupHelp BtnClose", "wait 2");
 		Assert.Null(Play.Find<PopupHelp>());
@@ -140,7 +140,7 @@ public class MenuPopupTests
 		Play.Run("tap PopupMessage BtnYes", "wait 2");
 		Assert.EndsWith(",u6f708192a3b4c5d6e7f8091a2b3c4d56,0", PlayerHost.Server.Requests.Last(r => r.Key == "addinvite_v204.php").Value);
 		Assert.Equal(cherries + 1000, Global._allCherryCount);
-		Assert.Contains("LINE message to Aiko: eLineMessage_Invite", HSPStandIn.Sent.Last());
+		Assert.Contains("LINE message to Aiko: Poko Playe... invites you to play POKOPANG!", HSPStandIn.Sent.Last());
 		Assert.Equal(1, PopupInvite.instance.inviteCount);
 		Play.Run("tap PopupInvite BtnClose", "wait 2", "tap ViewRank BtnInvite", "wait 3");
 		InviteItem aiko = Engine.Objects.Select(o => o.GetComponent<InviteItem>()).First(i => i != null && i._nickName.Text == "Aiko");
@@ -196,7 +196,7 @@ public class MenuPopupTests
 		Tap(Engine.Objects.Select(o => o.GetComponent<RecommendItem>()).First(r => r != null && r._user._memberNo == Hanako), "BtnSendGift");
 		Play.Run("tap PopupMessage BtnYes", "wait 2");
 		Assert.EndsWith(",5," + Hanako + ",5", PlayerHost.Server.Requests.Last(r => r.Key == "send_recommend.php").Value);
-		Assert.Contains("LINE message to Hanako: eRecommend_LineMessage", HSPStandIn.Sent.Last());
+		Assert.Contains("LINE message to Hanako: Poko Playe... recommends POKOPANG to you!", HSPStandIn.Sent.Last());
 		Assert.Equal(messages + 1, Global._messagCount);
 		Assert.Null(PopupRecommend.instance);
 	}

@@ -85,7 +85,7 @@ public static class Play
 		Quiet();
 	}
 
-	// Answers the lobby's popups, the top one first, until the lobby takes input (or the one to keep is up).
+	// Answers the lobby's popups, the top one first (each seen with a show), until the lobby takes input (or the one to keep is up).
 	public static void Quiet(string keep = null)
 	{
 		Assert.True(Until(() =>
@@ -94,7 +94,7 @@ public static class Play
 				return true;
 			PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
 			if (top != null)
-				Run("tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
+				Run("show", "tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
 			return top == null && ViewRank.startWorkEnd && PopupBase.sDepthCount == 0;
 		}, 30f), "lobby ready: " + Screen());
 	}

@@ -20,6 +20,9 @@ public class StartTests
 			Play.Run("wait 3", "tap Prologue BtnNext");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Menu"));
 		Assert.True(Play.Until(() => ViewRank._instance != null));
+		Play.Quiet();
+		// the lobby and each of its popups show words, no key of the strings file (an EString name, or "eBossName00+3")
+		Assert.DoesNotContain(Play.Output.Split('\n'), l => System.Enum.IsDefined(typeof(EString), l.Split(": ").Last().Split('+')[0]));
 	}
 
 	[Fact]
