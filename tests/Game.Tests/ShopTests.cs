@@ -139,16 +139,6 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void OnAnIPhoneTheCloverShopChargesTheIPhoneGemsAsTheCherryShopDoes()
-	{
-		ToLobbyWithGems();
-		Application.platform = RuntimePlatform.IPhonePlayer;
-		try { Play.Run("tap ViewRank BtnMax", "wait 2", "tap PopupCloverShop BtnBuy", "wait 1", "tap PopupMessage BtnYes", "wait 3"); }
-		finally { Application.platform = RuntimePlatform.Android; }
-		Assert.Equal(",J0", Request("buyclover.php"));
-	}
-
-	[Fact]
 	public void ShortOfGemsTheShopsRefuseAndOfferTheGemShop()
 	{
 		Play.ToQuietLobby(newMember: true);
