@@ -9,7 +9,7 @@ public abstract class UIWidget : MonoBehaviour
 	public Color color { get; set; } = Color.white;
 	public int depth { get; set; }
 	public Pivot pivot { get; set; }
-	public Material material { get; set; } = new Material();   // a scene's widget holds its material
+	public virtual Material material { get; set; } = new Material();   // a scene's widget holds its material
 	public Texture mainTexture { get; set; }
 	public Transform cachedTransform { get { return transform; } }
 
@@ -41,6 +41,18 @@ public class UIFilledSprite : UISprite { }
 public class UITexture : UIWidget
 {
 	public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+
+	// Set to null, the material is made anew from the widget's texture when next read.
+	public override Material material
+	{
+		get
+		{
+			if (base.material == null && mainTexture != null)
+				base.material = new Material { mainTexture = mainTexture };
+			return base.material;
+		}
+		set { base.material = value; }
+	}
 
 	public override void MakePixelPerfect()
 	{

@@ -126,10 +126,11 @@ public static class Play
 		Run(lines.ToArray());
 	}
 
-	// Idle blocks of one kind, each a neighbour of the one before (as BlockManager.GetCloseBlock sees them).
-	public static int[] FindChain(int length = 3)
+	// Idle blocks of one kind, each a neighbour of the one before (as BlockManager.GetCloseBlock sees them), first from
+	// the blocks that pass `from`.
+	public static int[] FindChain(int length = 3, Func<Block, bool> from = null)
 	{
-		foreach (Block start in BlockManager.instanse._randomBlocks.Where(b => b.State == BlockState.eIdle && b.canSelect && (int)b.Type <= 5))
+		foreach (Block start in BlockManager.instanse._randomBlocks.Where(b => b.State == BlockState.eIdle && b.canSelect && (int)b.Type <= 5).OrderBy(b => from != null && from(b) ? 0 : 1))
 		{
 			List<Block> chain = new List<Block> { start };
 			for (Block next = start; next != null && chain.Count < length; )
@@ -184,13 +185,13 @@ public static class Play
 	}
 
 	// Plays chains of the length while the stage runs, closing the help the game shows on the way, until the condition holds.
-	public static void PlayUntil(Func<bool> condition, int length = 3)
+	public static void PlayUntil(Func<bool> condition, int length = 3, Func<Block, bool> from = null)
 	{
 		for (int n = 0; n < 400 && !condition(); n++)
 		{
 			if (PopupHelp.instance != null)
 				Run("tap PopupHelp BtnClose");
-			int[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length) : null;
+			int[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length, from) : null;
 			if (chain != null)
 				Chain(chain);
 			Run("wait 0.3");

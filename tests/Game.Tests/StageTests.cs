@@ -185,6 +185,22 @@ public class StageTests
 		Assert.False(Play.Sent("setresult__20140923.php"));
 	}
 
+	// A member with the coupon's mole in the first slot (set in the animal shop): its block comes on the board, falls to
+	// the bottom and sends the mole to attack.
+	[Fact]
+	public void AnAnimalInASlotComesOnTheBoardAndAttacks()
+	{
+		Play.ToStage(2, () =>
+		{
+			Play.Coupon("POKOPANGMOLE");
+			Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn1", "wait 2", "tap AnimalListMiniItem OnClick", "wait 2", "tap PopupUpgradeShopN BtnClose", "wait 2");
+		});
+		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay), Play.Screen());
+		Block mole = Blocks.Single(b => b.Type == BlockType.blockMole1);
+		Play.PlayUntil(() => Animal._currentAnimal != null && Animal._currentAnimal._attack, from: b => b._indexX == mole._indexX && b._indexY < mole._indexY);
+		Assert.Equal(BlockType.blockMole1, Animal._currentAnimal._info._type);
+	}
+
 	// A member past the first stage: two blocks clear nothing, three or more clear and score; chains in quick succession
 	// raise the combo until the fever.
 	[Fact]
