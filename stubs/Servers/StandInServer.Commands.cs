@@ -435,11 +435,13 @@ public partial class StandInServer
 			m.Add("f" + item, -1);
 	}
 
+	// Puts the animal in the slot; animal 0 (the list's NONE) leaves the slot empty.
 	static void Slot(Member m, int ano, int slot)
 	{
 		foreach (int[] animal in m.Animals.Values.Where(a => a[1] == slot))
 			animal[1] = -1;
-		m.Animals[ano][1] = slot;
+		if (ano != 0)
+			m.Animals[ano][1] = slot;
 	}
 
 	static int Upgrade(Member m, int ano, int slot)

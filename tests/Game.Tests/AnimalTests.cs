@@ -18,16 +18,23 @@ public class AnimalTests
 		return System.Array.FindIndex(Global.instanse._animalLevelData, a => a._type == type);
 	}
 
+	// The free rabbit (its summon asks for the cherries) takes the first slot and the second is bought; the mole goes in it
+	// from the mini list, whose NONE (listed while another slot holds an animal) empties it again.
 	[Fact]
-	public void ShopPutsAnOwnedAnimalInAnEmptySlotFromTheMiniList()
+	public void ShopPutsAnOwnedAnimalInAnEmptySlotFromTheMiniListAndNoneEmptiesIt()
 	{
-		Lobby("POKOPANGMOLE");
-		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn1", "wait 2");
-		AnimalListMiniItem mole = Play.Find<AnimalListMiniItem>();
-		Assert.Equal(Index(BlockType.blockMole1), mole._indexAnimal);
-		Play.Run("tap AnimalListMiniItem OnClick", "wait 2");
-		Assert.EndsWith(",104,0", PlayerHost.Server.Requests.Last(r => r.Key == "slotanib.php").Value);
-		Assert.Equal(0, Global.instanse._animalLevelData[Index(BlockType.blockMole1)]._slot);
+		Lobby("POKOPANGMOLE", "POKOPANGGEMS", "POKOPANGCHRY");
+		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN BtnSummons", "wait 1", "tap PopupMessage BtnYes", "wait 8", "tap PopupAniSumm BtnOk", "wait 2",
+			"tap PopupAnimalDetail BtnClose", "wait 2", "tap PopupUpgradeShopN Btn2", "wait 1", "tap PopupMessage BtnYes", "wait 2", "tap PopupUpgradeShopN Btn2", "wait 2");
+		AnimalListMiniItem mole = PopupAnimalListMini._instance.GetComponentsInChildren<AnimalListMiniItem>().Single(i => i._indexAnimal == Index(BlockType.blockMole1));
+		Play.Run("tap AnimalListMiniItem@" + mole._animalName.text + " OnClick", "wait 2");
+		Assert.EndsWith(",104,1", PlayerHost.Server.Requests.Last(r => r.Key == "slotanib.php").Value);
+		Assert.Equal(1, Global.instanse._animalLevelData[Index(BlockType.blockMole1)]._slot);
+		Assert.Null(PopupAnimalListMini._instance);
+		Play.Run("tap PopupUpgradeShopN Btn2", "wait 2", "tap AnimalListMiniItem@NONE OnClick", "wait 2");
+		Assert.EndsWith(",0,1", PlayerHost.Server.Requests.Last(r => r.Key == "slotanib.php").Value);
+		Assert.Equal(-1, Global.instanse._animalLevelData[Index(BlockType.blockMole1)]._slot);
+		Assert.Equal(-1, Global.instanse._animalSlotData[1]._index);
 		Assert.Null(PopupAnimalListMini._instance);
 	}
 
