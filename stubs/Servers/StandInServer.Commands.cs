@@ -80,8 +80,8 @@ public partial class StandInServer
 			["addreview_1120.php"] = c => { c.M["freview"] = 1; c.M.Add("coin", 1500); c.M.Add("clover", 1); return new JObject(); },	// ViewRank.CommandDelegate_Review
 			["upatkb.php"] = c => { Spend(c.M, "coin", c.N(0)); c.M.Add("blev", 1); return new JObject(); },
 			["upbossatk.php"] = c => { Spend(c.M, "jewel", c.N(0)); c.M.Add("bblev", 1); return new JObject(); },
-			["getjewel_20140923.php"] = c => new JObject { ["jewel"] = c.M["jewel"] },	// the purchase is the payment stand-in's; nothing names the pack here
-			["sendjewel_20140923.php"] = c => { Deliver(c.L(1), 1000, c.N(2), c.No, c.Now); return new JObject { ["jewel"] = c.M["jewel"] }; },
+			["getjewel_20140923.php"] = c => { Paid(c.No, false); return new JObject { ["jewel"] = c.M["jewel"] }; },	// the gems bought are the payment's to count
+			["sendjewel_20140923.php"] = c => { Deliver(c.L(1), 1000, Pack(Paid(c.No, true)), c.No, c.Now); return new JObject { ["jewel"] = c.M["jewel"] }; },
 			["getsendjewel.php"] = c => { c.M.Add("jewel", (int)Take(c.M, c.L(0))["value"]); return new JObject { ["jewel"] = c.M["jewel"] }; },
 			["getgift_20140923.php"] = c => { JObject g = Take(c.M, c.L(0)); Gift(c.M, (int)g["type"], (int)g["value"]); return new JObject(); },
 			["sendrequestjewel.php"] = c => { Deliver(c.L(0), 702, 0, c.No, c.Now); return new JObject(); },
@@ -477,6 +477,20 @@ public partial class StandInServer
 				.Select(i => new Animal { Ano = Convert.ToInt32(Enum.Parse(blockType, (string)infos[i]["_type"])), Cost = (int?)xml[i].Attribute("cost") ?? 0, Class = (int?)xml[i].Attribute("class") ?? 0 }).ToArray();
 		}
 		return _animals;
+	}
+
+	// The product of a purchase the payment stand-in paid and this server has not used (for its gift, or for the buyer's
+	// answer); none is refused.
+	static string Paid(long no, bool gift)
+	{
+		return HSPPayment.Use(no, gift) ?? throw new InvalidOperationException("no paid purchase");
+	}
+
+	// The gems of a gem pack sold as "a_10214_g_0002": data/cdn/data0l's GemPrice of that productID.
+	int Pack(string product)
+	{
+		int id = int.Parse(product.Substring(product.LastIndexOf('_') + 1));
+		return (int)XDocument.Load(Path.Combine(_dataDir, "cdn", "data0l")).Root.Elements("GemPrice").First(g => (int)g.Attribute("productID") == id).Attribute("gemCount");
 	}
 
 	// An attribute of data/cdn/data0l (XML_Level), or the default XML_Level has for it.

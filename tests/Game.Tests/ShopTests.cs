@@ -46,7 +46,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void GiftingAGemPackPaidByTheTestSendsItToTheFriend()
+	public void GiftingAGemPackPaidByTheTestSendsItToTheFriendOnce()
 	{
 		Play.ToLobby();
 		HSPStandIn.Sent.Clear();
@@ -60,6 +60,9 @@ public class ShopTests
 		Assert.True(SentSince(since, "getjewel_20140923.php"));
 		Assert.Contains(HSPStandIn.Sent, s => s.StartsWith("LINE message to Hanako") && s.Contains("gave you gems"));
 		Assert.Equal(0, PopupJewelryShop._giftFriendsNo);
+		Play.Find<PopupJewelryShop>().GoPay();	// the game's gift send with no purchase (nothing calls it): the paid one is used
+		Play.Run("wait 2");
+		Assert.NotNull(Play.Find<PopupError>());
 	}
 
 	[Fact]
