@@ -107,6 +107,13 @@ public static class PlayerHost
 		{ typeof(Box_g), new KeyValuePair<string[], int>(new[] { "_box" }, 3) },
 	};
 
+	// Fields of a prefab's script that held one of the prefab's own objects with a game script (its button), not a prefab
+	// to clone: script, fields.
+	static readonly Dictionary<Type, string[]> OwnChildren = new Dictionary<Type, string[]>
+	{
+		{ typeof(PopupMessage), new[] { "_btnYes" } },
+	};
+
 	// Components a prefab's object held beside its script (tweens idle until played); the script's fields of their
 	// types held them.
 	static readonly Dictionary<Type, Type[]> OwnParts = new Dictionary<Type, Type[]>
@@ -195,6 +202,13 @@ public static class PlayerHost
 					for (int i = 0; i < kept.Length; i++)
 						kept.SetValue(NGUITools.AddChild(script.gameObject, ((Component)kept.GetValue(i)).gameObject).GetComponent(kept.GetType().GetElementType()), i);
 				field.SetValue(script, kept);
+			}
+		string[] children;
+		if (OwnChildren.TryGetValue(script.GetType(), out children))
+			foreach (string name in children)
+			{
+				FieldInfo field = script.GetType().GetField(name);
+				field.SetValue(script, NGUITools.AddChild(script.gameObject, ((Component)field.GetValue(script)).gameObject).GetComponent(field.FieldType));
 			}
 		Type[] own;
 		if (OwnParts.TryGetValue(script.GetType(), out own))

@@ -64,6 +64,7 @@ public class MenuPopupTests
 			Tap(request, "BtnAccept");
 			Play.Run("tap PopupMessage BtnYes", "wait 2");
 			Assert.True(Play.Sent("sendrequestback.php"));
+			Assert.DoesNotContain(Engine.Objects, o => o.GetComponent<UIButtonPoko>() != null && o.GetComponent<UIButtonPoko>().functionName == "PopupSendNo");	// the NO went with its popup
 		});
 		Play.ToQuietLobby();
 		int clovers = Global._cloverCount, fp = Global._FPoint;
