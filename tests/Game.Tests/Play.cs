@@ -126,11 +126,12 @@ public static class Play
 		Run(lines.ToArray());
 	}
 
-	// Idle blocks of one kind, each a neighbour of the one before (as BlockManager.GetCloseBlock sees them), first from
-	// the blocks that pass `from`.
+	// Idle blocks of one kind, each a neighbour of the one before (as BlockManager.GetCloseBlock sees them); given `from`,
+	// the chain found with the most blocks that pass it.
 	public static int[] FindChain(int length = 3, Func<Block, bool> from = null)
 	{
-		foreach (Block start in BlockManager.instanse._randomBlocks.Where(b => b.State == BlockState.eIdle && b.canSelect && (int)b.Type <= 5).OrderBy(b => from != null && from(b) ? 0 : 1))
+		List<Block> best = null;
+		foreach (Block start in BlockManager.instanse._randomBlocks.Where(b => b.State == BlockState.eIdle && b.canSelect && (int)b.Type <= 5))
 		{
 			List<Block> chain = new List<Block> { start };
 			for (Block next = start; next != null && chain.Count < length; )
@@ -140,10 +141,12 @@ public static class Play
 				if (next != null)
 					chain.Add(next);
 			}
-			if (chain.Count >= length)
-				return chain.SelectMany(b => new[] { b._indexX, b._indexY }).ToArray();
+			if (chain.Count >= length && (best == null || from != null && chain.Count(from) > best.Count(from)))
+				best = chain;
+			if (best != null && from == null)
+				break;
 		}
-		return null;
+		return best == null ? null : best.SelectMany(b => new[] { b._indexX, b._indexY }).ToArray();
 	}
 
 	// A new member at that level (the stand-in server starts every member at level 1: a level above stands for one who

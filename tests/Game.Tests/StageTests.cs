@@ -186,7 +186,7 @@ public class StageTests
 	}
 
 	// A member with the coupon's mole in the first slot (set in the animal shop): its block comes on the board, falls to
-	// the bottom and sends the mole to attack.
+	// the bottom (chains under and beside it) and sends the mole to attack.
 	[Fact]
 	public void AnAnimalInASlotComesOnTheBoardAndAttacks()
 	{
@@ -196,8 +196,9 @@ public class StageTests
 			Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn1", "wait 2", "tap AnimalListMiniItem OnClick", "wait 2", "tap PopupUpgradeShopN BtnClose", "wait 2");
 		});
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay), Play.Screen());
-		Block mole = Blocks.Single(b => b.Type == BlockType.blockMole1);
-		Play.PlayUntil(() => Animal._currentAnimal != null && Animal._currentAnimal._attack, from: b => b._indexX == mole._indexX && b._indexY < mole._indexY);
+		Assert.Single(Blocks, b => b.Type == BlockType.blockMole1);
+		Play.PlayUntil(() => Animal._currentAnimal != null && Animal._currentAnimal._attack,
+			from: b => Blocks.Any(m => m.Type == BlockType.blockMole1 && System.Math.Abs(m._indexX - b._indexX) <= 1 && m._indexY > b._indexY));
 		Assert.Equal(BlockType.blockMole1, Animal._currentAnimal._info._type);
 	}
 
