@@ -126,9 +126,11 @@ public static class Play
 		Run(lines.ToArray());
 	}
 
-	// Idle blocks of one kind, each a neighbour of the one before (as BlockManager.GetCloseBlock sees them).
-	public static int[] FindChain(int length = 3)
+	// Idle blocks of one kind, each a neighbour of the one before (as BlockManager.GetCloseBlock sees them); given `from`,
+	// the chain found with the most blocks that pass it.
+	public static int[] FindChain(int length = 3, Func<Block, bool> from = null)
 	{
+		List<Block> best = null;
 		foreach (Block start in BlockManager.instanse._randomBlocks.Where(b => b.State == BlockState.eIdle && b.canSelect && (int)b.Type <= 5))
 		{
 			List<Block> chain = new List<Block> { start };
@@ -139,10 +141,12 @@ public static class Play
 				if (next != null)
 					chain.Add(next);
 			}
-			if (chain.Count >= length)
-				return chain.SelectMany(b => new[] { b._indexX, b._indexY }).ToArray();
+			if (chain.Count >= length && (best == null || from != null && chain.Count(from) > best.Count(from)))
+				best = chain;
+			if (best != null && from == null)
+				break;
 		}
-		return null;
+		return best == null ? null : best.SelectMany(b => new[] { b._indexX, b._indexY }).ToArray();
 	}
 
 	// A new member at that level (the stand-in server starts every member at level 1: a level above stands for one who
@@ -184,13 +188,13 @@ public static class Play
 	}
 
 	// Plays chains of the length while the stage runs, closing the help the game shows on the way, until the condition holds.
-	public static void PlayUntil(Func<bool> condition, int length = 3)
+	public static void PlayUntil(Func<bool> condition, int length = 3, Func<Block, bool> from = null)
 	{
 		for (int n = 0; n < 400 && !condition(); n++)
 		{
 			if (PopupHelp.instance != null)
 				Run("tap PopupHelp BtnClose");
-			int[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length) : null;
+			int[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length, from) : null;
 			if (chain != null)
 				Chain(chain);
 			Run("wait 0.3");
