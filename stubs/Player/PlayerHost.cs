@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using HarmonyLib;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -105,6 +106,7 @@ public static class PlayerHost
 	{
 		{ typeof(PopupCherryShop), new KeyValuePair<string[], int>(new[] { "_cherryCount", "_price", "_bonus" }, 4) },
 		{ typeof(Box_g), new KeyValuePair<string[], int>(new[] { "_box" }, 3) },
+		{ typeof(Prologue), new KeyValuePair<string[], int>(new[] { "_cut5" }, 24) },
 	};
 
 	// Components a prefab's object held beside its script (tweens idle until played); the script's fields of their
@@ -125,16 +127,28 @@ public static class PlayerHost
 		get { return typeof(PlayerHost).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "DataDir").Value; }
 	}
 
+	public static string ServerFile;	// --server: where the game server keeps its members (none: in memory)
+	static string _phone, _phoneMember;	// the first phone's folder and HSP member file
+
 	// Sets the player up as the device would be: servers on loopback, the member's save folder, the first scene.
 	public static void Start(string saveDir)
 	{
+		_phone = saveDir;
+		_phoneMember = HSPStandIn.MemberFile;
+		Boot(saveDir);
+	}
+
+	static void Boot(string saveDir)
+	{
+		if (_clock == null)
+			(_clock = new Harmony("player.clock")).Patch(AccessTools.PropertyGetter(typeof(DateTime), "Now"), postfix: new HarmonyMethod(typeof(PlayerHost), nameof(PhoneNow)));
 		Engine.Reset();
 		FreshStatics();
 		UICamera.ResetLockInput();
 		Directory.CreateDirectory(saveDir);
 		Application.persistentDataPath = saveDir;
 		if (Server == null)
-			Server = new StandInServer(DataDir);
+			Server = new StandInServer(DataDir, ServerFile);
 		HSPStandIn.ServerAddress = Server.GameAddress;
 		Global.cdnAddress = Server.CdnAddress;
 		_inspector = JObject.Parse(File.ReadAllText(Path.Combine(DataDir, "Global.json")));
@@ -143,6 +157,14 @@ public static class PlayerHost
 		Engine.ScriptCreated = ApplyInspector;
 		Application.LoadLevel("Load");
 		Engine.Step();
+	}
+
+	// The phone's clock, which the game reads as DateTime.Now: the wall clock and the time the frames have run (Engine.ClockAhead).
+	static Harmony _clock;
+
+	static void PhoneNow(ref DateTime __result)
+	{
+		__result = __result.AddSeconds(Engine.ClockAhead);
 	}
 
 	// The game's static fields as a new start of the app finds them (a restart runs in this process): taken at the first
@@ -190,10 +212,17 @@ public static class PlayerHost
 			{
 				FieldInfo field = script.GetType().GetField(name);
 				Array held = (Array)field.GetValue(script), kept = Array.CreateInstance(held.GetType().GetElementType(), lengths.Value);
-				Array.Copy(held, kept, lengths.Value);
-				if (kept.GetType().GetElementType().Assembly != typeof(Engine).Assembly)	// game scripts: the prefab's own child objects, not templates
-					for (int i = 0; i < kept.Length; i++)
-						kept.SetValue(NGUITools.AddChild(script.gameObject, ((Component)kept.GetValue(i)).gameObject).GetComponent(kept.GetType().GetElementType()), i);
+				Type element = kept.GetType().GetElementType();
+				Array.Copy(held, kept, Math.Min(held.Length, lengths.Value));
+				for (int i = 0; i < kept.Length; i++)
+					if (element.Assembly != typeof(Engine).Assembly)	// game scripts: the prefab's own child objects, not templates
+						kept.SetValue(NGUITools.AddChild(script.gameObject, ((Component)kept.GetValue(i)).gameObject).GetComponent(element), i);
+					else if (kept.GetValue(i) == null)	// more than the placeholders: beside them
+					{
+						GameObject more = new GameObject(name + i);
+						more.transform.parent = ((Component)held.GetValue(0)).transform.parent;
+						kept.SetValue(more.AddComponent(element), i);
+					}
 				field.SetValue(script, kept);
 			}
 		Type[] own;
@@ -341,14 +370,29 @@ public static class PlayerHost
 			Show(output);
 			break;
 		case "restart":
-			Start(Application.persistentDataPath);
+			Boot(Application.persistentDataPath);
 			output.WriteLine("restarted: scene Load, the same device and game server");
 			break;
+		case "member":
+		{
+			string file = word.Length > 1 ? Path.GetFullPath(word[1]) : _phoneMember;
+			if (!File.Exists(file)) { output.WriteLine("member: no file " + file); break; }
+			long no = (long)JObject.Parse(File.ReadAllText(file))["memberNo"];
+			HSPStandIn.MemberFile = file;
+			Boot(no == (long)JObject.Parse(File.ReadAllText(_phoneMember))["memberNo"] ? _phone : _phone.TrimEnd('/', '\\') + "-" + no);
+			output.WriteLine("member " + no + "'s phone: scene Load, folder " + Application.persistentDataPath + ", the same game server");
+			break;
+		}
 		case "quit":
 			return false;
 		default:
 			output.WriteLine("unknown command: " + word[0]);
 			break;
+		}
+		if (Engine.DeviceCalls.Contains("Quit"))
+		{
+			output.WriteLine("the game quit (Application.Quit)");
+			return false;
 		}
 		return true;
 	}

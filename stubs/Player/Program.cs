@@ -1,6 +1,7 @@
-// The start (a stand-in for the Unity player): dotnet run --project stubs/Player [--save DIR] [COMMANDFILE]
+// The start (a stand-in for the Unity player): dotnet run --project stubs/Player [--save DIR] [--server FILE] [COMMANDFILE]
 using System;
 using System.IO;
+using UnityEngine;
 
 public static class Program
 {
@@ -11,10 +12,12 @@ public static class Program
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--save") save = args[++i];
+			else if (args[i] == "--server") PlayerHost.ServerFile = args[++i];
 			else input = new StreamReader(args[i]);
 		}
+		Engine.Verbose = true;	// the player log: script exceptions and Debug lines on stderr
 		PlayerHost.Start(save);
-		Console.WriteLine("scene Load started; commands: tap, type, touch, drag, release, key, wait, show, restart, quit");
+		Console.WriteLine("scene Load started; commands: tap, type, touch, drag, release, key, wait, show, member, restart, quit");
 		string line;
 		while ((line = input.ReadLine()) != null)
 			if (!PlayerHost.Execute(line, Console.Out))

@@ -1,10 +1,12 @@
 // Stand-in for the game's PHP server: the answer to each *.php command the game sends (every AddCommend in src/), with
-// the fields its Protocol_* class reads, and the little per-member state those answers come from (kept in memory).
+// the fields its Protocol_* class reads, and the little per-member state those answers come from (kept in memory, and
+// in the store file when the Player names one, as the real server's database kept it).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 public partial class StandInServer
@@ -27,13 +29,15 @@ public partial class StandInServer
 	Dictionary<string, Func<Call, JObject>> _commands;
 	Animal[] _animals;
 	int _messageId;
+	readonly string _storeFile;
+	string _stored;
 
 	class Call
 	{
 		public readonly string[] F;
 		public readonly int Time;
 		public readonly long No;
-		public readonly int Now = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		public readonly int Now = (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + UnityEngine.Engine.ClockAhead);	// the servers' clock goes on with the phone's
 		public Member M;
 		public Call(string plain) { F = plain.Split(','); Time = int.Parse(F[0]); No = long.Parse(F[2]); }
 		public string S(int i) { return i + 3 < F.Length ? F[i + 3] : ""; }	// the caller's data, field i
@@ -43,7 +47,7 @@ public partial class StandInServer
 
 	class Member
 	{
-		public long No;
+		[JsonIgnore] public long No;
 		public JObject U;	// the Protocol_user fields login answers, and the server's own counters
 		public Dictionary<int, int[]> Animals = new Dictionary<int, int[]>();	// animal number -> { upgrade, slot }
 		public Dictionary<long, int> CloverSent = new Dictionary<long, int>();	// friend -> when a clover was last sent
@@ -172,10 +176,11 @@ public partial class StandInServer
 			},
 			["startgame_boss.php"] = c =>
 			{
-				if (c.N(5) == 1 && c.M["freebosskeyts"] <= c.Now)
+				bool keys = c.M["bosskeycnt"] >= c.N(1);
+				if (!keys && c.M["freebosskeyts"] <= c.Now)	// too few keys and no free key running
 					return new JObject { ["ret"] = -22, ["ts"] = c.M["freebosskeyts"] };
 				Spend(c.M, "coin", c.N(0));
-				if (c.N(5) != 1)
+				if (keys)
 					c.M.Add("bosskeycnt", -c.N(1));
 				FreeItems(c.M, c.S(2));
 				return new JObject { ["bosskey"] = c.M["bosskeycnt"] };
@@ -300,6 +305,35 @@ public partial class StandInServer
 				return Clovers(c.M);
 			};
 		return t;
+	}
+
+	// The store file: { "members": { "<member number>": { "U": { "lev": 20, ... }, "Animals": ... } }, "inbox": { "<member
+	// number>": [ messages ] }, "messageId": n }. A member's record holds what it gives; the rest is a new member's.
+	void Load()
+	{
+		JObject store = JObject.Parse(File.ReadAllText(_storeFile));
+		foreach (JProperty record in ((JObject)store["members"] ?? new JObject()).Properties())
+		{
+			Member m = _members[long.Parse(record.Name)] = NewMember(long.Parse(record.Name));
+			JObject given = (JObject)record.Value.DeepClone();
+			if (given["U"] is JObject u)
+				m.U.Merge(u);
+			given.Remove("U");
+			JsonConvert.PopulateObject(given.ToString(), m);
+		}
+		foreach (JProperty inbox in ((JObject)store["inbox"] ?? new JObject()).Properties())
+			_inbox[long.Parse(inbox.Name)] = inbox.Value.ToObject<List<JObject>>();
+		_messageId = (int?)store["messageId"] ?? 0;
+	}
+
+	// Writes the store file when something changed.
+	void Store()
+	{
+		if (_storeFile == null)
+			return;
+		string store = JsonConvert.SerializeObject(new { members = _members, inbox = _inbox, messageId = _messageId }, Formatting.Indented);
+		if (store != _stored)
+			File.WriteAllText(_storeFile, _stored = store);
 	}
 
 	Member NewMember(long no)

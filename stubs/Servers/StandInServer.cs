@@ -25,10 +25,13 @@ public partial class StandInServer : IDisposable
 	public List<KeyValuePair<string, string>> Requests { get; } = new List<KeyValuePair<string, string>>();
 	public Dictionary<string, int> Ret { get; } = new Dictionary<string, int>();
 
-	public StandInServer(string dataDir)
+	public StandInServer(string dataDir, string storeFile = null)
 	{
 		_dataDir = dataDir;
 		_commands = Commands();
+		_storeFile = storeFile;
+		if (storeFile != null && File.Exists(storeFile))
+			Load();
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -116,6 +119,7 @@ public partial class StandInServer : IDisposable
 				call.M = _members.GetValueOrDefault(call.No);
 				try { answer = _commands.TryGetValue(command, out Func<Call, JObject> handler) ? handler(call) : new JObject { ["ret"] = -1 }; }
 				catch (Exception e) { answer = new JObject { ["ret"] = -1, ["error"] = e.Message }; }
+				Store();
 			}
 		}
 		if (answer["ret"] == null)

@@ -15,9 +15,10 @@ namespace UnityEngine
 		public static Dictionary<string, List<Type[]>> Scenes = new Dictionary<string, List<Type[]>>();
 		public static Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
 		public static Action<MonoBehaviour> ScriptCreated;
-		public static bool Verbose;                                      // Debug.Log lines to stdout, script exceptions to stderr
+		public static bool Verbose;                                      // Debug.Log lines and script exceptions to stderr (the player log)
 		public static List<string> Errors = new List<string>();          // exceptions thrown by scripts and Debug.LogError lines
 		public static List<string> DeviceCalls = new List<string>();     // "OpenURL <url>", "Quit", "Vibrate"
+		public static double ClockAhead;                                 // seconds the phone's clock (DateTime.Now, the servers' time) is past the wall clock: each frame run adds its time, nothing sets it back
 
 		internal const int BlankCount = 10;
 		internal static readonly List<GameObject> _objects = new List<GameObject>();
@@ -58,6 +59,7 @@ namespace UnityEngine
 				Time._delta = FrameTime * Time.timeScale;
 				Time._time += Time._delta;
 				Time._real += FrameTime;
+				ClockAhead += FrameTime;
 				Time._smooth += (Time._delta - Time._smooth) * 0.2f;
 				DateTime deadline = DateTime.UtcNow.AddSeconds(15);
 				foreach (WWW w in _downloads.ToArray()) w._task.Wait(TimeSpan.FromTicks(Math.Max(0, (deadline - DateTime.UtcNow).Ticks)));
@@ -272,7 +274,12 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour b in batch.OfType<MonoBehaviour>())
 				foreach (FieldInfo f in Object.Fields(b.GetType(), false))
-					if (f.GetValue(b) == null && Blank(b, f, f.FieldType, -1, batch) is object v) f.SetValue(b, v);
+				{
+					object held = f.GetValue(b);
+					if (held == null && Blank(b, f, f.FieldType, -1, batch) is object v) f.SetValue(b, v);
+					else if (held is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))	// an array the script made, whose elements the prefab held
+						for (int i = 0; i < a.Length; i++) if (a.GetValue(i) == null) a.SetValue(Blank(b, f, a.GetType().GetElementType(), i, batch), i);
+				}
 			foreach (MonoBehaviour b in batch.OfType<MonoBehaviour>()) if (ScriptCreated != null) Guard(() => ScriptCreated(b));
 		}
 

@@ -168,7 +168,7 @@ namespace UnityEngine
 		static void Print(string kind, object message)
 		{
 			if (kind == "Error") Engine.Errors.Add(message?.ToString());
-			if (Engine.Verbose) Console.WriteLine(kind + ": " + message);
+			if (Engine.Verbose) Console.Error.WriteLine(kind + ": " + message);
 		}
 		public static void Log(object message) { Print("Log", message); }
 		public static void LogWarning(object message) { Print("Warning", message); }
