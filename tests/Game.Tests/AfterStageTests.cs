@@ -17,7 +17,8 @@ public class AfterStageTests
 		Play.Run("tap PopupExit BtnClose", "wait 1");
 		Assert.Null(Play.Find<PopupExit>());
 		Assert.DoesNotContain("Quit", Engine.DeviceCalls);
-		Play.Run("key Escape", "wait 1", "tap PopupExit BtnOk");
+		Play.Run("key Escape", "wait 1");
+		Assert.False(PlayerHost.Execute("tap PopupExit BtnOk", new System.IO.StringWriter()));	// the run ends
 		Assert.Contains("Quit", Engine.DeviceCalls);
 	}
 
@@ -36,7 +37,7 @@ public class AfterStageTests
 	public void ServerRefusalOpensTheErrorBoxWhoseButtonReboots()
 	{
 		Play.ToQuietLobby();
-		PlayerHost.Server.Ret["getproperty.php"] = -1;
+		PlayerHost.Server.Ret["getproperty.php"] = -1;	// forced: reading the purchase counts is never refused a player
 		try
 		{
 			Play.Run("tap M_UIManager BtnOption", "wait 2", "tap PopupOption BtnProperty", "wait 1");
@@ -56,6 +57,7 @@ public class AfterStageTests
 			Play.Run("tap Prologue BtnNext", "wait 3");
 		Assert.True(Play.Until(() => ViewRank._instance != null && Application.loadedLevelName == "Menu"));
 		Assert.True(DataManager._instance._friendsProfileList.Count > 0);
+		Assert.Empty(Engine.Errors);
 	}
 
 	// The cherry roulette from the cherry shop: 5 gems for 1000 x the wheel's multiplier, after a confirm box whose

@@ -116,15 +116,31 @@ public class AnimalTests
 		Assert.EndsWith("," + (int)type + ",0", PlayerHost.Server.Requests.Last(r => r.Key == "slotanib.php").Value);
 		Assert.Equal(0, Global.instanse._animalLevelData[1]._slot);
 		Assert.Null(PopupAnimalList._instance);
+		Assert.Empty(Engine.Errors);	// the equip popup showed its three slots
 	}
 
-	// A member of level 4 (the museum's door) with the first page started.
+	// A member of level 4 (the museum's door) with 10000 cherries and 50 gems starts the first page for its ticket.
 	static void MuseumStarted()
 	{
-		Lobby("POKOPANGCHRY", "POKOPANGGEMS");
-		Global._level = 4;
+		Play.ToQuietLobby(record: "\"lev\": 4, \"coin\": 10000, \"jewel\": 50");
 		Play.Run("tap ViewRank BtnMuseum", "wait 3", "tap MuseumItem@TICKET BtnStart", "wait 2", "tap PopupMessage BtnYes", "wait 1");
 		Assert.Equal(1, Global._storyBookPiece);
+		Assert.Matches(",1000,\\d+$", PlayerHost.Server.Requests.Last(r => r.Key == "mpgstart.php").Value);
+		Assert.Equal(9000, Global._allCherryCount);
+	}
+
+	// A level-4 member whose first page was started, its first piece's seconds left.
+	static void PageStarted(string piece, int seconds)
+	{
+		Play.ToQuietLobby(record: "\"lev\": 4, \"coin\": 9000, \"jewel\": 50, \"mpiece\": 1, " + piece + "\"mts\": " + (Play.Now + seconds));
+	}
+
+	// A started page whose minute runs out in the lobby, then the museum.
+	static void PageRanOut()
+	{
+		PageStarted("", 60);
+		Assert.True(Play.Until(() => Global.LeftTime(Global._storyBookTime) < 0, 90f));
+		Play.Run("tap ViewRank BtnMuseum");
 	}
 
 	// The first page's button (a page's buttons are made by code on it).
@@ -136,14 +152,11 @@ public class AnimalTests
 	}
 
 	[Fact]
-	public void MuseumPageStartsForItsTicketAndClaimsAPieceWhenItsMissionIsDone()
+	public void APiecesDoneMissionIsClaimedWhenTheMuseumOpens()
 	{
-		MuseumStarted();
-		Assert.Matches(",1000,\\d+$", PlayerHost.Server.Requests.Last(r => r.Key == "mpgstart.php").Value);
-		Assert.Equal(9000, Global._allCherryCount);
+		PageStarted("\"mprog\": 3, ", 604800);	// the first piece's mission (data0b: count 3) done, its 7 days running
+		Play.Run("tap ViewRank BtnMuseum", "wait 4");
 		XML_Piece piece = Global._storyBookData._pages[0]._piece[0];
-		Global._storyBookProgress = piece._count;
-		Play.Run("tap PopupMuseum BtnClose", "wait 2", "tap ViewRank BtnMuseum", "wait 4");
 		Assert.EndsWith(",2,0," + piece._rewardCount, PlayerHost.Server.Requests.Last(r => r.Key == "mpcfinish.php").Value);
 		Assert.Equal(2, Global._storyBookPiece);
 		Assert.Equal(9000 + piece._rewardCount, Global._allCherryCount);
@@ -167,16 +180,13 @@ public class AnimalTests
 	}
 
 	[Fact]
-	public void AFailedPageIsContinuedForGemsOrGivenUp()
+	public void APageWhoseTimeRanOutIsContinuedForGemsOrGivenUp()
 	{
-		MuseumStarted();
-		Global._storyBookTime = Global.GetTime() - 1;
-		Play.Run("tap PopupMuseum BtnClose", "wait 2", "tap ViewRank BtnMuseum", "wait 4");
+		PageRanOut();
 		TapPage("BtnRetryYes");
 		Assert.EndsWith(",J1", PlayerHost.Server.Requests.Last(r => r.Key == "mpgcontinue.php").Value);
 		Assert.True(Global.LeftTime(Global._storyBookTime) > 0);
-		Global._storyBookTime = Global.GetTime() - 1;
-		Play.Run("tap PopupMuseum BtnClose", "wait 2", "tap ViewRank BtnMuseum", "wait 4");
+		PageRanOut();
 		TapPage("BtnRetryNo");
 		Assert.True(Play.Sent("mpgfail.php"));
 		Assert.Equal(0, Global._storyBookPiece);
@@ -185,8 +195,7 @@ public class AnimalTests
 	[Fact]
 	public void MonsterBookFromAFriendsProfileShowsTheBossesMetAndOneInDetail()
 	{
-		Lobby();
-		Global._bossKillLevel = 2;	// two bosses beaten (job 22)
+		Play.ToQuietLobby(record: "\"mlev\": 2");	// two bosses beaten (job 22)
 		Play.Run("tap ItemRank@Sakura BtnProfile", "wait 2", "tap PopupProfile BtnList", "wait 2");
 		MonsterItem[] items = Engine.Objects.Select(o => o.GetComponent<MonsterItem>()).Where(m => m != null && m.gameObject.activeInHierarchy).ToArray();
 		Assert.Equal(Global.instanse._bossData.Count, items.Length);
@@ -230,12 +239,10 @@ public class AnimalTests
 	}
 
 	[Fact]
-	public void BackInTheLobbyAtLevel20TheMuseumIsShownOnceThenTheBossMessage()
+	public void InTheLobbyAtLevel20TheMuseumIsShownOnceThenTheBossMessage()
 	{
-		Lobby();
-		Global._level = 20;	// levels come from stages (job 21)
-		Global.LoadingScene("Menu");
-		Assert.True(Play.Until(() => Play.Find<PopupMessage>() != null && Play.Find<PopupMessage>()._text.Text == Global.instanse.GetString(EString.eSBMessageBox_AlarmCheck), 20f));
+		Play.ToLobby(record: "\"lev\": 20");	// levels come from stages (job 21)
+		Play.Quiet("PopupMessage@" + Global.instanse.GetString(EString.eSBMessageBox_AlarmCheck));
 		Play.Run("tap PopupMessage BtnYes", "wait 4");
 		Assert.NotNull(PopupMuseum._instance);
 		Assert.Equal(EString.eHelp_Museum, Play.Find<PopupHelp>()._textData);

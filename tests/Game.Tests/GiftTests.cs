@@ -13,14 +13,13 @@ public class GiftTests
 	public void GemsAFriendBoughtForThisMemberAreTakenFromTheGiftBox()
 	{
 		Play.ToQuietLobby(newMember: true);
-		Play.AsHanako("Poko", () => Play.ToQuietLobby(), () =>
+		Play.AsHanako("Poko", () =>
 		{
 			Play.Run("tap TopUIManager BtnJewelryShop", "wait 2", "tap PopupJewelryShop BtnGift2", "wait 2");
 			HSPStandIn.Paid = true;
 			try { Play.Run("tap GiftGemItem@Poko BtnGift", "wait 3"); }
 			finally { HSPStandIn.Paid = false; }
 		});
-		Play.ToQuietLobby();
 		int gems = Global._gemCount, messages = Global._messagCount;
 		Play.Run("tap ViewRank BtnGift", "wait 3");
 		MessageItem gift = Play.GiftRows().Single(m => m._data.type == (int)EDeliveryType.eGiftSend);

@@ -75,8 +75,7 @@ public class LobbyTests
 		Assert.True(4 == Global._cloverCount, Play.Screen());
 		Assert.Matches("^1[12]:[0-5][0-9]$", ViewRank._instance._lblCloverInfo.text);
 		Assert.False(ViewRank._instance._lifeClover[4].gameObject.activeSelf);
-		Global.serverTime += 720;	// twelve minutes later
-		Assert.True(Play.Until(() => Global._cloverCount == 5));
+		Assert.True(Play.Until(() => Global._cloverCount == 5, 760f));	// twelve minutes later
 		Assert.EndsWith(",1,0", Request("refill.php"));
 		Assert.Equal("+0", ViewRank._instance._lblCloverInfo.text);
 	}
@@ -84,10 +83,8 @@ public class LobbyTests
 	[Fact]
 	public void ACompletedMissionOpensTheBonusStage()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Global._dailyMissionCount = 2;	// the two Bears beaten, back from the stage
-		Global.LoadingScene("Menu");
-		Assert.True(Play.Until(() => Play.Find<PopupDailyComplete>() != null));
+		Play.ToLobby(record: Play.MissionDone());
+		Play.Quiet("PopupDailyComplete");
 		Assert.EndsWith(",-2", Request("setdm.php"));
 		Assert.StartsWith("Next mission in ", ViewRank._instance._dailyMission.Text);
 		Play.Run("tap PopupDailyComplete BtnBonusStage");
@@ -98,10 +95,8 @@ public class LobbyTests
 	[Fact]
 	public void SkippingTheBonusStageAsksFirstAndLeavesTheLobbyFree()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Global._dailyMissionCount = 2;
-		Global.LoadingScene("Menu");
-		Assert.True(Play.Until(() => Play.Find<PopupDailyComplete>() != null));
+		Play.ToLobby(record: Play.MissionDone());
+		Play.Quiet("PopupDailyComplete");
 		Play.Run("tap PopupDailyComplete BtnClose", "wait 1");
 		Assert.Equal("Skip the bonus stage?", Play.Find<PopupMessage>()._text.Text);
 		Play.Run("tap PopupMessage BtnYes", "wait 2");
@@ -132,7 +127,7 @@ public class LobbyTests
 	public void LastWeeksRankingCanBeClosedWhenTheRewardIsRefused()
 	{
 		Play.ToQuietLobby(newMember: true);
-		PlayerHost.Server.Ret["getwreward.php"] = -10;
+		PlayerHost.Server.Ret["getwreward.php"] = -10;	// forced: the game claims a week's reward once, so no player makes the server refuse it
 		try
 		{
 			Play.ToLobby(sameDevice: true);

@@ -56,7 +56,7 @@ public class MenuPopupTests
 		Play.Run("tap ViewRank BtnMax", "wait 2", "tap PopupCloverShop BtnRequest", "wait 2");
 		Tap(Engine.Objects.Select(o => o.GetComponent<RequestItem>()).First(r => r != null && r._fsno == Hanako), "BtnRequest");
 		Play.Run("tap PopupMessage BtnYes", "wait 2");
-		Play.AsHanako("Poko Player", () => Play.ToQuietLobby(), () =>
+		Play.AsHanako("Poko Player", () =>
 		{
 			Play.Run("tap ViewRank BtnGift", "wait 3");
 			MessageItem request = Play.GiftRows().Single(m => m._data.type == (int)EDeliveryType.eHonkombu);
@@ -65,7 +65,6 @@ public class MenuPopupTests
 			Play.Run("tap PopupMessage BtnYes", "wait 2");
 			Assert.True(Play.Sent("sendrequestback.php"));
 		});
-		Play.ToQuietLobby();
 		int clovers = Global._cloverCount, fp = Global._FPoint;
 		Play.Run("tap ViewRank BtnGift", "wait 3");
 		Assert.Contains(Play.GiftRows(), m => m._data.type == 0 && m._user._displayName == "Hanako");
@@ -176,7 +175,7 @@ public class MenuPopupTests
 		Play.ToQuietLobby(newMember: true);
 		Play.Run("tap ViewRank BtnGift", "wait 3");
 		int cherries = Global._allCherryCount;
-		PlayerHost.Server.Ret["getgift_20140923.php"] = -1;
+		PlayerHost.Server.Ret["getgift_20140923.php"] = -1;	// forced: a phone lists only the gifts the server holds
 		try { Tap(Play.GiftRows()[0], "BtnAccept"); }
 		finally { PlayerHost.Server.Ret.Remove("getgift_20140923.php"); }
 		Assert.Equal(cherries, Global._allCherryCount);

@@ -4,8 +4,7 @@ using Xunit;
 // Issue 13: the new-monster popup the result opens when a stage beat a monster not beaten before.
 public class MonsterNewTests
 {
-	// A new member past the first stage (level 2 set by hand: the stand-in server starts every member at level 1, whose
-	// first stage is the tutorial) beats the first monster for the first time: after the result's flying cherries the
+	// A member past the first stage (a level-2 record: level 1's first stage is the tutorial) beats the first monster for the first time: after the result's flying cherries the
 	// popup shows monster 001's name and picture and gives a gem; its close lets the result go on.
 	[Fact]
 	public void AFirstBeatenMonsterIsShownAsNewWithAGemAndClosingLetsTheResultGoOn()

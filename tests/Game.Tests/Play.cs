@@ -14,13 +14,21 @@ public static class Play
 	public static string SaveDir;
 
 	// A fresh device (or the same one again); newMember also gives a fresh game server, so the member joins as on a
-	// first start.
-	public static void Start(bool newMember = false, bool sameDevice = false)
+	// first start; a record gives a fresh game server whose store holds the member already with those login fields
+	// (e.g. "\"lev\": 20, \"bosskeycnt\": 5", the rest a new member's), as the real server's database holds a long-time player.
+	public static void Start(bool newMember = false, bool sameDevice = false, string record = null)
 	{
-		if (newMember && PlayerHost.Server != null)
+		if ((newMember || record != null) && PlayerHost.Server != null)
 		{
 			PlayerHost.Server.Dispose();
 			PlayerHost.Server = null;
+		}
+		if (newMember || record != null)
+			PlayerHost.ServerFile = null;
+		if (record != null)
+		{
+			PlayerHost.ServerFile = Path.Combine(Path.GetTempPath(), "poko-server-" + Guid.NewGuid().ToString("N") + ".json");
+			File.WriteAllText(PlayerHost.ServerFile, "{ \"members\": { \"100000001\": { \"U\": { " + record + " } } } }");
 		}
 		if (!sameDevice)
 			SaveDir = Path.Combine(Path.GetTempPath(), "poko-test-" + Guid.NewGuid().ToString("N"));
@@ -49,10 +57,21 @@ public static class Play
 		return condition();
 	}
 
+	// The game server's clock (the phone's), for a record's times.
+	public static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + (long)Engine.ClockAhead; } }
+
+	// A record's daily mission, done: both Bears of "defeat Bear 2 times" beaten, the mission's day not over.
+	public static string MissionDone() { return "\"dmtype\": 2010, \"dmcount\": 2, \"dmts\": " + (Now + 3600); }
+
 	// Logs in from the title and reaches the lobby, through the prologue for a new member.
-	public static void ToLobby(bool newMember = false, bool sameDevice = false)
+	public static void ToLobby(bool newMember = false, bool sameDevice = false, string record = null)
 	{
-		Start(newMember, sameDevice);
+		Start(newMember, sameDevice, record);
+		Login();
+	}
+
+	static void Login()
+	{
 		Run("wait 1", "tap ViewLoad BtnStart");
 		Assert.True(Until(() => Application.loadedLevelName != "Load"), "left the title");
 		while (Application.loadedLevelName == "Prologue")
@@ -79,9 +98,9 @@ public static class Play
 	}
 
 	// The lobby with the visit's popups (notice, daily mission, last week, attendance...) answered.
-	public static void ToQuietLobby(bool newMember = false, bool sameDevice = false)
+	public static void ToQuietLobby(bool newMember = false, bool sameDevice = false, string record = null)
 	{
-		ToLobby(newMember, sameDevice);
+		ToLobby(newMember, sameDevice, record);
 		Quiet();
 	}
 
@@ -145,36 +164,24 @@ public static class Play
 		return null;
 	}
 
-	// A new member at that level (the stand-in server starts every member at level 1: a level above stands for one who
-	// has played before) in the quiet lobby, where inLobby runs, then through the ready button and the item shop's start
-	// to the stage.
-	public static void ToStage(int level, Action inLobby = null)
+	// A member of that level (a record; level 1 a new member) in the quiet lobby, where inLobby runs, then through the
+	// ready button and the item shop's start to the stage.
+	public static void ToStage(int level, Action inLobby = null, string record = null)
 	{
-		ToQuietLobby(newMember: true);
-		if (level > 1)
-		{
-			Global._level = level;
-			Global._userExp = 0;
-		}
+		ToQuietLobby(newMember: true, record: level > 1 || record != null ? "\"lev\": " + level + (record != null ? ", " + record : "") : null);
 		if (inLobby != null)
 			inLobby();
 		Run("tap ViewRank BtnReady", "wait 1", "tap PopupItemShopN BtnStart");
 		Assert.True(Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && BlockManager.instanse._randomBlocks != null));
 	}
 
-	// A member at that level with a coupon's 50 gems and the 5 keys of the first boss (the stand-in server starts every
-	// member without keys) picks it from the boss list, starts it from the item shop and closes the support draw.
+	// A member at that level with 50 gems and the 5 keys of the first boss picks it from the boss list, starts it from
+	// the item shop and closes the support draw.
 	public static void ToBossStage(int level)
 	{
-		ToStage(level, () =>
-		{
-			Coupon("POKOPANGGEMS");
-			Assert.Equal(50, Global._gemCount);
-			Global._bossKeyCount = 5;
-			Run("tap ViewRank BtnBossBattle", "wait 1", "tap BossMonsterItem@5 OnClick", "wait 1");
-		});
+		ToStage(level, () => Run("tap ViewRank BtnBossBattle", "wait 1", "tap BossMonsterItem@5 OnClick", "wait 1"), "\"jewel\": 50, \"bosskeycnt\": 5");
 		Assert.True(Until(() => Find<PopupSupport>() != null));
-		Run("tap PopupSupport BtnClose");
+		Run("wait 1", "tap PopupSupport BtnClose");
 	}
 
 	// The gift box's rows on the screen.
@@ -198,16 +205,22 @@ public static class Play
 		Assert.True(condition(), GameManager.instanse.State + "\n" + Screen());
 	}
 
-	// Plays a while on another device as the friend Hanako (100000102), whose one LINE friend is this member
-	// (100000001) under that name: lobby reaches her lobby, then play.
-	public static void AsHanako(string memberName, Action lobby, Action play)
+	// Plays on the friend Hanako's phone (100000102), whose one LINE friend is this member (100000001) under that name,
+	// from her quiet lobby, then back on this member's phone in the quiet lobby.
+	public static void AsHanako(string memberName, Action play)
 	{
-		string own = HSPStandIn.MemberFile;
 		string file = Path.Combine(Path.GetTempPath(), "poko-hanako-" + Guid.NewGuid().ToString("N") + ".json");
 		File.WriteAllText(file, "{ \"memberNo\": 100000102, \"nickname\": \"Hanako\", \"mid\": \"u1a2b3c4d5e6f708192a3b4c5d6e7f801\", \"friends\": [ { \"memberNo\": 100000001"
 			+ ", \"name\": \"" + memberName + "\", \"mid\": \"u4c1d3a0e9b7f2a6c5d8e1f0a3b2c4d5e\", \"score\": 500000, \"plays\": true } ] }");
-		HSPStandIn.MemberFile = file;
-		try { lobby(); play(); }
-		finally { HSPStandIn.MemberFile = own; File.Delete(file); }
+		try
+		{
+			Run("member " + file);
+			Login();
+			Quiet();
+			play();
+		}
+		finally { Run("member"); File.Delete(file); }
+		Login();
+		Quiet();
 	}
 }

@@ -5,13 +5,16 @@ using Xunit;
 // Jobs 18-20: the item shop and the start, friend power, support draw, item spin, boss battle select.
 public class ReadyTests
 {
-	// The item shop from the lobby's ready button, for a member of that level.
-	static void Shop(int level)
+	// The item shop from the lobby's ready button.
+	static void Shop()
 	{
-		Global._level = level;
 		Play.Run("tap ViewRank BtnReady", "wait 3");
 		Assert.NotNull(PopupItemShopN._instance);
 	}
+
+	// Records of long-time players: level 3 (the items open) with 10000 cherries or 50 gems; level 20 (the boss battles)
+	// with 50 gems and the first boss's 5 keys.
+	const string Cherries = "\"lev\": 3, \"coin\": 10000", Gems = "\"lev\": 3, \"jewel\": 50", Boss = "\"lev\": 20, \"jewel\": 50, \"bosskeycnt\": 5";
 
 	static ItemSelect Row(ItemTypeN type)
 	{
@@ -25,10 +28,8 @@ public class ReadyTests
 	}
 
 	// The boss list from the lobby (boss battles open at level 20), then the first monster picked: the boss item shop.
-	static BossMonsterItem BossShop(int keys)
+	static BossMonsterItem BossShop()
 	{
-		Global._level = 20;
-		Global._bossKeyCount = keys;
 		Play.Run("tap ViewRank BtnBossBattle", "wait 3");
 		BossMonsterItem first = Object.FindObjectsOfType(typeof(BossMonsterItem)).Cast<BossMonsterItem>().First(m => m._index == 0);
 		first.gameObject.SendMessage("OnClick");
@@ -46,9 +47,8 @@ public class ReadyTests
 	[Fact]
 	public void PickedItemsAreSpentAndTheStartGoesThroughLoadingToTheStage()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Play.Coupon("POKOPANGCHRY");
-		Shop(3);
+		Play.ToQuietLobby(record: Cherries);
+		Shop();
 		Pick(ItemTypeN.clock);
 		Assert.Equal("1200", Row(ItemTypeN.clock)._textPrice.text);
 		Assert.Equal(10000 - 1200, Global._allCherryCount);
@@ -63,9 +63,8 @@ public class ReadyTests
 	[Fact]
 	public void BlockUpgradeSpendsCherriesAndShowsTheNextLevel()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Play.Coupon("POKOPANGCHRY");
-		Shop(1);
+		Play.ToQuietLobby(record: Cherries);
+		Shop();
 		int cost = Global.instanse.GetBlockCost();
 		Play.Run("tap PopupItemShopN BtnUpgrade", "wait 1", "tap PopupMessage BtnYes", "wait 2");
 		Assert.EndsWith("," + cost + ",J1", Request("upatkb.php"));
@@ -78,8 +77,10 @@ public class ReadyTests
 	[Fact]
 	public void TheMenuStartButtonOpensTheItemShopAsTheLobbyDoes()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Global._isBossStage = true;
+		Play.ToQuietLobby(record: Boss);
+		BossShop();
+		Play.Run("tap PopupItemShopN BtnClose", "wait 2", "tap PopupBossBattle BtnClose", "wait 2");
+		Assert.True(Global.IsBossStage());	// a boss picked last
 		Play.Run("tap M_UIManager BtnStart", "wait 3");
 		Assert.NotNull(PopupItemShopN._instance);
 		Assert.False(Global.IsBossStage());
@@ -88,9 +89,8 @@ public class ReadyTests
 	[Fact]
 	public void AllFourSingleItemsBecomeTheCheaperBundle()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Play.Coupon("POKOPANGCHRY");
-		Shop(3);
+		Play.ToQuietLobby(record: Cherries);
+		Shop();
 		foreach (ItemTypeN type in new[] { ItemTypeN.addRainbow, ItemTypeN.clock, ItemTypeN.removeColor, ItemTypeN.superBomb })
 			Pick(type);
 		Assert.True(Row(ItemTypeN.allitemUse).bSelect);
@@ -104,14 +104,12 @@ public class ReadyTests
 	[Fact]
 	public void ShortCherriesOrCloversOpenTheEmptyMessageInstead()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Shop(3);
+		Play.ToQuietLobby(record: "\"lev\": 3, \"clover\": 0, \"cloverts\": " + (Play.Now + 700));	// the last clover spent a minute ago
+		Shop();
 		Pick(ItemTypeN.superBomb);
 		Assert.False(Row(ItemTypeN.superBomb).bSelect);
 		Assert.Equal("OpenCherryShopWindow", PopupMessage.instance.functionYes);
-		Play.Run("tap PopupMessage BtnClose", "wait 2");
-		Global._cloverCount = 0;
-		Play.Run("tap PopupItemShopN BtnStart", "wait 2");
+		Play.Run("tap PopupMessage BtnClose", "wait 2", "tap PopupItemShopN BtnStart", "wait 2");
 		Assert.Equal("OpenCloverShopWindow", PopupMessage.instance.functionYes);
 		Assert.False(Play.Sent("startgame_1127.php"));
 	}
@@ -119,14 +117,13 @@ public class ReadyTests
 	[Fact]
 	public void FriendPowerShowsAFriendsAnimalAndResummonsForGems()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Play.Coupon("POKOPANGGEMS");
+		Play.ToQuietLobby(record: Gems);
 		foreach (ItemRank row in Object.FindObjectsOfType(typeof(ItemRank)).Cast<ItemRank>().Where(r => r.btnClover != null && r.btnClover.activeInHierarchy).ToList())
 		{
 			row.gameObject.SendMessage("BtnClover");
 			Play.Run("wait 1", "tap PopupMessage BtnYes", "wait 2");
 		}
-		Shop(3);
+		Shop();
 		Pick(ItemTypeN.feverFP);
 		Assert.NotNull(PopupItemShopN._selectFriend);
 		Play.Run("tap PopupItemShopN BtnStart");
@@ -141,9 +138,8 @@ public class ReadyTests
 	[Fact]
 	public void ItemSpinDealsAPrizeForGems()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Play.Coupon("POKOPANGGEMS");
-		Shop(3);
+		Play.ToQuietLobby(record: Gems);
+		Shop();
 		int messages = Global._messagCount;
 		int[] free = (int[])Global._freeItem.Clone();
 		Play.Run("tap PopupItemShopN BtnSpinItem", "wait 3", "tap PopupItemSpin BtnSpinDai");
@@ -160,9 +156,8 @@ public class ReadyTests
 	[Fact]
 	public void BossListPicksAMonsterUpgradesTheBossBlockAndStartsTheBattle()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Play.Coupon("POKOPANGGEMS");
-		BossMonsterItem boss = BossShop(5);
+		Play.ToQuietLobby(record: Boss);
+		BossMonsterItem boss = BossShop();
 		Assert.Equal("Boss Monster 1", boss._monsterName.text);
 		Assert.Equal("5", boss._keyCount.text);
 		int cost = Global.instanse._bossBlockAttack[0]._cost;
@@ -173,14 +168,14 @@ public class ReadyTests
 		Play.Run("tap PopupMessage BtnYes", "wait 1", "tap PopupItemShopN BtnStart");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game", 20f));
 		Assert.EndsWith(",0,5,,,J1,0", Request("startgame_boss.php"));
+		Assert.Equal(0, Global._bossKeyCount);	// the server spent the 5 keys
 	}
 
 	[Fact]
 	public void BossBattleDrawsThreeSupportAnimalsForGems()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Play.Coupon("POKOPANGGEMS");
-		BossShop(5);
+		Play.ToQuietLobby(record: Boss);
+		BossShop();
 		Play.Run("tap PopupItemShopN BtnStart");
 		Assert.True(Play.Until(() => PopupSupport.instance != null, 30f));
 		Play.Run("wait 2");
@@ -195,24 +190,30 @@ public class ReadyTests
 		Assert.True(PopupSupport._isEndPopup);
 	}
 
+	// Without the keys the free boss key (the login's freebosskeyts, running) starts a boss: the server spends no key. A
+	// free key the server ended answers -22, which ends it on the phone too; then the item shop refuses the start.
 	[Fact]
-	public void ABossStartNeedsKeysOrAFreeKeyThatTheServerMayEndWithMinus22()
+	public void ABossStartWithoutKeysNeedsTheFreeKeyWhichTheServerMayEndWithMinus22()
 	{
-		Play.ToQuietLobby(newMember: true);
-		BossShop(0);
-		Play.Run("tap PopupItemShopN BtnStart", "wait 2");
-		Assert.False(Play.Sent("startgame_boss.php"));
-		Assert.Contains("Not enough boss keys.", Play.Screen());
-		Play.Run("tap PopupMessage BtnYes", "wait 2");
-		Global._freeBossKeyTimer = Global.GetTime() + 600;
-		PlayerHost.Server.Ret["startgame_boss.php"] = -22;
-		Play.Run("tap PopupItemShopN BtnStart", "wait 3");
-		PlayerHost.Server.Ret.Remove("startgame_boss.php");
-		Assert.True(Play.Sent("startgame_boss.php"));
+		Play.ToQuietLobby(record: "\"lev\": 20, \"freebosskeyts\": " + (Play.Now + 900));
+		BossShop();
+		Play.Run("tap PopupItemShopN BtnStart");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game", 20f));
+		Assert.Equal(0, Global._bossKeyCount);
+		Play.ToQuietLobby(sameDevice: true);
+		BossShop();
+		PlayerHost.Server.Ret["startgame_boss.php"] = -22;	// forced: the phone's free key and the server's end together, so no player ends only the server's
+		try { Play.Run("tap PopupItemShopN BtnStart", "wait 3"); }
+		finally { PlayerHost.Server.Ret.Remove("startgame_boss.php"); }
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.Equal(0, Global._freeBossKeyTimer);
 		Assert.Contains("The free boss key has ended.", Play.Screen());
 		Play.Run("tap PopupMessage BtnYes", "wait 2");
 		Assert.Null(PopupItemShopN._instance);
+		int sent = PlayerHost.Server.Requests.Count(r => r.Key == "startgame_boss.php");
+		BossShop();
+		Play.Run("tap PopupItemShopN BtnStart", "wait 2");
+		Assert.Contains("Not enough boss keys.", Play.Screen());
+		Assert.Equal(sent, PlayerHost.Server.Requests.Count(r => r.Key == "startgame_boss.php"));
 	}
 }

@@ -94,7 +94,7 @@ public class ShopTests
 	public void AFailedGemRequestSaysSoAndLocksNothing()
 	{
 		Play.ToLobby();
-		PlayerHost.Server.Ret["sendrequestjewel.php"] = -10;
+		PlayerHost.Server.Ret["sendrequestjewel.php"] = -10;	// forced: the server takes every request a phone sends
 		try { Play.Run("tap TopUIManager BtnJewelryShop", "wait 2", "tap PopupJewelryShop BtnFreeDia", "wait 2", "tap FreeGiftItem@Yuki BtnSendGift", "wait 1", "tap PopupMessage BtnYes", "wait 3"); }
 		finally { PlayerHost.Server.Ret.Remove("sendrequestjewel.php"); }
 		Assert.Equal("Sending failed. Please try again later.", Message());

@@ -5,10 +5,10 @@ using Xunit;
 // Issue 15's offers: the magic seconds' box game and the in-stage item offers, and the lessons they open.
 public class StageOfferTests
 {
-	// A member at that level with a coupon's 50 gems, in a stage.
-	static void ToStage(int level, System.Action inLobby = null)
+	// A member at that level with 50 gems (and what else the record gives), in a stage.
+	static void ToStage(int level, System.Action inLobby = null, string record = null)
 	{
-		Play.ToStage(level, () => { Play.Coupon("POKOPANGGEMS"); if (inLobby != null) inLobby(); });
+		Play.ToStage(level, inLobby, "\"jewel\": 50" + (record != null ? ", " + record : ""));
 	}
 
 	static Block[] Blocks { get { return BlockManager.instanse._randomBlocks; } }
@@ -81,8 +81,7 @@ public class StageOfferTests
 	}
 
 	// After the lobby's animal summon lesson (the one a result hands the lobby), the next stage starts with the
-	// friend power lesson; the support draw of a member who never fought a boss (the login's bosshp -1, which the stand-in
-	// server does not give) is free and taught.
+	// friend power lesson; the support draw of a member who never fought a boss (the login's bosshp -1) is free and taught.
 	[Fact]
 	public void TheFriendPowerAndSupportLessonsOpenWhereTheGameOpensThem()
 	{
@@ -96,7 +95,7 @@ public class StageOfferTests
 		Assert.True(Play.Until(() => Play.Find<TutorialFP>() != null && Play.Find<TutorialFP>()._textInfo.Text == Global.instanse.GetString(EString.eToturialGameFP01)));
 		Play.Run("tap TutorialFP BtnOk");
 		Assert.True(Play.Until(() => Play.Find<TutorialFP>()._textInfo.Text == Global.instanse.GetString(EString.eToturialGameFP02)));
-		ToStage(20, () => { Global._isSuppFree = true; Global._bossKeyCount = 5; Play.Run("tap ViewRank BtnBossBattle", "wait 1", "tap BossMonsterItem@5 OnClick", "wait 1"); });
+		ToStage(20, () => Play.Run("tap ViewRank BtnBossBattle", "wait 1", "tap BossMonsterItem@5 OnClick", "wait 1"), "\"bosskeycnt\": 5, \"bosshp\": -1");
 		Assert.True(Play.Until(() => Play.Find<TutorialSupport>() != null));
 		Assert.Equal(Global.instanse.GetString(EString.eTutorialSupport), Play.Find<TutorialSupport>()._textInfo.Text);
 		Play.Run("wait 1", "tap PopupSupport BtnLegendary", "wait 1");
@@ -111,7 +110,6 @@ public class StageOfferTests
 	{
 		ToStage(3, () =>
 		{
-			Global._freeItem[9] = 1;
 			foreach (ItemRank row in Object.FindObjectsOfType(typeof(ItemRank)).Cast<ItemRank>().Where(r => r.btnClover != null && r.btnClover.activeInHierarchy).ToList())
 			{
 				row.gameObject.SendMessage("BtnClover");
@@ -119,7 +117,7 @@ public class StageOfferTests
 			}
 			Play.Run("tap ViewRank BtnReady", "wait 2");
 			PopupItemShopN._instance.itemList.First(i => i._type == ItemTypeN.feverFP).gameObject.SendMessage("BtnSelect");
-		});
+		}, "\"f10\": 1");
 		Assert.True(Play.Until(() => Play.Find<TutorialFpFree>() != null));
 		Assert.Equal(Global.instanse.GetString(EString.eBestFPItemFree), Play.Find<TutorialFpFree>()._textInfo.Text);
 		Play.Run("tap PopupFriendPoint BtnRetryFree", "wait 1");

@@ -15,12 +15,10 @@ public class StageTests
 		Play.Run("tap PopupRecommend BtnClose", "wait 1", "tap PopupMessage BtnYes");
 	}
 
-	// The lobby of a member past the first stage (the stand-in server starts every member at level 1).
+	// The lobby of a member past the first stage (level 2).
 	static void PastFirstStage()
 	{
-		Play.ToQuietLobby(newMember: true);
-		Global._level = 2;
-		Global._userExp = 0;
+		Play.ToQuietLobby(record: "\"lev\": 2");
 	}
 
 	// The first stage's lessons as the tutorial shows them: three blocks, seven (a bomb), the bomb, the rainbow.
@@ -153,13 +151,13 @@ public class StageTests
 		Assert.EndsWith("," + Global._bossHP + ",J1", PlayerHost.Server.Requests.Last(r => r.Key == "setresult_boss.php").Value);
 	}
 
-	// The daily mission's completion box (opened as ViewRank opens it when the mission is done) leads to the bonus stage,
-	// whose end opens the lucky spin.
+	// The daily mission's completion box (the lobby of a member whose mission is done) leads to the bonus stage, whose
+	// end opens the lucky spin.
 	[Fact]
 	public void TheBonusStageFromTheMissionBoxIsPlayedForCherriesAndEndsOnTheSpin()
 	{
-		PastFirstStage();
-		TopUIManager.instance.OpenPopupMissionComplete();
+		Play.ToLobby(record: "\"lev\": 2, " + Play.MissionDone());
+		Play.Quiet("PopupDailyComplete");
 		Play.Run("wait 1", "tap PopupDailyComplete BtnBonusStage");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay));
 		Assert.NotNull(Play.Find<BonusStage>());

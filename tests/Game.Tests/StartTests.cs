@@ -20,6 +20,7 @@ public class StartTests
 			Play.Run("wait 3", "tap Prologue BtnNext");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Menu"));
 		Assert.True(Play.Until(() => ViewRank._instance != null));
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
