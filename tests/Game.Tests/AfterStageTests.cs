@@ -116,6 +116,7 @@ public class AfterStageTests
 		Assert.True(Play.Until(() => !LevelManager._tutorial));
 		Play.PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
 		Assert.True(Play.Until(() => Play.Find<PopupResult>() != null));
+		Play.Run("wait 0.1");	// its Start fills the labels
 	}
 
 	// Answers the popups the result opens over itself (best record, event messages, new monsters) and waits for its end.
