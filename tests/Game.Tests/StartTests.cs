@@ -23,6 +23,7 @@ public class StartTests
 		Play.Quiet();
 		// the lobby and each of its popups show words, no key of the strings file (an EString name, or "eBossName00+3")
 		Assert.DoesNotContain(Play.Output.Split('\n'), l => System.Enum.IsDefined(typeof(EString), l.Split(": ").Last().Split('+')[0]));
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
