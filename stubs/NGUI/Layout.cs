@@ -74,7 +74,8 @@ public class UITable : MonoBehaviour
 	}
 }
 
-// Moves its content (itself) along the axes of scale.
+// Moves its content (itself) along the axes of scale; a finger dragging on its area (a box collider as big as its clip
+// range, which stays put) moves it as far (a screen pixel is an NGUI pixel under the UIRoot).
 public class UIDraggablePanel : MonoBehaviour
 {
 	public Vector3 scale = Vector3.one;
@@ -85,6 +86,14 @@ public class UIDraggablePanel : MonoBehaviour
 	{
 		transform.localPosition += relative;
 		mMoved += relative;
+		BoxCollider area = GetComponent<BoxCollider>();
+		if (area != null)
+			area.center -= relative;
+	}
+
+	void OnDrag(Vector2 delta)
+	{
+		MoveRelative(Vector3.Scale(scale, delta));
 	}
 
 	// A mouse-wheel step: the content moves against delta.

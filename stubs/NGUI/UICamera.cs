@@ -12,7 +12,7 @@ public class UICamera : MonoBehaviour
 	public static void LockInput() { mLocks++; }
 	public static void UnlockInput() { if (mLocks > 0) mLocks--; }
 	public static void ResetLockInput() { mLocks = 0; }
-	static bool Locked { get { return inputLockEnable && mLocks > 0; } }
+	public static bool Locked { get { return inputLockEnable && mLocks > 0; } }
 
 	GameObject mPressed;
 	bool mDown;

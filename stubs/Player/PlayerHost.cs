@@ -94,10 +94,27 @@ public static class PlayerHost
 	};
 
 	// The cameras the scenes held that deliver touches (NGUI's UICamera, whose camera sees the UIRoot's 2 units high screen):
-	// script, field of the camera.
+	// script, field of the camera (or the name of its UIRoot's camera, which the script does not hold).
 	static readonly Dictionary<Type, string> TouchCameras = new Dictionary<Type, string>
 	{
 		{ typeof(BlockManager), "_blockCamera" },
+		{ typeof(ViewRank), "Camera" },
+	};
+
+	// The lists a finger drags (NGUI's UIDraggablePanel, moving up and down over a clip area of 600x650 pixels): script,
+	// the field of the panel, the field of the grid of rows inside it.
+	static readonly Dictionary<Type, KeyValuePair<string, string>> Lists = new Dictionary<Type, KeyValuePair<string, string>>
+	{
+		{ typeof(ViewRank), new KeyValuePair<string, string>("_gridTransform", "_grid") },
+	};
+
+	// Where the scenes held a script's part (NGUI pixels from its UIRoot's centre): script, field, local position. The board's
+	// blocks lie from the screen's bottom edge up (the Tutorial's finger points at them 604 pixels down, its tip 124 above
+	// the finger's centre), the HUD above them.
+	static readonly Dictionary<Type, KeyValuePair<string, Vector3>> Places = new Dictionary<Type, KeyValuePair<string, Vector3>>
+	{
+		{ typeof(BlockManager), new KeyValuePair<string, Vector3>("_panelBlock", new Vector3(0f, -480f, 0f)) },
+		{ typeof(ViewRank), new KeyValuePair<string, Vector3>("_grid", new Vector3(0f, 260f, 0f)) },	// the lobby's five rows on the list's area
 	};
 
 	// The widget arrays whose length the game reads, as many as the prefab held: script, fields, count.
@@ -114,6 +131,27 @@ public static class PlayerHost
 		{ typeof(Block), new[] { typeof(TweenPosition) } },
 		{ typeof(EffectSprite), new[] { typeof(UISprite) } },
 		{ typeof(PopupFriendPoint), new[] { typeof(TweenNoise) } },
+	};
+
+	// The buttons the prefabs held that the game switches off or hides: script, each button's message and the field
+	// holding it (null: a button the script does not hold). A script's other buttons send its Btn* handlers (a row's
+	// OnClick), from its own object; a button the game gives another message (functionName) sends that.
+	static readonly Dictionary<Type, string[][]> Buttons = new Dictionary<Type, string[][]>
+	{
+		{ typeof(InviteItem), new[] { new[] { "BtnInvite", "_button" } } },
+		{ typeof(FreeGiftItem), new[] { new[] { "BtnSendGift", "_button" } } },
+		{ typeof(MuseumItem), new[] { new[] { "BtnStart", "_button" } } },
+		{ typeof(PopupMuseum), new[] { new[] { "BtnSkip", "_skipButton" }, new[] { "BtnClose", "_closeButton" } } },
+		{ typeof(PopupLastWeekRanking), new[] { new[] { "BtnClose", "_btnClose" } } },
+		{ typeof(TopUIManager), new[] { new[] { "BtnCherryShop", "_btnCherryShopCollider" }, new[] { "BtnJewelryShop", "_btnJewelShopCollider" } } },
+		{ typeof(PopupMessage), new[] { new[] { "BtnYes", "_btnYes" }, new[] { "BtnClose", "_btnClose" } } },
+		{ typeof(PopupBuyInfo), new[] { new[] { "BtnYes", "_btnYes" }, new[] { "BtnClose", "_btnClose" } } },
+		{ typeof(PopupItemShopN), new[] { new[] { "BtnStart", "_btnStart" }, new[] { "BtnUpgrade", "_btnBlockUpgrade" } } },
+		{ typeof(PopupMagicSeconds), new[] { new[] { "BtnBuy", "btnbuy" }, new[] { "BtnClose", "btnclose" }, new[] { "BtnOneMore", "btnOneMore" } } },
+		{ typeof(PopupFriendPoint), new[] { new[] { "BtnRetry", "_btnRetry" } } },
+		{ typeof(UIManager), new[] { new[] { "OnPause", null } } },
+		{ typeof(PopupPause), new[] { new[] { "OnContinue", null }, new[] { "OnExit", null } } },
+		{ typeof(MonsterItem), new[] { new[] { "OnBtn", null } } },
 	};
 
 	public static StandInServer Server;
@@ -196,6 +234,33 @@ public static class PlayerHost
 						kept.SetValue(NGUITools.AddChild(script.gameObject, ((Component)kept.GetValue(i)).gameObject).GetComponent(kept.GetType().GetElementType()), i);
 				field.SetValue(script, kept);
 			}
+		// The game's buttons (UIButtonPoko) a script holds are its prefab's own, sending to it; one made up on a scene's
+		// object sends to the script it sits in.
+		UIButtonPoko made = script as UIButtonPoko;
+		Transform blank = made != null ? made.target.transform : null;
+		while (blank != null && blank != made.transform)
+			blank = blank.parent;
+		for (Transform t = blank != null ? made.transform.parent : null; t != null; t = t.parent)
+			if (t.GetComponents<MonoBehaviour>().Any(c => c != null && !(c is UIButtonPoko) && c.GetType().Assembly == script.GetType().Assembly))
+			{
+				made.target = t.gameObject;
+				break;
+			}
+		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Where(f => f.FieldType == typeof(UIButtonPoko) || f.FieldType == typeof(UIButtonPoko[])))
+		{
+			UIButtonPoko[] held = f.GetValue(script) as UIButtonPoko[] ?? new[] { (UIButtonPoko)f.GetValue(script) };
+			for (int i = 0; i < held.Length; i++)
+				if (held[i] != null && held[i].transform.root != script.transform.root)
+				{
+					held[i] = NGUITools.AddChild(script.gameObject, held[i].gameObject).GetComponent<UIButtonPoko>();
+					held[i].target = script.gameObject;
+				}
+			f.SetValue(script, f.FieldType.IsArray ? (object)held : held[0]);
+		}
+		string[][] buttons;
+		if (Buttons.TryGetValue(script.GetType(), out buttons))
+			foreach (string[] button in buttons.Where(b => b[1] != null && script.GetType().GetField(b[1]).FieldType == typeof(UIButtonPoko)))
+				((UIButtonPoko)script.GetType().GetField(button[1]).GetValue(script)).functionName = button[0];
 		Type[] own;
 		if (OwnParts.TryGetValue(script.GetType(), out own))
 			foreach (Type type in own)
@@ -208,9 +273,22 @@ public static class PlayerHost
 		string camera;
 		if (TouchCameras.TryGetValue(script.GetType(), out camera))
 		{
-			Camera c = (Camera)script.GetType().GetField(camera).GetValue(script);
+			FieldInfo field = script.GetType().GetField(camera);
+			Camera c = field != null ? (Camera)field.GetValue(script) : new GameObject(camera).AddComponent<Camera>();
+			c.transform.parent = script.transform;
 			c.orthographicSize = 1f;
 			c.gameObject.AddComponent<UICamera>();
+		}
+		KeyValuePair<string, Vector3> place;
+		if (Places.TryGetValue(script.GetType(), out place))
+			((Component)script.GetType().GetField(place.Key).GetValue(script)).transform.localPosition = place.Value;
+		KeyValuePair<string, string> list;
+		if (Lists.TryGetValue(script.GetType(), out list))
+		{
+			Transform panel = ((Component)script.GetType().GetField(list.Key).GetValue(script)).transform;
+			panel.gameObject.AddComponent<UIDraggablePanel>().scale = new Vector3(0f, 1f, 0f);
+			panel.gameObject.AddComponent<BoxCollider>().size = new Vector3(600f, 650f, 1f);
+			((Component)script.GetType().GetField(list.Value).GetValue(script)).transform.parent = panel;
 		}
 		KeyValuePair<string, string> part;
 		if (Parts.TryGetValue(script.GetType(), out part))
@@ -284,6 +362,8 @@ public static class PlayerHost
 		{
 			MonoBehaviour target = Find(word[1]);
 			if (target == null) { output.WriteLine("tap: no " + word[1] + " on the screen"); break; }
+			string refused = Refusal(target, word[2]);
+			if (refused != null) { output.WriteLine("tap " + word[1] + "." + word[2] + " refused: " + refused); break; }
 			// the button's message is sent within a frame, as NGUI's click is (a scene load it asks for waits for the frame's end)
 			object arg = word.Length > 3 ? Argument(target, word[2], word[3]) : null;
 			Engine.Post(() => target.gameObject.SendMessage(word[2], arg, SendMessageOptions.DontRequireReceiver));
@@ -353,6 +433,33 @@ public static class PlayerHost
 		return true;
 	}
 
+	// Why a finger cannot press the button that sends method to the script now (null: it can).
+	static string Refusal(MonoBehaviour target, string method)
+	{
+		if (!target.gameObject.activeInHierarchy)
+			return target.GetType().Name + " is not shown";
+		if (UICamera.Locked)
+			return "input is locked (a request is out)";
+		UIButtonPoko[] sending = Engine.Objects.SelectMany(o => o.GetComponents<UIButtonPoko>()).Where(b => b.target == target.gameObject && b.functionName == method).ToArray();
+		string[] held = Buttons.ContainsKey(target.GetType()) ? Buttons[target.GetType()].FirstOrDefault(b => b[0] == method) : null;
+		GameObject button = sending.Length > 0 ? sending.OrderBy(b => !b.gameObject.activeInHierarchy).First().gameObject : null;
+		if (button == null && held != null && held[1] != null)
+		{
+			object c = target.GetType().GetField(held[1]).GetValue(target);
+			button = c is Component ? ((Component)c).gameObject : (GameObject)c;
+			if (c is UIButtonPoko && button.activeInHierarchy)
+				return "its button sends " + ((UIButtonPoko)c).functionName + " now";
+		}
+		if (button == null && held == null && !method.StartsWith("Btn") && method != "OnClick")
+			return method + " is not a button's message";
+		if (button == null)
+			button = target.gameObject;
+		if (!button.activeInHierarchy)
+			return "its button is not shown";
+		Collider collider = (Collider)button.GetComponent(typeof(Collider));
+		return collider != null && !collider.enabled ? "its button's collider is off" : null;
+	}
+
 	static object Argument(MonoBehaviour target, string method, string text)
 	{
 		MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
@@ -383,11 +490,20 @@ public static class PlayerHost
 
 	public static string Text(GameObject go)
 	{
+		Block block = go.GetComponent<Block>();
+		if (block != null) return block.Type + (block._spriteBody.color.r < 0.6f ? " (dimmed)" : "") + " at " + ScreenPoint(block.transform.position);
 		UILabel label = go.GetComponent<UILabel>();
 		if (label != null && !string.IsNullOrEmpty(label.text)) return label.text;
 		UISysFontLabel sys = go.GetComponent<UISysFontLabel>();
 		if (sys != null && !string.IsNullOrEmpty(sys.Text)) return sys.Text;
 		return "";
+	}
+
+	// Where a world point shows on the screen, as the camera that takes the touches (NGUI's UICamera) sees it: "x,y".
+	public static string ScreenPoint(Vector3 world)
+	{
+		Vector3 p = ((UICamera)UnityEngine.Object.FindObjectOfType(typeof(UICamera))).GetComponent<Camera>().WorldToScreenPoint(world);
+		return Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y);
 	}
 }
 

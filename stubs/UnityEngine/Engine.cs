@@ -294,7 +294,8 @@ namespace UnityEngine
 			if (typeof(Component).IsAssignableFrom(t))
 			{
 				if (t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
-				if (!IsGameType(t)) return Child(owner, f.Name, name).gameObject.AddComponent(t);
+				if (!IsGameType(t) || !IsGameType(t.BaseType) && t.BaseType != typeof(MonoBehaviour))	// the game's own widgets too (UIBlockSprite)
+					return Child(owner, f.Name, name).gameObject.AddComponent(t);
 				return batch.FirstOrDefault(c => c != owner && t.IsInstanceOfType(c)) ?? Template(t, f, index);
 			}
 			if (typeof(Object).IsAssignableFrom(t))

@@ -106,8 +106,7 @@ public class AfterStageTests
 		Play.Run("wait 3");
 		Play.Chain(2, 3, 3, 3, 4, 4, 5, 4, 6, 5, 6, 4, 6, 3);
 		Play.Run("wait 3");
-		Block bomb = BlockManager.instanse._randomBlocks.First(b => b.Type == BlockType.blockBomb);
-		Play.Chain(bomb._indexX, bomb._indexY);
+		Play.Chain(Play.Board().First(b => b.Key == "blockBomb").Value);
 		Play.Run("wait 4", "tap Tutorial BtnOk", "wait 1");
 		Play.Chain(3, 4);
 		Play.Run("wait 8", "tap Tutorial BtnOk", "wait 1", "tap Tutorial BtnOk", "wait 1", "tap Tutorial BtnOk");

@@ -71,8 +71,8 @@ public class AnimalTests
 	public void ASlotIsNotBoughtWhenGemsAreShort()
 	{
 		Lobby();
-		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn3", "wait 1");
-		Assert.Equal("45", Play.Find<PopupMessage>()._textPrice.text);
+		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn2", "wait 1");
+		Assert.Equal("30", Play.Find<PopupMessage>()._textPrice.text);
 		Play.Run("tap PopupMessage BtnYes", "wait 2");
 		Assert.False(Play.Sent("addslot.php"));
 		Assert.Equal(1, Global._slotCount);

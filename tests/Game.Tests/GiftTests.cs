@@ -43,7 +43,7 @@ public class GiftTests
 			foreach (string offer in new[] { "PopupTimeBonus", "PopupRainbowParty", "PopupimaPainter", "PopupDoubleRainbow" })
 				if (PlayerHost.Find(offer) != null)
 					Play.Run("tap " + offer + " BtnClose");
-			int[] chain = Global._leftGameTime < 19 && GameManager.instanse.State == GameState.ePlay ? Play.FindChain() : null;
+			Vector2[] chain = Global._leftGameTime < 19 && GameManager.instanse.State == GameState.ePlay ? Play.FindChain() : null;
 			if (chain != null)
 				Play.Chain(chain);
 			return Play.Find<PopupHelp>() != null;

@@ -22,8 +22,9 @@ public class LobbyTests
 	{
 		HSPStandIn.Reported.Clear();	// the new member has no score this week (nor one from another test's stage)
 		Play.ToQuietLobby(newMember: true);
-		ViewRank._instance._gridTransform.localPosition = new Vector3(0f, -650f, 0f);	// the list dragged down: the rows above are made
-		Play.Run("wait 3");
+		Assert.DoesNotContain("Hanako", Play.Screen());
+		Play.Run("drag 200 700 200 50", "release", "wait 3");	// the list dragged down: the rows above are made
+		Assert.Contains("_name: Hanako", Play.Screen());
 		ItemRank[] rows = ViewRank._instance._grid.GetComponentsInChildren<ItemRank>(true).OrderByDescending(r => r.transform.localPosition.y).ToArray();
 		Assert.Equal(new[] { "Hanako", "Taro", "Boni", "Yuki", "Kenji", "Koko", "Sakura", "Poko", "Poko Playe..." }, rows.Select(r => r._name.Text));
 		Assert.Equal(new[] { "1", "2", "3", "4" }, rows.Where(r => !r.rankEF).Take(4).Select(r => r.textGrade.text));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -109,38 +110,52 @@ public static class Play
 
 	static Block At(int x, int y) { return BlockManager.instanse._randomBlocks.First(b => b._indexX == x && b._indexY == y); }
 
-	// The screen point of a block (column, row), as the board's camera shows it.
-	public static string Point(int x, int y)
+	// The screen point of a block (column, row), where `show` prints it.
+	public static Vector2 Point(int x, int y)
 	{
-		Vector3 p = BlockManager.instanse._blockCamera.WorldToScreenPoint(At(x, y).transform.position);
-		return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
+		string[] p = PlayerHost.ScreenPoint(At(x, y).transform.position).Split(',');
+		return new Vector2(int.Parse(p[0]), int.Parse(p[1]));
 	}
 
-	// Touches the first block, drags over the others (column, row pairs) and lets go.
+	// The board as `show` prints it: each block's kind and screen point (the dimmed ones left out).
+	public static List<KeyValuePair<string, Vector2>> Board()
+	{
+		return Regex.Matches(Screen(), @"\[Block\]: (\w+) at (-?\d+),(-?\d+)").Select(m => new KeyValuePair<string, Vector2>(m.Groups[1].Value,
+			new Vector2(int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value)))).ToList();
+	}
+
+	// Touches the first block (column, row), drags over the others and lets go.
 	public static void Chain(params int[] xy)
 	{
-		List<string> lines = new List<string> { "touch " + Point(xy[0], xy[1]) };
-		for (int i = 2; i < xy.Length; i += 2)
-			lines.Add("drag " + Point(xy[i - 2], xy[i - 1]) + " " + Point(xy[i], xy[i + 1]));
+		Chain(Enumerable.Range(0, xy.Length / 2).Select(i => Point(xy[2 * i], xy[2 * i + 1])).ToArray());
+	}
+
+	// Touches the first point, drags over the others and lets go.
+	public static void Chain(params Vector2[] points)
+	{
+		List<string> lines = new List<string> { "touch " + points[0].x + " " + points[0].y };
+		for (int i = 1; i < points.Length; i++)
+			lines.Add("drag " + points[i - 1].x + " " + points[i - 1].y + " " + points[i].x + " " + points[i].y);
 		lines.Add("release");
 		Run(lines.ToArray());
 	}
 
-	// Idle blocks of one kind, each a neighbour of the one before (as BlockManager.GetCloseBlock sees them).
-	public static int[] FindChain(int length = 3)
+	// Blocks of one kind on the screen, as `show` prints them, each next to the one before (a block's neighbours lie
+	// within a block and a bit: 100 pixels).
+	public static Vector2[] FindChain(int length = 3)
 	{
-		foreach (Block start in BlockManager.instanse._randomBlocks.Where(b => b.State == BlockState.eIdle && b.canSelect && (int)b.Type <= 5))
+		List<KeyValuePair<string, Vector2>> board = Board().Where(b => Regex.IsMatch(b.Key, "^block[A-E]$") && b.Value.y >= 0 && b.Value.y <= 960).ToList();
+		foreach (KeyValuePair<string, Vector2> start in board)
 		{
-			List<Block> chain = new List<Block> { start };
-			for (Block next = start; next != null && chain.Count < length; )
+			List<Vector2> chain = new List<Vector2> { start.Value };
+			for (bool more = true; more && chain.Count < length; )
 			{
-				next = Enumerable.Range(0, (int)CloseBlock.max).Select(i => BlockManager.instanse.GetCloseBlock(chain[chain.Count - 1], (CloseBlock)i))
-					.FirstOrDefault(b => b != null && b.State == BlockState.eIdle && b.canSelect && b.Type == start.Type && !chain.Contains(b));
-				if (next != null)
-					chain.Add(next);
+				KeyValuePair<string, Vector2> next = board.FirstOrDefault(b => b.Key == start.Key && !chain.Contains(b.Value) && (b.Value - chain[chain.Count - 1]).magnitude < 100f);
+				if (more = next.Key != null)
+					chain.Add(next.Value);
 			}
 			if (chain.Count >= length)
-				return chain.SelectMany(b => new[] { b._indexX, b._indexY }).ToArray();
+				return chain.ToArray();
 		}
 		return null;
 	}
@@ -190,7 +205,7 @@ public static class Play
 		{
 			if (PopupHelp.instance != null)
 				Run("tap PopupHelp BtnClose");
-			int[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length) : null;
+			Vector2[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length) : null;
 			if (chain != null)
 				Chain(chain);
 			Run("wait 0.3");

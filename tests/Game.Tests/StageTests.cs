@@ -33,8 +33,7 @@ public class StageTests
 		Shows(EString.eToturialGame03);
 		Play.Chain(2, 3, 3, 3, 4, 4, 5, 4, 6, 5, 6, 4, 6, 3);
 		Shows(EString.eToturialGame04);
-		Block bomb = Blocks.First(b => b.Type == BlockType.blockBomb);
-		Play.Chain(bomb._indexX, bomb._indexY);
+		Play.Chain(Play.Board().First(b => b.Key == "blockBomb").Value);
 		Shows(EString.eToturialGame05);
 		Play.Run("tap Tutorial BtnOk");
 		Shows(EString.eToturialGame06);
@@ -54,8 +53,6 @@ public class StageTests
 	}
 
 	static Block[] Blocks { get { return BlockManager.instanse._randomBlocks; } }
-
-	static Block At(int x, int y) { return Blocks.First(b => b._indexX == x && b._indexY == y); }
 
 	[Fact]
 	public void AStageIsPlayedByChainsUntilTimesUpAndTheResultIsSentAndReported()
@@ -97,7 +94,7 @@ public class StageTests
 		Shows(EString.eToturialGame01);
 		Play.Run("tap Tutorial BtnOk");
 		Shows(EString.eToturialGame02);
-		Assert.Equal(3, Blocks.Count(b => b.canSelect));
+		Assert.Equal(3, Play.Board().Count);	// the others dimmed
 		Play.Chain(0, 3, 1, 3, 2, 3);
 		Assert.Equal(0, Global._score);
 		Play.Chain(0, 4, 1, 4, 2, 5);
@@ -192,11 +189,11 @@ public class StageTests
 	{
 		Play.ToStage(2);
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
-		int[] pair = Play.FindChain(2).Take(4).ToArray();
+		Vector2[] pair = Play.FindChain(2);
 		Play.Chain(pair);
 		Play.Run("wait 1");
 		Assert.Equal(0, Global._score);
-		Assert.Equal(BlockState.eIdle, At(pair[0], pair[1]).State);
+		Assert.Contains(Play.Board(), b => b.Value.Equals(pair[0]));
 		int combo = 0;
 		Play.PlayUntil(() => (combo = System.Math.Max(combo, Global._comboCount)) > 0 && Global._fever);
 		Assert.True(Global._score > 0);
