@@ -362,13 +362,7 @@ public static class PlayerHost
 		{
 			MonoBehaviour target = Find(word[1]);
 			if (target == null) { output.WriteLine("tap: no " + word[1] + " on the screen"); break; }
-			string refused = Refusal(target, word[2]);
-			if (refused != null) { output.WriteLine("tap " + word[1] + "." + word[2] + " refused: " + refused); break; }
-			// the button's message is sent within a frame, as NGUI's click is (a scene load it asks for waits for the frame's end)
-			object arg = word.Length > 3 ? Argument(target, word[2], word[3]) : null;
-			Engine.Post(() => target.gameObject.SendMessage(word[2], arg, SendMessageOptions.DontRequireReceiver));
-			output.WriteLine("tap " + word[1] + "." + word[2]);
-			Engine.Step();
+			Tap(target, word[1], word[2], word.Length > 3 ? word[3] : null, output);
 			break;
 		}
 		case "type":
@@ -431,6 +425,18 @@ public static class PlayerHost
 			break;
 		}
 		return true;
+	}
+
+	// A finger on the button that sends method to the script (shown as name), when one can press it now.
+	public static void Tap(MonoBehaviour target, string name, string method, string text, TextWriter output)
+	{
+		string refused = Refusal(target, method);
+		if (refused != null) { output.WriteLine("tap " + name + "." + method + " refused: " + refused); return; }
+		// the button's message is sent within a frame, as NGUI's click is (a scene load it asks for waits for the frame's end)
+		object arg = text != null ? Argument(target, method, text) : null;
+		Engine.Post(() => target.gameObject.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver));
+		output.WriteLine("tap " + name + "." + method);
+		Engine.Step();
 	}
 
 	// Why a finger cannot press the button that sends method to the script now (null: it can).

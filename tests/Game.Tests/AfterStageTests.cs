@@ -234,7 +234,7 @@ public class AfterStageTests
 		Play.Run("tap ViewRank BtnGift", "wait 3");
 		MessageItem ticket = Play.GiftRows().Single(m => m._data.type == (int)EDeliveryType.ePresent);
 		int messages = Global._messagCount;
-		ticket.gameObject.SendMessage("BtnAccept");
+		Play.Tap(ticket, "BtnAccept");
 		Play.Run("wait 3");
 		Assert.EndsWith("," + ticket._data.id + "," + (int)Global.currLang, PlayerHost.Server.Requests.Last(r => r.Key == "getanib_coupon.php").Value);
 		PopupAniSumm summon = Play.Find<PopupAniSumm>();

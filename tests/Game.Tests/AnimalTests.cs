@@ -131,7 +131,7 @@ public class AnimalTests
 	static void TapPage(string method)
 	{
 		Play.Run("wait 4");
-		PopupMuseum._instance.GetComponentsInChildren<MuseumItem>()[0].gameObject.SendMessage(method);
+		Play.Tap(PopupMuseum._instance.GetComponentsInChildren<MuseumItem>()[0], method);
 		Play.Run("wait 1", "tap PopupMessage BtnYes", "wait 2");
 	}
 
@@ -140,6 +140,7 @@ public class AnimalTests
 	{
 		MuseumStarted();
 		Assert.Matches(",1000,\\d+$", PlayerHost.Server.Requests.Last(r => r.Key == "mpgstart.php").Value);
+		Assert.Contains("refused: its button is not shown", Play.Tap(PopupMuseum._instance.GetComponentsInChildren<MuseumItem>()[0], "BtnStart"));	// started
 		Assert.Equal(9000, Global._allCherryCount);
 		XML_Piece piece = Global._storyBookData._pages[0]._piece[0];
 		Global._storyBookProgress = piece._count;
@@ -157,6 +158,7 @@ public class AnimalTests
 		for (int i = 1; i < pieces; i++)
 			Play.Run("tap PopupMuseum BtnSkip", "wait 1", "tap PopupMessage BtnYes", "wait 4", "tap PopupMessage BtnYes", "wait 3");
 		Assert.Equal(pieces, Global._storyBookPiece);
+		Assert.Contains("refused", Play.Run("tap PopupMuseum BtnSkip", "wait 1"));	// the last piece is not skipped
 		Assert.Equal(50 - (pieces - 1) * Global._imCompleteCost, Global._gemCount);
 		Play.Run("tap PopupRoadPresent BtnAnimal1", "wait 8");
 		Assert.EndsWith(",J1,0", PlayerHost.Server.Requests.Last(r => r.Key == "mpgreward_v204.php").Value);
@@ -201,7 +203,7 @@ public class AnimalTests
 		Lobby("POKOPANGGEMS");
 		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn4", "wait 1", "tap PopupMessage BtnYes", "wait 2", "tap PopupHelp BtnClose", "wait 1");
 		AnimalListItem second = PopupUpgradeShopN._instance._itemList_.Where(i => i._monster).ElementAt(1);
-		second.gameObject.SendMessage("OnClick");
+		Play.Tap(second, "OnClick");
 		Play.Run("wait 2");
 		Assert.True(PopupAnimalDetail._isMonster);
 		Play.Run("tap PopupAnimalDetail BtnClick", "wait 2");

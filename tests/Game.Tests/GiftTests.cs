@@ -25,7 +25,7 @@ public class GiftTests
 		Play.Run("tap ViewRank BtnGift", "wait 3");
 		MessageItem gift = Play.GiftRows().Single(m => m._data.type == (int)EDeliveryType.eGiftSend);
 		Assert.Equal("Hanako", gift._user._displayName);
-		gift.gameObject.SendMessage("BtnAccept");
+		Play.Tap(gift, "BtnAccept");
 		Play.Run("wait 2");
 		Assert.EndsWith("," + gift._data.id + ",J1", PlayerHost.Server.Requests.Last(r => r.Key == "getsendjewel.php").Value);
 		Assert.Equal(gems + 65, Global._gemCount);

@@ -9,10 +9,10 @@ public class MenuPopupTests
 {
 	const long Me = 100000001, Hanako = 100000102;
 
-	// What a button on that very row sends (the Player's tap reaches the last row made).
+	// A finger on the button of that very row.
 	static void Tap(MonoBehaviour row, string method)
 	{
-		row.gameObject.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+		Play.Tap(row, method);
 		Play.Run("wait 2");
 	}
 
@@ -26,8 +26,10 @@ public class MenuPopupTests
 		Assert.Equal(2, rows.Length);
 		Assert.Equal(2, Global._messagCount);
 		int cherries = Global._allCherryCount, value = rows[0]._data.value;
-		Tap(rows[0], "BtnAccept");
-		Assert.True(Play.Sent("getgift_20140923.php"));
+		Play.Tap(rows[0], "BtnAccept");
+		Assert.Contains("refused: input is locked", Play.Tap(rows[0], "BtnAccept"));	// again before the answer
+		Play.Run("wait 2");
+		Assert.Single(PlayerHost.Server.Requests, r => r.Key == "getgift_20140923.php");
 		Assert.Equal(cherries + value, Global._allCherryCount);
 		Assert.Single(Play.GiftRows());
 		Assert.Equal(1, Global._messagCount);
@@ -144,7 +146,9 @@ public class MenuPopupTests
 		Assert.Equal(1, PopupInvite.instance.inviteCount);
 		Play.Run("tap PopupInvite BtnClose", "wait 2", "tap ViewRank BtnInvite", "wait 3");
 		InviteItem aiko = Engine.Objects.Select(o => o.GetComponent<InviteItem>()).First(i => i != null && i._nickName.Text == "Aiko");
-		Assert.False(aiko._button.collider.enabled);
+		Assert.Contains("refused: its button's collider is off", Play.Tap(aiko, "BtnInvite"));
+		Play.Run("wait 2");
+		Assert.Null(Play.Find<PopupMessage>());
 	}
 
 	[Fact]

@@ -38,6 +38,16 @@ public static class Play
 		return output.ToString();
 	}
 
+	// A finger on the button that sends method on that very row (the Player's tap reaches the last row made by name);
+	// what the Player printed.
+	public static string Tap(MonoBehaviour row, string method)
+	{
+		StringWriter output = new StringWriter();
+		PlayerHost.Tap(row, row.GetType().Name, method, null, output);
+		Output += output.ToString();
+		return output.ToString();
+	}
+
 	// Runs frames until the condition holds (at most the given game seconds).
 	public static bool Until(Func<bool> condition, float seconds = 60f)
 	{
@@ -140,24 +150,25 @@ public static class Play
 		Run(lines.ToArray());
 	}
 
-	// Blocks of one kind on the screen, as `show` prints them, each next to the one before (a block's neighbours lie
-	// within a block and a bit: 100 pixels).
+	// The longest run (at least length) of blocks of one kind on the screen, as `show` prints them, each next to the one
+	// before (a block's neighbours lie within a block and a bit: 100 pixels).
 	public static Vector2[] FindChain(int length = 3)
 	{
 		List<KeyValuePair<string, Vector2>> board = Board().Where(b => Regex.IsMatch(b.Key, "^block[A-E]$") && b.Value.y >= 0 && b.Value.y <= 960).ToList();
+		List<Vector2> best = null;
 		foreach (KeyValuePair<string, Vector2> start in board)
 		{
 			List<Vector2> chain = new List<Vector2> { start.Value };
-			for (bool more = true; more && chain.Count < length; )
+			for (bool more = true; more; )
 			{
 				KeyValuePair<string, Vector2> next = board.FirstOrDefault(b => b.Key == start.Key && !chain.Contains(b.Value) && (b.Value - chain[chain.Count - 1]).magnitude < 100f);
 				if (more = next.Key != null)
 					chain.Add(next.Value);
 			}
-			if (chain.Count >= length)
-				return chain.ToArray();
+			if (chain.Count >= length && (best == null || chain.Count > best.Count))
+				best = chain;
 		}
-		return null;
+		return best == null ? null : best.ToArray();
 	}
 
 	// A new member at that level (the stand-in server starts every member at level 1: a level above stands for one who

@@ -20,7 +20,7 @@ public class ReadyTests
 
 	static void Pick(ItemTypeN type)
 	{
-		Row(type).gameObject.SendMessage("BtnSelect");
+		Play.Tap(Row(type), "BtnSelect");
 		Play.Run("wait 0.5");
 	}
 
@@ -31,7 +31,7 @@ public class ReadyTests
 		Global._bossKeyCount = keys;
 		Play.Run("tap ViewRank BtnBossBattle", "wait 3");
 		BossMonsterItem first = Object.FindObjectsOfType(typeof(BossMonsterItem)).Cast<BossMonsterItem>().First(m => m._index == 0);
-		first.gameObject.SendMessage("OnClick");
+		Play.Tap(first, "OnClick");
 		Play.Run("wait 3");
 		Assert.True(Global.IsBossStage());
 		Assert.NotNull(PopupItemShopN._instance);
@@ -123,7 +123,7 @@ public class ReadyTests
 		Play.Coupon("POKOPANGGEMS");
 		foreach (ItemRank row in Object.FindObjectsOfType(typeof(ItemRank)).Cast<ItemRank>().Where(r => r.btnClover != null && r.btnClover.activeInHierarchy).ToList())
 		{
-			row.gameObject.SendMessage("BtnClover");
+			Play.Tap(row, "BtnClover");
 			Play.Run("wait 1", "tap PopupMessage BtnYes", "wait 2");
 		}
 		Shop(3);

@@ -69,6 +69,9 @@ public class ShopTests
 		int since = PlayerHost.Server.Requests.Count;
 		Play.Run("tap TopUIManager BtnJewelryShop", "wait 2", "tap PopupJewelryShop BtnGift1", "wait 2", "tap GiftGemItem@Hanako BtnGift", "wait 2");
 		Assert.Equal(0, PopupJewelryShop._giftFriendsNo);
+		Assert.Contains("refused: GoPay is not a button's message", Play.Run("tap PopupJewelryShop GoPay", "wait 2"));	// the purchase's answer
+		Assert.Contains("refused", Play.Run("tap TopUIManager OpenSpecialGemWindow", "wait 1"));	// a level-up's offer
+		Assert.Null(Play.Find<PopupSpecialGem>());
 		TopUIManager.instance.OpenSpecialGemWindow();	// as PopupResult does on reaching level 6
 		Play.Run("wait 1");
 		Assert.Equal("3.99", Play.Find<PopupSpecialGem>()._price.text);

@@ -114,11 +114,11 @@ public class StageOfferTests
 			Global._freeItem[9] = 1;
 			foreach (ItemRank row in Object.FindObjectsOfType(typeof(ItemRank)).Cast<ItemRank>().Where(r => r.btnClover != null && r.btnClover.activeInHierarchy).ToList())
 			{
-				row.gameObject.SendMessage("BtnClover");
+				Play.Tap(row, "BtnClover");
 				Play.Run("wait 1", "tap PopupMessage BtnYes", "wait 2");
 			}
 			Play.Run("tap ViewRank BtnReady", "wait 2");
-			PopupItemShopN._instance.itemList.First(i => i._type == ItemTypeN.feverFP).gameObject.SendMessage("BtnSelect");
+			Play.Tap(PopupItemShopN._instance.itemList.First(i => i._type == ItemTypeN.feverFP), "BtnSelect");
 		});
 		Assert.True(Play.Until(() => Play.Find<TutorialFpFree>() != null));
 		Assert.Equal(Global.instanse.GetString(EString.eBestFPItemFree), Play.Find<TutorialFpFree>()._textInfo.Text);

@@ -182,20 +182,21 @@ public class StageTests
 		Assert.False(Play.Sent("setresult__20140923.php"));
 	}
 
-	// A member past the first stage: two blocks clear nothing, three or more clear and score; chains in quick succession
-	// raise the combo until the fever.
+	// A member past the first stage, playing from what `show` prints: two blocks clear nothing, three or more clear and
+	// score; chains in quick succession raise the combo until the fever, seven make a bomb.
 	[Fact]
-	public void TwoBlocksClearNothingAndQuickChainsRaiseTheComboUntilTheFever()
+	public void TwoBlocksClearNothingAndQuickChainsRaiseTheComboUntilTheFeverAndLongOnesMakeABomb()
 	{
 		Play.ToStage(2);
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
-		Vector2[] pair = Play.FindChain(2);
+		Vector2[] pair = Play.FindChain(2).Take(2).ToArray();
 		Play.Chain(pair);
 		Play.Run("wait 1");
 		Assert.Equal(0, Global._score);
 		Assert.Contains(Play.Board(), b => b.Value.Equals(pair[0]));
 		int combo = 0;
-		Play.PlayUntil(() => (combo = System.Math.Max(combo, Global._comboCount)) > 0 && Global._fever);
+		bool fever = false, bomb = false;
+		Play.PlayUntil(() => (combo = System.Math.Max(combo, Global._comboCount)) > 0 & (fever |= Global._fever) & (bomb |= Play.Board().Any(b => b.Key == "blockBomb")));
 		Assert.True(Global._score > 0);
 		Assert.True(combo >= 2);
 	}
