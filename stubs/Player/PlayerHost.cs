@@ -134,8 +134,8 @@ public static class PlayerHost
 	};
 
 	// The buttons the prefabs held that the game switches off or hides: script, each button's message and the field
-	// holding it (null: a button the script does not hold). A script's other buttons send its Btn* handlers (a row's
-	// OnClick), from its own object; a button the game gives another message (functionName) sends that.
+	// holding it (null: the script's own object). A script's other buttons send its Btn* handlers (a row's OnClick); a
+	// button the game gives another message (functionName) sends that.
 	static readonly Dictionary<Type, string[][]> Buttons = new Dictionary<Type, string[][]>
 	{
 		{ typeof(InviteItem), new[] { new[] { "BtnInvite", "_button" } } },
@@ -149,6 +149,8 @@ public static class PlayerHost
 		{ typeof(PopupItemShopN), new[] { new[] { "BtnStart", "_btnStart" }, new[] { "BtnUpgrade", "_btnBlockUpgrade" } } },
 		{ typeof(PopupMagicSeconds), new[] { new[] { "BtnBuy", "btnbuy" }, new[] { "BtnClose", "btnclose" }, new[] { "BtnOneMore", "btnOneMore" } } },
 		{ typeof(PopupFriendPoint), new[] { new[] { "BtnRetry", "_btnRetry" } } },
+		{ typeof(PopupLuckySpin), new[] { new[] { "BtnRetry", "_buttonDiamond" } } },
+		{ typeof(ItemSelect), new[] { new[] { "BtnSelect", null } } },
 		{ typeof(UIManager), new[] { new[] { "OnPause", null } } },
 		{ typeof(PopupPause), new[] { new[] { "OnContinue", null }, new[] { "OnExit", null } } },
 		{ typeof(MonsterItem), new[] { new[] { "OnBtn", null } } },
@@ -453,11 +455,14 @@ public static class PlayerHost
 		{
 			object c = target.GetType().GetField(held[1]).GetValue(target);
 			button = c is Component ? ((Component)c).gameObject : (GameObject)c;
-			if (c is UIButtonPoko && button.activeInHierarchy)
-				return "its button sends " + ((UIButtonPoko)c).functionName + " now";
+			UIButtonPoko poko = button.GetComponent<UIButtonPoko>();
+			if (poko != null && button.activeInHierarchy)
+				return "its button sends " + poko.functionName + " now";
 		}
 		if (button == null && held == null && !method.StartsWith("Btn") && method != "OnClick")
 			return method + " is not a button's message";
+		if (button == null && held == null)
+			return null;
 		if (button == null)
 			button = target.gameObject;
 		if (!button.activeInHierarchy)
