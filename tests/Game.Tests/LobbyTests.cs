@@ -49,7 +49,7 @@ public class LobbyTests
 		Assert.EndsWith(",100000106,0,0", Request("sendclover.php"));
 		Assert.Equal(10, Global._FPoint);
 		Assert.Equal("10", ViewRank._instance._fpPoint.text);
-		Assert.Equal("BtnTimer", Row("Sakura").btnClover.GetComponent<UIButtonPoko>().functionName);
+		Assert.Contains("refused: its button sends BtnTimer now", Play.Run("tap ItemRank@Sakura BtnClover"));
 		Assert.Matches("^(60:00|59:5.)$", Row("Sakura").textTime.text);
 		Assert.Contains(HSPStandIn.Sent, s => s.StartsWith("LINE message to Sakura"));
 	}
