@@ -108,8 +108,7 @@ public class AfterStageTests
 		Play.Run("wait 3");
 		Play.Chain(2, 3, 3, 3, 4, 4, 5, 4, 6, 5, 6, 4, 6, 3);
 		Play.Run("wait 3");
-		Block bomb = BlockManager.instanse._randomBlocks.First(b => b.Type == BlockType.blockBomb);
-		Play.Chain(bomb._indexX, bomb._indexY);
+		Play.Chain(Play.Board().First(b => b.Key == "blockBomb").Value);
 		Play.Run("wait 4", "tap Tutorial BtnOk", "wait 1");
 		Play.Chain(3, 4);
 		Play.Run("wait 8", "tap Tutorial BtnOk", "wait 1", "tap Tutorial BtnOk", "wait 1", "tap Tutorial BtnOk");
@@ -238,7 +237,7 @@ public class AfterStageTests
 		Play.Run("tap ViewRank BtnGift", "wait 3");
 		MessageItem ticket = Play.GiftRows().Single(m => m._data.type == (int)EDeliveryType.ePresent);
 		int messages = Global._messagCount;
-		ticket.gameObject.SendMessage("BtnAccept");
+		Play.Tap(ticket, "BtnAccept");
 		Play.Run("wait 3");
 		Assert.EndsWith("," + ticket._data.id + "," + (int)Global.currLang, PlayerHost.Server.Requests.Last(r => r.Key == "getanib_coupon.php").Value);
 		PopupAniSumm summon = Play.Find<PopupAniSumm>();

@@ -78,8 +78,8 @@ public class AnimalTests
 	public void ASlotIsNotBoughtWhenGemsAreShort()
 	{
 		Lobby();
-		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn3", "wait 1");
-		Assert.Equal("45", Play.Find<PopupMessage>()._textPrice.text);
+		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn2", "wait 1");
+		Assert.Equal("30", Play.Find<PopupMessage>()._textPrice.text);
 		Play.Run("tap PopupMessage BtnYes", "wait 2");
 		Assert.False(Play.Sent("addslot.php"));
 		Assert.Equal(1, Global._slotCount);
@@ -134,6 +134,7 @@ public class AnimalTests
 		Assert.Equal(1, Global._storyBookPiece);
 		Assert.Matches(",1000,\\d+$", PlayerHost.Server.Requests.Last(r => r.Key == "mpgstart.php").Value);
 		Assert.Equal(9000, Global._allCherryCount);
+		Assert.Contains("refused: its button is not shown", Play.Tap(PopupMuseum._instance.GetComponentsInChildren<MuseumItem>()[0], "BtnStart"));	// started
 	}
 
 	// A level-4 member whose first page was started, its first piece's seconds left.
@@ -154,7 +155,7 @@ public class AnimalTests
 	static void TapPage(string method)
 	{
 		Play.Run("wait 4");
-		PopupMuseum._instance.GetComponentsInChildren<MuseumItem>()[0].gameObject.SendMessage(method);
+		Play.Tap(PopupMuseum._instance.GetComponentsInChildren<MuseumItem>()[0], method);
 		Play.Run("wait 1", "tap PopupMessage BtnYes", "wait 2");
 	}
 
@@ -177,6 +178,7 @@ public class AnimalTests
 		for (int i = 1; i < pieces; i++)
 			Play.Run("tap PopupMuseum BtnSkip", "wait 1", "tap PopupMessage BtnYes", "wait 4", "tap PopupMessage BtnYes", "wait 3");
 		Assert.Equal(pieces, Global._storyBookPiece);
+		Assert.Contains("refused", Play.Run("tap PopupMuseum BtnSkip", "wait 1"));	// the last piece is not skipped
 		Assert.Equal(50 - (pieces - 1) * Global._imCompleteCost, Global._gemCount);
 		Play.Run("tap PopupRoadPresent BtnAnimal1", "wait 8");
 		Assert.EndsWith(",J1,0", PlayerHost.Server.Requests.Last(r => r.Key == "mpgreward_v204.php").Value);
@@ -217,7 +219,7 @@ public class AnimalTests
 		Lobby("POKOPANGGEMS");
 		Play.Run("tap ViewRank BtnUpgrade", "wait 2", "tap PopupUpgradeShopN Btn4", "wait 1", "tap PopupMessage BtnYes", "wait 2", "tap PopupHelp BtnClose", "wait 1");
 		AnimalListItem second = PopupUpgradeShopN._instance._itemList_.Where(i => i._monster).ElementAt(1);
-		second.gameObject.SendMessage("OnClick");
+		Play.Tap(second, "OnClick");
 		Play.Run("wait 2");
 		Assert.True(PopupAnimalDetail._isMonster);
 		Play.Run("tap PopupAnimalDetail BtnClick", "wait 2");

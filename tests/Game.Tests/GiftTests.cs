@@ -24,7 +24,7 @@ public class GiftTests
 		Play.Run("tap ViewRank BtnGift", "wait 3");
 		MessageItem gift = Play.GiftRows().Single(m => m._data.type == (int)EDeliveryType.eGiftSend);
 		Assert.Equal("Hanako", gift._user._displayName);
-		gift.gameObject.SendMessage("BtnAccept");
+		Play.Tap(gift, "BtnAccept");
 		Play.Run("wait 2");
 		Assert.EndsWith("," + gift._data.id + ",J1", PlayerHost.Server.Requests.Last(r => r.Key == "getsendjewel.php").Value);
 		Assert.Equal(gems + 65, Global._gemCount);
@@ -42,7 +42,7 @@ public class GiftTests
 			foreach (string offer in new[] { "PopupTimeBonus", "PopupRainbowParty", "PopupimaPainter", "PopupDoubleRainbow" })
 				if (PlayerHost.Find(offer) != null)
 					Play.Run("tap " + offer + " BtnClose");
-			int[] chain = Global._leftGameTime < 19 && GameManager.instanse.State == GameState.ePlay ? Play.FindChain() : null;
+			Vector2[] chain = Global._leftGameTime < 19 && GameManager.instanse.State == GameState.ePlay ? Play.FindChain() : null;
 			if (chain != null)
 				Play.Chain(chain);
 			return Play.Find<PopupHelp>() != null;

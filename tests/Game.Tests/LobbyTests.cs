@@ -22,8 +22,9 @@ public class LobbyTests
 	{
 		HSPStandIn.Reported.Clear();	// the new member has no score this week (nor one from another test's stage)
 		Play.ToQuietLobby(newMember: true);
-		ViewRank._instance._gridTransform.localPosition = new Vector3(0f, -650f, 0f);	// the list dragged down: the rows above are made
-		Play.Run("wait 3");
+		Assert.DoesNotContain("Hanako", Play.Screen());
+		Play.Run("drag 200 700 200 50", "release", "wait 3");	// the list dragged down: the rows above are made
+		Assert.Contains("_name: Hanako", Play.Screen());
 		ItemRank[] rows = ViewRank._instance._grid.GetComponentsInChildren<ItemRank>(true).OrderByDescending(r => r.transform.localPosition.y).ToArray();
 		Assert.Equal(new[] { "Hanako", "Taro", "Boni", "Yuki", "Kenji", "Koko", "Sakura", "Poko", "Poko Playe..." }, rows.Select(r => r._name.Text));
 		Assert.Equal(new[] { "1", "2", "3", "4" }, rows.Where(r => !r.rankEF).Take(4).Select(r => r.textGrade.text));
@@ -48,7 +49,7 @@ public class LobbyTests
 		Assert.EndsWith(",100000106,0,0", Request("sendclover.php"));
 		Assert.Equal(10, Global._FPoint);
 		Assert.Equal("10", ViewRank._instance._fpPoint.text);
-		Assert.Equal("BtnTimer", Row("Sakura").btnClover.GetComponent<UIButtonPoko>().functionName);
+		Assert.Contains("refused: its button sends BtnTimer now", Play.Run("tap ItemRank@Sakura BtnClover"));
 		Assert.Matches("^(60:00|59:5.)$", Row("Sakura").textTime.text);
 		Assert.Contains(HSPStandIn.Sent, s => s.StartsWith("LINE message to Sakura"));
 	}

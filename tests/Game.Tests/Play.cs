@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -41,6 +42,16 @@ public static class Play
 		StringWriter output = new StringWriter();
 		foreach (string line in lines)
 			PlayerHost.Execute(line, output);
+		Output += output.ToString();
+		return output.ToString();
+	}
+
+	// A finger on the button that sends method on that very row (the Player's tap reaches the last row made by name);
+	// what the Player printed.
+	public static string Tap(MonoBehaviour row, string method)
+	{
+		StringWriter output = new StringWriter();
+		PlayerHost.Tap(row, row.GetType().Name, method, null, output);
 		Output += output.ToString();
 		return output.ToString();
 	}
@@ -128,44 +139,56 @@ public static class Play
 
 	static Block At(int x, int y) { return BlockManager.instanse._randomBlocks.First(b => b._indexX == x && b._indexY == y); }
 
-	// The screen point of a block (column, row), as the board's camera shows it.
-	public static string Point(int x, int y)
+	// The screen point of a block (column, row), where `show` prints it.
+	public static Vector2 Point(int x, int y)
 	{
-		Vector3 p = BlockManager.instanse._blockCamera.WorldToScreenPoint(At(x, y).transform.position);
-		return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
+		string[] p = PlayerHost.ScreenPoint(At(x, y).transform.position).Split(',');
+		return new Vector2(int.Parse(p[0]), int.Parse(p[1]));
 	}
 
-	// Touches the first block, drags over the others (column, row pairs) and lets go.
+	// The board as `show` prints it: each block's kind and screen point (the dimmed ones left out).
+	public static List<KeyValuePair<string, Vector2>> Board()
+	{
+		return Regex.Matches(Screen(), @"\[Block\]: (\w+) at (-?\d+),(-?\d+)").Select(m => new KeyValuePair<string, Vector2>(m.Groups[1].Value,
+			new Vector2(int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value)))).ToList();
+	}
+
+	// Touches the first block (column, row), drags over the others and lets go.
 	public static void Chain(params int[] xy)
 	{
-		List<string> lines = new List<string> { "touch " + Point(xy[0], xy[1]) };
-		for (int i = 2; i < xy.Length; i += 2)
-			lines.Add("drag " + Point(xy[i - 2], xy[i - 1]) + " " + Point(xy[i], xy[i + 1]));
+		Chain(Enumerable.Range(0, xy.Length / 2).Select(i => Point(xy[2 * i], xy[2 * i + 1])).ToArray());
+	}
+
+	// Touches the first point, drags over the others and lets go.
+	public static void Chain(params Vector2[] points)
+	{
+		List<string> lines = new List<string> { "touch " + points[0].x + " " + points[0].y };
+		for (int i = 1; i < points.Length; i++)
+			lines.Add("drag " + points[i - 1].x + " " + points[i - 1].y + " " + points[i].x + " " + points[i].y);
 		lines.Add("release");
 		Run(lines.ToArray());
 	}
 
-	// Idle blocks of one kind, each a neighbour of the one before (as BlockManager.GetCloseBlock sees them); given `from`,
-	// the chain found with the most blocks that pass it.
-	public static int[] FindChain(int length = 3, Func<Block, bool> from = null)
+	// The longest run (at least length) of blocks of one kind on the screen, as `show` prints them, each next to the one
+	// before (a block's neighbours lie within a block and a bit: 100 pixels); given `from`, the one with the most points
+	// that pass it.
+	public static Vector2[] FindChain(int length = 3, Func<Vector2, bool> from = null)
 	{
-		List<Block> best = null;
-		foreach (Block start in BlockManager.instanse._randomBlocks.Where(b => b.State == BlockState.eIdle && b.canSelect && (int)b.Type <= 5))
+		List<KeyValuePair<string, Vector2>> board = Board().Where(b => Regex.IsMatch(b.Key, "^block[A-E]$") && b.Value.y >= 0 && b.Value.y <= 960).ToList();
+		List<Vector2> best = null;
+		foreach (KeyValuePair<string, Vector2> start in board)
 		{
-			List<Block> chain = new List<Block> { start };
-			for (Block next = start; next != null && chain.Count < length; )
+			List<Vector2> chain = new List<Vector2> { start.Value };
+			for (bool more = true; more; )
 			{
-				next = Enumerable.Range(0, (int)CloseBlock.max).Select(i => BlockManager.instanse.GetCloseBlock(chain[chain.Count - 1], (CloseBlock)i))
-					.FirstOrDefault(b => b != null && b.State == BlockState.eIdle && b.canSelect && b.Type == start.Type && !chain.Contains(b));
-				if (next != null)
-					chain.Add(next);
+				KeyValuePair<string, Vector2> next = board.FirstOrDefault(b => b.Key == start.Key && !chain.Contains(b.Value) && (b.Value - chain[chain.Count - 1]).magnitude < 100f);
+				if (more = next.Key != null)
+					chain.Add(next.Value);
 			}
-			if (chain.Count >= length && (best == null || from != null && chain.Count(from) > best.Count(from)))
+			if (chain.Count >= length && (best == null || (from == null ? chain.Count > best.Count : chain.Count(from) > best.Count(from))))
 				best = chain;
-			if (best != null && from == null)
-				break;
 		}
-		return best == null ? null : best.SelectMany(b => new[] { b._indexX, b._indexY }).ToArray();
+		return best == null ? null : best.ToArray();
 	}
 
 	// A member of that level (a record; level 1 a new member) in the quiet lobby, where inLobby runs, then through the
@@ -195,13 +218,13 @@ public static class Play
 	}
 
 	// Plays chains of the length while the stage runs, closing the help the game shows on the way, until the condition holds.
-	public static void PlayUntil(Func<bool> condition, int length = 3, Func<Block, bool> from = null)
+	public static void PlayUntil(Func<bool> condition, int length = 3, Func<Vector2, bool> from = null)
 	{
 		for (int n = 0; n < 400 && !condition(); n++)
 		{
 			if (PopupHelp.instance != null)
 				Run("tap PopupHelp BtnClose");
-			int[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length, from) : null;
+			Vector2[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length, from) : null;
 			if (chain != null)
 				Chain(chain);
 			Run("wait 0.3");

@@ -23,7 +23,7 @@ public class ReadyTests
 
 	static void Pick(ItemTypeN type)
 	{
-		Row(type).gameObject.SendMessage("BtnSelect");
+		Play.Tap(Row(type), "BtnSelect");
 		Play.Run("wait 0.5");
 	}
 
@@ -32,7 +32,7 @@ public class ReadyTests
 	{
 		Play.Run("tap ViewRank BtnBossBattle", "wait 3");
 		BossMonsterItem first = Object.FindObjectsOfType(typeof(BossMonsterItem)).Cast<BossMonsterItem>().First(m => m._index == 0);
-		first.gameObject.SendMessage("OnClick");
+		Play.Tap(first, "OnClick");
 		Play.Run("wait 3");
 		Assert.True(Global.IsBossStage());
 		Assert.NotNull(PopupItemShopN._instance);
@@ -120,7 +120,7 @@ public class ReadyTests
 		Play.ToQuietLobby(record: Gems);
 		foreach (ItemRank row in Object.FindObjectsOfType(typeof(ItemRank)).Cast<ItemRank>().Where(r => r.btnClover != null && r.btnClover.activeInHierarchy).ToList())
 		{
-			row.gameObject.SendMessage("BtnClover");
+			Play.Tap(row, "BtnClover");
 			Play.Run("wait 1", "tap PopupMessage BtnYes", "wait 2");
 		}
 		Shop();

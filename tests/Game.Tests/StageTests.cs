@@ -31,8 +31,7 @@ public class StageTests
 		Shows(EString.eToturialGame03);
 		Play.Chain(2, 3, 3, 3, 4, 4, 5, 4, 6, 5, 6, 4, 6, 3);
 		Shows(EString.eToturialGame04);
-		Block bomb = Blocks.First(b => b.Type == BlockType.blockBomb);
-		Play.Chain(bomb._indexX, bomb._indexY);
+		Play.Chain(Play.Board().First(b => b.Key == "blockBomb").Value);
 		Shows(EString.eToturialGame05);
 		Play.Run("tap Tutorial BtnOk");
 		Shows(EString.eToturialGame06);
@@ -52,8 +51,6 @@ public class StageTests
 	}
 
 	static Block[] Blocks { get { return BlockManager.instanse._randomBlocks; } }
-
-	static Block At(int x, int y) { return Blocks.First(b => b._indexX == x && b._indexY == y); }
 
 	[Fact]
 	public void AStageIsPlayedByChainsUntilTimesUpAndTheResultIsSentAndReported()
@@ -95,7 +92,7 @@ public class StageTests
 		Shows(EString.eToturialGame01);
 		Play.Run("tap Tutorial BtnOk");
 		Shows(EString.eToturialGame02);
-		Assert.Equal(3, Blocks.Count(b => b.canSelect));
+		Assert.Equal(3, Play.Board().Count);	// the others dimmed
 		Play.Chain(0, 3, 1, 3, 2, 3);
 		Assert.Equal(0, Global._score);
 		Play.Chain(0, 4, 1, 4, 2, 5);
@@ -196,24 +193,25 @@ public class StageTests
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay), Play.Screen());
 		Assert.Single(Blocks, b => b.Type == BlockType.blockMole1);
 		Play.PlayUntil(() => Animal._currentAnimal != null && Animal._currentAnimal._attack,
-			from: b => Blocks.Any(m => m.Type == BlockType.blockMole1 && System.Math.Abs(m._indexX - b._indexX) <= 1 && m._indexY > b._indexY));
+			from: p => Blocks.Any(m => m.Type == BlockType.blockMole1 && Mathf.Abs(Play.Point(m._indexX, m._indexY).x - p.x) < 100f && Play.Point(m._indexX, m._indexY).y > p.y));
 		Assert.Equal(BlockType.blockMole1, Animal._currentAnimal._info._type);
 	}
 
-	// A member past the first stage: two blocks clear nothing, three or more clear and score; chains in quick succession
-	// raise the combo until the fever.
+	// A member past the first stage, playing from what `show` prints: two blocks clear nothing, three or more clear and
+	// score; chains in quick succession raise the combo until the fever, seven make a bomb.
 	[Fact]
-	public void TwoBlocksClearNothingAndQuickChainsRaiseTheComboUntilTheFever()
+	public void TwoBlocksClearNothingAndQuickChainsRaiseTheComboUntilTheFeverAndLongOnesMakeABomb()
 	{
 		Play.ToStage(2);
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
-		int[] pair = Play.FindChain(2).Take(4).ToArray();
+		Vector2[] pair = Play.FindChain(2).Take(2).ToArray();
 		Play.Chain(pair);
 		Play.Run("wait 1");
 		Assert.Equal(0, Global._score);
-		Assert.Equal(BlockState.eIdle, At(pair[0], pair[1]).State);
+		Assert.Contains(Play.Board(), b => b.Value.Equals(pair[0]));
 		int combo = 0;
-		Play.PlayUntil(() => (combo = System.Math.Max(combo, Global._comboCount)) > 0 && Global._fever);
+		bool fever = false, bomb = false;
+		Play.PlayUntil(() => (combo = System.Math.Max(combo, Global._comboCount)) > 0 & (fever |= Global._fever) & (bomb |= Play.Board().Any(b => b.Key == "blockBomb")));
 		Assert.True(Global._score > 0);
 		Assert.True(combo >= 2);
 	}
