@@ -241,6 +241,7 @@ public class AnimalTests
 		Play.Run("tap ViewRank BtnFpEvent", "wait 2");
 		Assert.Equal("20", Play.Find<PopupFPAnimalEvent>()._price.text);	// data0l's summerEventRabbit
 		Play.Run("tap PopupFPAnimalEvent BtnBuy", "wait 2");
+		Assert.True(Play.Sent("addanibss.php"), Play.Output + Play.Screen());
 		Assert.EndsWith(",300,20", PlayerHost.Server.Requests.Last(r => r.Key == "addanibss.php").Value);
 		Assert.Equal(0, Global._FPoint);
 		int rabbit = Index(BlockType.blockEventRabbit1);
