@@ -65,9 +65,6 @@ namespace UnityEngine
 				foreach (WWW w in _downloads.ToArray()) w._task.Wait(TimeSpan.FromTicks(Math.Max(0, (deadline - DateTime.UtcNow).Ticks)));
 				_downloads.RemoveAll(w => w.isDone);
 				Input.NextFrame();
-				Action[] posted;
-				lock (_posted) { posted = _posted.ToArray(); _posted.Clear(); }
-				foreach (Action a in posted) Guard(a);
 				foreach (var load in _loads.ToArray()) { _loads.Remove(load); LoadScene(load.Item1); load.Item2._done = true; }
 				foreach (GameObject g in _objects.ToArray()) if (g.activeInHierarchy) (g.GetComponent(typeof(Rigidbody)) as Rigidbody)?.Move(Time._delta);
 				MonoBehaviour[] scripts = _scripts.ToArray();
@@ -82,6 +79,9 @@ namespace UnityEngine
 				foreach (MonoBehaviour b in scripts) if (b._live && b._started) Call(b, "LateUpdate", null, false);
 				GUILayout.Begin();
 				foreach (MonoBehaviour b in scripts) if (b._live && b._started) Call(b, "OnGUI", null, false);
+				Action[] posted;	// callbacks and the Player's touches, the frame's last work (a scene they load comes at its end)
+				lock (_posted) { posted = _posted.ToArray(); _posted.Clear(); }
+				foreach (Action a in posted) Guard(a);
 				foreach (var d in _destroyQueue.ToArray())
 					if (d.Item2 <= Time._time + 1e-6) { _destroyQueue.Remove(d); Object.DestroyNow(d.Item1); }
 				_objects.RemoveAll(g => g._dead);

@@ -1493,7 +1493,7 @@ public class ViewRank : MonoBehaviour
 
 	void Update()
 	{
-		if (DataManager._instance == null || !DataManager._instance._isDataManagerInfoLoaded) {
+		if (!DataManager._instance._isDataManagerInfoLoaded) {
 			return;
 		}
 

@@ -439,7 +439,7 @@ public class ItemRank : MonoBehaviour
 	void Update() {
 		if(rankEF == false && myRank == false) {
 			
-			if(DataManager._instance != null && _profile._memberNo != DataManager._instance._myProfile._memberNo) {
+			if(_profile._memberNo != DataManager._instance._myProfile._memberNo) {
 				
 				if(textTime.active && _timer != 0) {
 					int curSTime = (int)Time.time;
