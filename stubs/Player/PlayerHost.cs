@@ -537,7 +537,7 @@ public static class PlayerHost
 		if (!t.gameObject.activeInHierarchy)
 			return;
 		string text = Text(t.gameObject);
-		string scripts = string.Join(",", t.GetComponents<MonoBehaviour>().Where(c => c != null && c.GetType().Assembly.GetName().Name == "Game").Select(c => c.GetType().Name));
+		string scripts = string.Join(",", t.GetComponents<MonoBehaviour>().Where(c => c != null && c.GetType().Assembly.GetName().Name == "Game" && !(c is UIWidget) && !(c is UITweener)).Select(c => c.GetType().Name));
 		if (text.Length > 0 || scripts.Length > 0)
 			output.WriteLine(new string(' ', depth * 2) + t.name + (scripts.Length > 0 ? " [" + scripts + "]" : "") + (text.Length > 0 ? ": " + text : ""));
 		for (int i = 0; i < t.childCount; i++)
