@@ -170,9 +170,9 @@ public static class Play
 	}
 
 	// The longest run (at least length) of blocks of one kind on the screen, as `show` prints them, each next to the one
-	// before (a block's neighbours lie within a block and a bit: 100 pixels); given `from`, the one with the most points
-	// that pass it.
-	public static Vector2[] FindChain(int length = 3, Func<Vector2, bool> from = null)
+	// before (a block's neighbours lie within a block and a bit: 100 pixels); given `from`, the one whose points weigh
+	// most by it.
+	public static Vector2[] FindChain(int length = 3, Func<Vector2, int> from = null)
 	{
 		List<KeyValuePair<string, Vector2>> board = Board().Where(b => Regex.IsMatch(b.Key, "^block[A-E]$") && b.Value.y >= 0 && b.Value.y <= 960).ToList();
 		List<Vector2> best = null;
@@ -185,7 +185,7 @@ public static class Play
 				if (more = next.Key != null)
 					chain.Add(next.Value);
 			}
-			if (chain.Count >= length && (best == null || (from == null ? chain.Count > best.Count : chain.Count(from) > best.Count(from))))
+			if (chain.Count >= length && (best == null || (from == null ? 0 : chain.Sum(from) - best.Sum(from)) * 100 + chain.Count - best.Count > 0))
 				best = chain;
 		}
 		return best == null ? null : best.ToArray();
@@ -218,7 +218,7 @@ public static class Play
 	}
 
 	// Plays chains of the length while the stage runs, closing the help the game shows on the way, until the condition holds.
-	public static void PlayUntil(Func<bool> condition, int length = 3, Func<Vector2, bool> from = null)
+	public static void PlayUntil(Func<bool> condition, int length = 3, Func<Vector2, int> from = null)
 	{
 		for (int n = 0; n < 400 && !condition(); n++)
 		{

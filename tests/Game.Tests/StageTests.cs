@@ -181,7 +181,7 @@ public class StageTests
 	}
 
 	// A member with the coupon's mole in the first slot (set in the animal shop): its block comes on the board, falls to
-	// the bottom (chains under and beside it) and sends the mole to attack.
+	// the bottom (chains under it, and beside it to free the one under it) and sends the mole to attack.
 	[Fact]
 	public void AnAnimalInASlotComesOnTheBoardAndAttacks()
 	{
@@ -193,7 +193,8 @@ public class StageTests
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay), Play.Screen());
 		Assert.Single(Blocks, b => b.Type == BlockType.blockMole1);
 		Play.PlayUntil(() => Animal._currentAnimal != null && Animal._currentAnimal._attack,
-			from: p => Blocks.Any(m => m.Type == BlockType.blockMole1 && Mathf.Abs(Play.Point(m._indexX, m._indexY).x - p.x) < 100f && Play.Point(m._indexX, m._indexY).y > p.y));
+			from: p => Blocks.Where(m => m.Type == BlockType.blockMole1).Select(m => Play.Point(m._indexX, m._indexY))
+				.Sum(m => m.y <= p.y ? 0 : m.x == p.x ? 2 : Mathf.Abs(m.x - p.x) < 100f ? 1 : 0));
 		Assert.Equal(BlockType.blockMole1, Animal._currentAnimal._info._type);
 	}
 
@@ -211,7 +212,7 @@ public class StageTests
 		Assert.Contains(Play.Board(), b => b.Value.Equals(pair[0]));
 		int combo = 0;
 		bool fever = false, bomb = false;
-		Play.PlayUntil(() => (combo = System.Math.Max(combo, Global._comboCount)) > 0 & (fever |= Global._fever) & (bomb |= Play.Board().Any(b => b.Key == "blockBomb")));
+		Play.PlayUntil(() => (combo = System.Math.Max(combo, Global._comboCount)) > 0 & (fever |= Global._fever) & (bomb |= Play.Board().Any(b => b.Key.StartsWith("blockBomb"))));
 		Assert.True(Global._score > 0);
 		Assert.True(combo >= 2);
 	}
