@@ -1,4 +1,4 @@
-// Stand-in for the HSP SDK's ranking service (HSPRanking, HSPScore): the friends' scores of HSPStandIn.MemberFile (last period) and those reported since (HSPStandIn.Reported).
+// Stand-in for the HSP SDK's ranking service (HSPRanking, HSPScore): the member's and friends' scores of HSPStandIn.MemberFile (last period) and those reported since (HSPStandIn.Reported).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -27,9 +27,12 @@ public class HSPRanking
 
 	public static void ReportRankingScore(double score, int factor, string extraData, HSPReportRankingCB cb)
 	{
-		long memberNo = HSPStandIn.Member().memberNo;
+		StandInMember member = HSPStandIn.Member();
+		long memberNo = member.memberNo;
 		double best;
-		if (!HSPStandIn.Reported.TryGetValue(memberNo, out best) || score > best)
+		if (!HSPStandIn.Reported.TryGetValue(memberNo, out best))
+			best = member.score ?? -1;
+		if (score > best)
 			HSPStandIn.Reported[memberNo] = score;
 		_extraData[memberNo] = extraData;
 		if (cb != null)
@@ -55,6 +58,8 @@ public class HSPRanking
 	{
 		StandInMember member = HSPStandIn.Member();
 		Dictionary<long, double> scores = member.friends.Where(f => f.plays && f.score != null).ToDictionary(f => f.memberNo, f => f.score.Value);
+		if (member.score != null)
+			scores[member.memberNo] = member.score.Value;	// a long-time player's own score
 		if (!previous)
 		{
 			foreach (KeyValuePair<long, double> reported in HSPStandIn.Reported)

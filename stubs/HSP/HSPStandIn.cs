@@ -40,6 +40,7 @@ internal class StandInMember
 	public long memberNo;
 	public string nickname;
 	public string mid;
+	public double? score;
 	public List<StandInFriend> friends;
 }
 
