@@ -93,10 +93,11 @@ public class AfterStageTests
 	}
 
 	// A new member's first stage, played to its end as StageTests plays it: the tutorial's lessons, then chains of
-	// three until the clock runs out; the result popup opens.
+	// three until the clock runs out; the result popup opens. The member has played this week already (a score in the
+	// ranking, last of the friends), and Sakura scored less this week than in the member file.
 	static void PlayFirstStage()
 	{
-		Play.ToQuietLobby(newMember: true);
+		Play.ToQuietLobby(newMember: true, member: Play.Member(m => m.Replace("120500", "20500").Replace("\"memberNo\": 100000001,", "\"memberNo\": 100000001, \"score\": 1000,")));
 		Play.Coupon("POKOPANGGEMS");
 		Assert.Equal(50, Global._gemCount);
 		Play.Run("tap ViewRank BtnReady", "wait 2", "tap PopupItemShopN BtnStart");
@@ -118,20 +119,6 @@ public class AfterStageTests
 		Play.Run("wait 0.1");	// its Start fills the labels
 	}
 
-	// Answers the popups the result opens over itself (best record, event messages, new monsters) and waits for its end.
-	static void AnswerResult()
-	{
-		for (int i = 0; i < 20 && !Play.Until(() => (bool)typeof(PopupResult).GetField("startEnd", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(PopupResult.instanse), 2f); i++)
-		{
-			PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p.gameObject.activeInHierarchy && !(p is PopupResult));
-			if (top != null)
-				Play.Run("tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
-		}
-		while (Play.Find<PopupMessage>() != null)
-			Play.Run("tap PopupMessage BtnYes", "wait 1");
-		Play.Run("tap PopupTip BtnClose", "wait 1");
-	}
-
 	// Job 26, as a new member plays on: the first stage's result (score, best record, cherries and experience flying to
 	// the top bar, boss strip) and passing a friend (RankUp, show-off); the second stage's experience crosses level 1
 	// (LevelUp, whose cheer puts a summon ticket in the gift box) and completes the daily mission, whose bonus stage ends
@@ -139,22 +126,10 @@ public class AfterStageTests
 	[Fact]
 	public void ResultRankUpLevelUpAndLuckySpinFollowThePlayedStages()
 	{
-		string memberFile = HSPStandIn.MemberFile, file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "member16.json");
-		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(memberFile).Replace("120500", "20500"));	// Sakura
-		HSPStandIn.MemberFile = file;
-		HSPStandIn.Reported[100000001] = 1000;	// the member played this week already, last of the friends
-		try
-		{
-			FirstResultAndRankUp();
-			SecondStageLevelsUp();
-			BonusStageLuckySpin();
-			LevelUpTicketSummons();
-		}
-		finally
-		{
-			HSPStandIn.MemberFile = memberFile;
-			HSPStandIn.Reported.Remove(100000001);
-		}
+		FirstResultAndRankUp();
+		SecondStageLevelsUp();
+		BonusStageLuckySpin();
+		LevelUpTicketSummons();
 	}
 
 	static void FirstResultAndRankUp()
@@ -167,7 +142,7 @@ public class AfterStageTests
 		Assert.Equal(cherries.ToString(), result._newCherry.text);
 		Assert.True(Play.Until(() => Play.Find<PopupNewBestRecord>() != null && Play.Find<PopupNewBestRecord>()._score.text != "", 5f));
 		Assert.Equal(Global._bestScore.ToString("N0"), Play.Find<PopupNewBestRecord>()._score.text);
-		AnswerResult();
+		Play.AnswerResult();
 		Assert.Equal(before + cherries, Global._allCherryCount);
 		Assert.Equal(44, Global._userExp);
 		Assert.NotNull(Play.Find<ItemBoss>());
@@ -195,7 +170,7 @@ public class AfterStageTests
 		Assert.True(Play.Until(() => Play.Find<PopupResult>() != null, 30f));
 		Assert.True(Global.scene_levelUp);
 		int gems = Global._gemCount;
-		AnswerResult();
+		Play.AnswerResult();
 		Assert.Equal(2, Global._level);
 		Play.Run("tap PopupResult BtnClose");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "LevelUp" && Play.Find<ViewLevelUp>() != null, 10f));

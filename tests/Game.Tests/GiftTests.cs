@@ -39,9 +39,7 @@ public class GiftTests
 		Play.ToStage(20);
 		Assert.True(Play.Until(() =>
 		{
-			foreach (string offer in new[] { "PopupTimeBonus", "PopupRainbowParty", "PopupimaPainter", "PopupDoubleRainbow" })
-				if (PlayerHost.Find(offer) != null)
-					Play.Run("tap " + offer + " BtnClose");
+			Play.CloseOffers();
 			Vector2[] chain = Global._leftGameTime < 19 && GameManager.instanse.State == GameState.ePlay ? Play.FindChain() : null;
 			if (chain != null)
 				Play.Chain(chain);

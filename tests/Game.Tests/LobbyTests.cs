@@ -20,7 +20,6 @@ public class LobbyTests
 	[Fact]
 	public void RankingListsFriendsInScoreOrderWithProfilesAndTheInviteRowBelow()
 	{
-		HSPStandIn.Reported.Clear();	// the new member has no score this week (nor one from another test's stage)
 		Play.ToQuietLobby(newMember: true);
 		Assert.DoesNotContain("Hanako", Play.Screen());
 		Play.Run("drag 200 700 200 50", "release", "wait 3");	// the list dragged down: the rows above are made

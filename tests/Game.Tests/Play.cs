@@ -14,10 +14,11 @@ public static class Play
 	public static string Output = "";
 	public static string SaveDir;
 
-	// A fresh device (or the same one again); newMember also gives a fresh game server, so the member joins as on a
-	// first start; a record gives a fresh game server whose store holds the member already with those login fields
-	// (e.g. "\"lev\": 20, \"bosskeycnt\": 5", the rest a new member's), as the real server's database holds a long-time player.
-	public static void Start(bool newMember = false, bool sameDevice = false, string record = null)
+	// A fresh device (or the same one again); newMember also gives fresh servers (the game server's, the ranking's), so the
+	// member joins as on a first start; a record gives them too, the game server's store holding the member already with
+	// those login fields (e.g. "\"lev\": 20, \"bosskeycnt\": 5", the rest a new member's), as the real server's database holds
+	// a long-time player. The phone's member is the one of stubs/HSP/member.json, or of a member file given (Member).
+	public static void Start(bool newMember = false, bool sameDevice = false, string record = null, string member = null)
 	{
 		if ((newMember || record != null) && PlayerHost.Server != null)
 		{
@@ -25,7 +26,10 @@ public static class Play
 			PlayerHost.Server = null;
 		}
 		if (newMember || record != null)
+		{
 			PlayerHost.ServerFile = null;
+			HSPStandIn.Reported.Clear();
+		}
 		if (record != null)
 		{
 			PlayerHost.ServerFile = Path.Combine(Path.GetTempPath(), "poko-server-" + Guid.NewGuid().ToString("N") + ".json");
@@ -33,8 +37,22 @@ public static class Play
 		}
 		if (!sameDevice)
 			SaveDir = Path.Combine(Path.GetTempPath(), "poko-test-" + Guid.NewGuid().ToString("N"));
+		HSPStandIn.MemberFile = Phone;
 		PlayerHost.Start(SaveDir);
+		if (member != null)
+			Run("member " + member);
 		Output = "";
+	}
+
+	static readonly string Phone = HSPStandIn.MemberFile;
+
+	// This member's HSP member file (stubs/HSP/member.json) as edit changes its text, e.g. a long-time player's own
+	// ranking score ("score" beside "memberNo") or a friend's score.
+	public static string Member(Func<string, string> edit)
+	{
+		string file = Path.Combine(Path.GetTempPath(), "poko-member-" + Guid.NewGuid().ToString("N") + ".json");
+		File.WriteAllText(file, edit(File.ReadAllText(Phone)));
+		return file;
 	}
 
 	public static string Run(params string[] lines)
@@ -75,9 +93,9 @@ public static class Play
 	public static string MissionDone() { return "\"dmtype\": 2010, \"dmcount\": 2, \"dmts\": " + (Now + 3600); }
 
 	// Logs in from the title and reaches the lobby, through the prologue for a new member.
-	public static void ToLobby(bool newMember = false, bool sameDevice = false, string record = null)
+	public static void ToLobby(bool newMember = false, bool sameDevice = false, string record = null, string member = null)
 	{
-		Start(newMember, sameDevice, record);
+		Start(newMember, sameDevice, record, member);
 		Login();
 	}
 
@@ -109,13 +127,14 @@ public static class Play
 	}
 
 	// The lobby with the visit's popups (notice, daily mission, last week, attendance...) answered.
-	public static void ToQuietLobby(bool newMember = false, bool sameDevice = false, string record = null)
+	public static void ToQuietLobby(bool newMember = false, bool sameDevice = false, string record = null, string member = null)
 	{
-		ToLobby(newMember, sameDevice, record);
+		ToLobby(newMember, sameDevice, record, member);
 		Quiet();
 	}
 
-	// Answers the lobby's popups, the top one first (each seen with a show), until the lobby takes input (or the one to keep is up).
+	// Answers the lobby's popups, the top one first (each seen with a show), until the lobby takes input, no request out
+	// (or the one to keep is up).
 	public static void Quiet(string keep = null)
 	{
 		Assert.True(Until(() =>
@@ -125,7 +144,7 @@ public static class Play
 			PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
 			if (top != null)
 				Run("show", "tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
-			return top == null && ViewRank.startWorkEnd && PopupBase.sDepthCount == 0;
+			return top == null && ViewRank.startWorkEnd && PopupBase.sDepthCount == 0 && !UICamera.Locked;
 		}, 30f), "lobby ready: " + Screen());
 	}
 
@@ -193,9 +212,9 @@ public static class Play
 
 	// A member of that level (a record; level 1 a new member) in the quiet lobby, where inLobby runs, then through the
 	// ready button and the item shop's start to the stage.
-	public static void ToStage(int level, Action inLobby = null, string record = null)
+	public static void ToStage(int level, Action inLobby = null, string record = null, string member = null)
 	{
-		ToQuietLobby(newMember: true, record: level > 1 || record != null ? "\"lev\": " + level + (record != null ? ", " + record : "") : null);
+		ToQuietLobby(newMember: true, record: level > 1 || record != null ? "\"lev\": " + level + (record != null ? ", " + record : "") : null, member: member);
 		if (inLobby != null)
 			inLobby();
 		Run("tap ViewRank BtnReady", "wait 1", "tap PopupItemShopN BtnStart");
@@ -217,11 +236,21 @@ public static class Play
 		return Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<MessageItem>()).Where(m => m != null).ToArray();
 	}
 
-	// Plays chains of the length while the stage runs, closing the help the game shows on the way, until the condition holds.
+	// Closes the item offer a stage may open at its start (at random, or free at some levels).
+	public static void CloseOffers()
+	{
+		foreach (string offer in new[] { "PopupTimeBonus", "PopupRainbowParty", "PopupimaPainter", "PopupDoubleRainbow" })
+			if (PlayerHost.Find(offer) != null)
+				Run("tap " + offer + " BtnClose");
+	}
+
+	// Plays chains of the length while the stage runs, closing the offers and help the game shows on the way, until the
+	// condition holds.
 	public static void PlayUntil(Func<bool> condition, int length = 3, Func<Vector2, bool> from = null)
 	{
 		for (int n = 0; n < 400 && !condition(); n++)
 		{
+			CloseOffers();
 			if (PopupHelp.instance != null)
 				Run("tap PopupHelp BtnClose");
 			Vector2[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length, from) : null;
@@ -230,6 +259,20 @@ public static class Play
 			Run("wait 0.3");
 		}
 		Assert.True(condition(), GameManager.instanse.State + "\n" + Screen());
+	}
+
+	// Answers the popups the result opens over itself (best record, event messages, new monsters) and waits for its end.
+	public static void AnswerResult()
+	{
+		for (int i = 0; i < 20 && !Until(() => (bool)typeof(PopupResult).GetField("startEnd", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(PopupResult.instanse), 2f); i++)
+		{
+			PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p.gameObject.activeInHierarchy && !(p is PopupResult));
+			if (top != null)
+				Run("tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
+		}
+		while (Find<PopupMessage>() != null)
+			Run("tap PopupMessage BtnYes", "wait 1");
+		Run("tap PopupTip BtnClose", "wait 1");
 	}
 
 	// Plays on the friend Hanako's phone (100000102), whose one LINE friend is this member (100000001) under that name,

@@ -55,7 +55,6 @@ public class StageTests
 	[Fact]
 	public void AStageIsPlayedByChainsUntilTimesUpAndTheResultIsSentAndReported()
 	{
-		HSPStandIn.Reported.Clear();	// the ranking keeps the week's best: no score from another test's stage
 		FirstStage();
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
 		Lessons();
@@ -122,9 +121,7 @@ public class StageTests
 		{
 			if (Play.Find<TutorialBoss>() != null)
 				Play.Run("tap TutorialBoss BtnOk");
-			foreach (string offer in new[] { "PopupTimeBonus", "PopupRainbowParty", "PopupimaPainter", "PopupDoubleRainbow" })
-				if (PlayerHost.Find(offer) != null)
-					Play.Run("tap " + offer + " BtnClose");
+			Play.CloseOffers();
 			Play.Run("wait 0.5");
 		}
 	}
