@@ -60,26 +60,28 @@ public class ShopTests
 		Assert.True(SentSince(since, "getjewel_20140923.php"));
 		Assert.Contains(HSPStandIn.Sent, s => s.StartsWith("LINE message to Hanako") && s.Contains("gave you gems"));
 		Assert.Equal(0, PopupJewelryShop._giftFriendsNo);
-		Play.Find<PopupJewelryShop>().GoPay();	// the game's gift send with no purchase (nothing calls it): the paid one is used
-		Play.Run("wait 2");
-		Assert.NotNull(Play.Find<PopupError>());
 	}
 
+	// An unpaid gift sends nothing; nor does the special gem offer that the result of a stage reaching level 6 opens
+	// (a member of level 5 one experience point short of it: 4500), bought unpaid.
 	[Fact]
 	public void AnUnpaidGiftOrSpecialOfferSendsNothing()
 	{
-		Play.ToLobby();
-		int since = PlayerHost.Server.Requests.Count;
-		Play.Run("tap TopUIManager BtnJewelryShop", "wait 2", "tap PopupJewelryShop BtnGift1", "wait 2", "tap GiftGemItem@Hanako BtnGift", "wait 2");
-		Assert.Equal(0, PopupJewelryShop._giftFriendsNo);
-		Assert.Contains("refused: GoPay is not a button's message", Play.Run("tap PopupJewelryShop GoPay", "wait 2"));	// the purchase's answer
-		Assert.Contains("refused", Play.Run("tap TopUIManager OpenSpecialGemWindow", "wait 1"));	// a level-up's offer
-		Assert.Null(Play.Find<PopupSpecialGem>());
-		TopUIManager.instance.OpenSpecialGemWindow();	// as PopupResult does on reaching level 6
-		Play.Run("wait 1");
+		Play.ToStage(5, () =>
+		{
+			Play.Run("tap TopUIManager BtnJewelryShop", "wait 2", "tap PopupJewelryShop BtnGift1", "wait 2", "tap GiftGemItem@Hanako BtnGift", "wait 2");
+			Assert.Equal(0, PopupJewelryShop._giftFriendsNo);
+			Assert.Contains("refused: GoPay is not a button's message", Play.Run("tap PopupJewelryShop GoPay", "wait 2"));	// the purchase's answer
+			Assert.Contains("refused", Play.Run("tap TopUIManager OpenSpecialGemWindow", "wait 1"));	// a level-up's offer
+			Play.Quiet();
+		}, "\"exp\": 4499");
+		Play.PlayUntil(() => GameManager.instanse.State == GameState.eEnd);
+		Assert.True(Play.Until(() => Play.Find<PopupResult>() != null));
+		Play.AnswerResult();
+		Assert.Equal(6, Global._level);
 		Assert.Equal("3.99", Play.Find<PopupSpecialGem>()._price.text);
 		Play.Run("tap PopupSpecialGem BtnBuy", "wait 2");
-		Assert.False(SentSince(since, "sendjewel_20140923.php") || SentSince(since, "getjewel_20140923.php"));
+		Assert.False(Play.Sent("sendjewel_20140923.php") || Play.Sent("getjewel_20140923.php"));
 	}
 
 	[Fact]
@@ -158,18 +160,19 @@ public class ShopTests
 		Assert.False(Play.Sent("buyclover.php") || Play.Sent("buycoin.php"));
 	}
 
+	// With no clover left the lobby's start, and short of cherries the item shop's block upgrade, offer their shops.
 	[Fact]
 	public void TheEmptyCloverAndCherryMessagesLeadToTheirShops()
 	{
-		Play.ToQuietLobby();
-		TopUIManager.instance.OpenCloverEmpty();	// as ViewRank.BtnStart does with no clover left
-		Play.Run("wait 1");
+		Play.ToQuietLobby(record: "\"lev\": 3, \"clover\": 0, \"cloverts\": " + (Play.Now + 700));	// the last clover spent a minute ago, no cherries
+		Play.Run("tap ViewRank BtnStart", "wait 1");
 		Assert.Equal("No clovers left. Go to the clover shop?", Message());
 		Play.Run("tap PopupMessage BtnYes", "wait 2");
 		Assert.NotNull(Play.Find<PopupCloverShop>());
-		TopUIManager.instance.OpenCherryEmpty();	// as the item shop does when cherries are short
-		Play.Run("wait 1", "tap PopupMessage BtnYes", "wait 2");
+		Play.Run("tap PopupCloverShop BtnClose", "wait 2", "tap ViewRank BtnReady", "wait 2", "tap PopupItemShopN BtnUpgrade", "wait 1");
+		Assert.Equal("Not enough cherries. Go to the cherry shop?", Message());
+		Play.Run("tap PopupMessage BtnYes", "wait 2");
 		Assert.NotNull(Play.Find<PopupCherryShop>());
-		Assert.Null(Play.Find<PopupCloverShop>());
+		Assert.False(Play.Sent("startgame_1127.php") || Play.Sent("upatkb.php"));
 	}
 }
