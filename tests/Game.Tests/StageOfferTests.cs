@@ -6,25 +6,28 @@ using Xunit;
 public class StageOfferTests
 {
 	// A member at that level with 50 gems (and what else the record gives), in a stage.
-	static void ToStage(int level, System.Action inLobby = null, string record = null)
+	static void ToStage(int level, System.Action inLobby = null, string record = null, string member = null)
 	{
-		Play.ToStage(level, inLobby, "\"jewel\": 50" + (record != null ? ", " + record : ""));
+		Play.ToStage(level, inLobby, "\"jewel\": 50" + (record != null ? ", " + record : ""), member);
 	}
 
 	static Block[] Blocks { get { return BlockManager.instanse._randomBlocks; } }
 
-	// A stage ending just under the member's best score offers the magic seconds; bought, the box game shuffles three
-	// boxes, the picked one gives its item, which the extra seconds start with.
+	// A stage ending just under the member's best score (70 % of it or more) may offer the magic seconds (one draw in 4):
+	// a member whose ranking score is 30000 plays a stage to 22000 or more and lets its time run out, again until the
+	// offer comes. Bought, the box game shuffles three boxes, the picked one gives its item, which the extra seconds start with.
 	[Fact]
 	public void MagicSecondsBoxGameGivesThePickedBoxsItem()
 	{
-		ToStage(4);
-		Assert.True(Play.Until(() => Play.Find<PopupTimeBonus>() != null));
-		Play.Run("tap PopupTimeBonus BtnClose");
-		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay));
-		Play.PlayUntil(() => GameManager.instanse.State != GameState.ePlay);
-		Global._bestScore = Global._score * 6 / 5 + 100;
-		Assert.True(Play.Until(() => Play.Find<PopupMagicSeconds>() != null));
+		string member = Play.Member(m => m.Replace("\"memberNo\": 100000001,", "\"memberNo\": 100000001, \"score\": 30000,"));
+		for (int i = 0; i < 30 && Play.Find<PopupMagicSeconds>() == null; i++)
+		{
+			ToStage(4, member: member);
+			Play.PlayUntil(() => GameManager.instanse.State == GameState.eEnd || GameManager.instanse.State == GameState.ePlay
+				&& Global._score + PopupResult.GetLevelBunusScore() + EnemyManager.instanse.GetBossBonusScore() >= 22000);
+			Assert.True(Play.Until(() => Play.Find<PopupMagicSeconds>() != null || Play.Find<PopupResult>() != null, 90f));
+		}
+		Assert.InRange(Play.Find<PopupMagicSeconds>().score, 22000, 29999);
 		Play.Run("wait 3", "tap PopupMagicSeconds BtnBuy", "wait 8");
 		Box_g game = Play.Find<Box_g>();
 		Assert.Equal(3, game.GetComponentsInChildren<Box>().Length);
@@ -80,18 +83,21 @@ public class StageOfferTests
 		Assert.Equal(50 - Global._randomItemCost, Global._gemCount);
 	}
 
-	// After the lobby's animal summon lesson (the one a result hands the lobby), the next stage starts with the
-	// friend power lesson; the support draw of a member who never fought a boss (the login's bosshp -1) is free and taught.
+	// The result of a stage at level 2 of a member past the block lesson (blev 2) with no animal hands the lobby the animal
+	// summon lesson; after it the next stage starts with the friend power lesson. The support draw of a member who never
+	// fought a boss (the login's bosshp -1) is free and taught.
 	[Fact]
 	public void TheFriendPowerAndSupportLessonsOpenWhereTheGameOpensThem()
 	{
-		ToStage(3, () =>
-		{
-			Global.instanse._tutorialAnimalBuy = true;
-			TopUIManager.instance.OpenPopupTutorialMenu();
-			for (int i = 0; i < 3; i++)
-				Play.Run("wait 1", "tap PopupMessage BtnYes", "wait 1");
-		});
+		ToStage(2, record: "\"blev\": 2");
+		Play.PlayUntil(() => GameManager.instanse.State == GameState.eEnd);
+		Assert.True(Play.Until(() => Play.Find<PopupResult>() != null));
+		Play.AnswerResult();
+		Play.Run("tap PopupResult BtnClose");
+		Assert.True(Play.Until(() => Play.Find<TutorialMenu>() != null));
+		for (int i = 0; i < 3; i++)
+			Play.Run("wait 1", "tap PopupMessage BtnYes", "wait 1");
+		Play.Run("tap ViewRank BtnReady", "wait 1", "tap PopupItemShopN BtnStart");
 		Assert.True(Play.Until(() => Play.Find<TutorialFP>() != null && Play.Find<TutorialFP>()._textInfo.Text == Global.instanse.GetString(EString.eToturialGameFP01)));
 		Play.Run("tap TutorialFP BtnOk");
 		Assert.True(Play.Until(() => Play.Find<TutorialFP>()._textInfo.Text == Global.instanse.GetString(EString.eToturialGameFP02)));
