@@ -188,17 +188,17 @@ public static class Play
 		Run(lines.ToArray());
 	}
 
-	// The longest run (at least length) of blocks of one kind on the screen, as `show` prints them, each next to the one
-	// before (a block's neighbours lie within a block and a bit: 100 pixels); given `from`, the one whose points weigh
-	// most by it.
-	public static Vector2[] FindChain(int length = 3, Func<Vector2, int> from = null)
+	// The longest run (at least length, at most upTo) of blocks of one kind on the screen, as `show` prints them, each next
+	// to the one before (a block's neighbours lie within a block and a bit: 100 pixels); given `from`, the one whose points
+	// weigh most by it.
+	public static Vector2[] FindChain(int length = 3, Func<Vector2, int> from = null, int upTo = 3)
 	{
 		List<KeyValuePair<string, Vector2>> board = Board().Where(b => Regex.IsMatch(b.Key, "^block[A-E]$") && b.Value.y >= 0 && b.Value.y <= 960).ToList();
 		List<Vector2> best = null;
 		foreach (KeyValuePair<string, Vector2> start in board)
 		{
 			List<Vector2> chain = new List<Vector2> { start.Value };
-			for (bool more = true; more; )
+			for (bool more = true; more && chain.Count < upTo; )
 			{
 				KeyValuePair<string, Vector2> next = board.FirstOrDefault(b => b.Key == start.Key && !chain.Contains(b.Value) && (b.Value - chain[chain.Count - 1]).magnitude < 100f);
 				if (more = next.Key != null)
@@ -244,16 +244,16 @@ public static class Play
 				Run("tap " + offer + " BtnClose");
 	}
 
-	// Plays chains of the length while the stage runs, closing the offers and help the game shows on the way, until the
-	// condition holds.
-	public static void PlayUntil(Func<bool> condition, int length = 3, Func<Vector2, int> from = null)
+	// Plays chains of the length (longer ones up to upTo) while the stage runs, closing the offers and help the game shows
+	// on the way, until the condition holds.
+	public static void PlayUntil(Func<bool> condition, int length = 3, Func<Vector2, int> from = null, int upTo = 3)
 	{
 		for (int n = 0; n < 400 && !condition(); n++)
 		{
 			CloseOffers();
 			if (PopupHelp.instance != null)
 				Run("tap PopupHelp BtnClose");
-			Vector2[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length, from) : null;
+			Vector2[] chain = GameManager.instanse.State == GameState.ePlay ? FindChain(length, from, upTo) : null;
 			if (chain != null)
 				Chain(chain);
 			Run("wait 0.3");

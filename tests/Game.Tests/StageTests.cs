@@ -191,7 +191,7 @@ public class StageTests
 		Assert.Single(Blocks, b => b.Type == BlockType.blockMole1);
 		Play.PlayUntil(() => Animal._currentAnimal != null && Animal._currentAnimal._attack,
 			from: p => Blocks.Where(m => m.Type == BlockType.blockMole1).Select(m => Play.Point(m._indexX, m._indexY))
-				.Sum(m => m.y <= p.y ? 0 : m.x == p.x ? 2 : Mathf.Abs(m.x - p.x) < 100f ? 1 : 0));
+				.Sum(m => m.y <= p.y ? 0 : m.x == p.x ? 2 : Mathf.Abs(m.x - p.x) < 100f ? 1 : 0), upTo: 12);
 		Assert.Equal(BlockType.blockMole1, Animal._currentAnimal._info._type);
 	}
 
@@ -209,7 +209,7 @@ public class StageTests
 		Assert.Contains(Play.Board(), b => b.Value.Equals(pair[0]));
 		int combo = 0;
 		bool fever = false, bomb = false;
-		Play.PlayUntil(() => (combo = System.Math.Max(combo, Global._comboCount)) > 0 & (fever |= Global._fever) & (bomb |= Play.Board().Any(b => b.Key.StartsWith("blockBomb"))));
+		Play.PlayUntil(() => (combo = System.Math.Max(combo, Global._comboCount)) > 0 & (fever |= Global._fever) & (bomb |= GameManager.museum_bomb + GameManager.museum_superBomb > 0), upTo: 12);
 		Assert.True(Global._score > 0);
 		Assert.True(combo >= 2);
 	}
