@@ -141,11 +141,18 @@ public static class Play
 		{
 			if (keep != null && PlayerHost.Find(keep) != null)
 				return true;
-			PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
-			if (top != null)
-				Run("show", "tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
-			return top == null && ViewRank.startWorkEnd && PopupBase.sDepthCount == 0 && !UICamera.Locked;
+			return !AnswerTop() && ViewRank.startWorkEnd && PopupBase.sDepthCount == 0 && !UICamera.Locked;
 		}, 30f), "lobby ready: " + Screen());
+	}
+
+	// Answers the top popup on the screen, seen with a show, but one of the type left (Yes to a message, close to the
+	// others); false when none is up.
+	static bool AnswerTop(Type left = null)
+	{
+		PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy && p.GetType() != left);
+		if (top != null)
+			Run("show", "tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
+		return top != null;
 	}
 
 	// A coupon typed in the options' coupon box (the server's codes: POKOPANGGEMS 50 gems, POKOPANGCHRY 10000 cherries,
@@ -265,11 +272,7 @@ public static class Play
 	public static void AnswerResult()
 	{
 		for (int i = 0; i < 20 && !Until(() => (bool)typeof(PopupResult).GetField("startEnd", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(PopupResult.instanse), 2f); i++)
-		{
-			PopupBase top = Engine.Objects.SelectMany(o => o.GetComponents<PopupBase>()).LastOrDefault(p => p.gameObject.activeInHierarchy && !(p is PopupResult));
-			if (top != null)
-				Run("tap " + top.GetType().Name + (top is PopupMessage ? " BtnYes" : " BtnClose"), "wait 1");
-		}
+			AnswerTop(typeof(PopupResult));
 		while (Find<PopupMessage>() != null)
 			Run("tap PopupMessage BtnYes", "wait 1");
 		Run("tap PopupTip BtnClose", "wait 1");
