@@ -755,6 +755,7 @@ public class PopupItemShopN : PopupBase
 		}else{
 			data += ",J1";
 		}
+		Global._usefreebosskey = Global.LeftTime(Global._freeBossKeyTimer) > 0 ? 1 : 0;
 		if(Global._usefreebosskey == 1){
 			data += ",1";
 		}else{
