@@ -12,10 +12,11 @@ using Newtonsoft.Json.Linq;
 public partial class StandInServer
 {
 	// The server's own settings: friend points for sending / accepting a fresh clover, the level-up bonus per level,
+	// how long a bought free boss key runs (an hour: the boss list counts it down in minutes and seconds),
 	// the attendance book (7 days of {reward type, count}, consecutive-login bonuses), coupons {reward type, count},
 	// the collection event's 10 steps {balls, reward type, count}. Reward types are the gift-box types (100 gem, 200 cherry,
 	// 300 friend points, 400 clover, 600/601 summon tickets).
-	const int SendFp = 10, AcceptFp = 5, LevelUpBonus = 100, DayOffset = 14400;
+	const int SendFp = 10, AcceptFp = 5, LevelUpBonus = 100, DayOffset = 14400, FreeBossKeyTime = 3600;
 	static readonly int[][] AttendDays = { new[] { 200, 500 }, new[] { 400, 1 }, new[] { 300, 10 }, new[] { 200, 1000 }, new[] { 400, 2 }, new[] { 300, 20 }, new[] { 100, 3 } };
 	static readonly int[][] AttendBonus = { new[] { 200, 1000 }, new[] { 200, 2000 }, new[] { 100, 1 }, new[] { 200, 3000 }, new[] { 100, 3 } };
 	static readonly Dictionary<string, int[]> Coupons = new Dictionary<string, int[]> { ["POKOPANGGEMS"] = new[] { 10, 50 }, ["POKOPANGCHRY"] = new[] { 20, 10000 }, ["POKOPANGMOLE"] = new[] { 100, 104 } };
@@ -176,7 +177,7 @@ public partial class StandInServer
 			},
 			["startgame_boss.php"] = c =>
 			{
-				bool keys = c.M["bosskeycnt"] >= c.N(1);
+				bool keys = c.N(5) == 0 && c.M["bosskeycnt"] >= c.N(1);	// the phone's free key (field 5) spares the keys
 				if (!keys && c.M["freebosskeyts"] <= c.Now)	// too few keys and no free key running
 					return new JObject { ["ret"] = -22, ["ts"] = c.M["freebosskeyts"] };
 				Spend(c.M, "coin", c.N(0));
@@ -184,6 +185,14 @@ public partial class StandInServer
 					c.M.Add("bosskeycnt", -c.N(1));
 				FreeItems(c.M, c.S(2));
 				return new JObject { ["bosskey"] = c.M["bosskeycnt"] };
+			},
+			["buyfreebosskey.php"] = c =>
+			{
+				if (c.M["freebosskeyts"] > c.Now)	// a free key still runs
+					return new JObject { ["ret"] = -23, ["ts"] = c.M["freebosskeyts"] };
+				Spend(c.M, "jewel", c.N(0));
+				c.M["freebosskeyts"] = c.Now + FreeBossKeyTime;
+				return new JObject { ["ts"] = c.M["freebosskeyts"] };
 			},
 			["setresult__20140923.php"] = c =>
 			{
