@@ -150,6 +150,7 @@ public static class PlayerHost
 		{ typeof(PopupMessage), new[] { new[] { "BtnYes", "_btnYes" }, new[] { "BtnClose", "_btnClose" } } },
 		{ typeof(PopupBuyInfo), new[] { new[] { "BtnYes", "_btnYes" }, new[] { "BtnClose", "_btnClose" } } },
 		{ typeof(PopupItemShopN), new[] { new[] { "BtnStart", "_btnStart" }, new[] { "BtnUpgrade", "_btnBlockUpgrade" } } },
+		{ typeof(PopupBossBattle), new[] { new[] { "BtnFreeKey", "_btnFreeKey" } } },
 		{ typeof(PopupMagicSeconds), new[] { new[] { "BtnBuy", "btnbuy" }, new[] { "BtnClose", "btnclose" }, new[] { "BtnOneMore", "btnOneMore" } } },
 		{ typeof(PopupFriendPoint), new[] { new[] { "BtnRetry", "_btnRetry" } } },
 		{ typeof(PopupLuckySpin), new[] { new[] { "BtnRetry", "_buttonDiamond" } } },
