@@ -190,17 +190,27 @@ public class ReadyTests
 		Assert.True(PopupSupport._isEndPopup);
 	}
 
-	// Without the keys the free boss key (the login's freebosskeyts, running) starts a boss: the server spends no key. A
-	// free key the server ended answers -22, which ends it on the phone too; then the item shop refuses the start.
+	// The boss list's free boss key, bought for gems (again while it runs: the server's -23, the "still running" message),
+	// runs on the list and starts a boss without keys: the server spends none. A free key the server ended answers -22,
+	// which ends it on the phone too; then the item shop refuses the start.
 	[Fact]
-	public void ABossStartWithoutKeysNeedsTheFreeKeyWhichTheServerMayEndWithMinus22()
+	public void TheFreeBossKeyBoughtForGemsStartsABossWithoutKeysUntilTheServerEndsItWithMinus22()
 	{
-		Play.ToQuietLobby(record: "\"lev\": 20, \"freebosskeyts\": " + (Play.Now + 900));
-		BossShop();
-		Play.Run("tap PopupItemShopN BtnStart");
+		Play.ToQuietLobby(record: "\"lev\": 20, \"jewel\": 25");
+		Play.Run("tap ViewRank BtnBossBattle", "wait 3", "tap PopupBossBattle BtnFreeKey", "wait 3", "tap PopupFreeBossKey BtnBuy", "wait 1", "tap PopupMessage BtnYes", "wait 3");
+		Assert.EndsWith(",10,J1", Request("buyfreebosskey.php"));
+		Assert.Equal(15, Global._gemCount);
+		Play.Run("tap PopupMessage BtnYes", "wait 1", "tap PopupFreeBossKey BtnBuy", "wait 1", "tap PopupMessage BtnYes", "wait 3");
+		Assert.Contains("Your free boss key is still running.", Play.Screen());
+		Assert.Equal(15, Global._gemCount);
+		Play.Run("tap PopupMessage BtnYes", "wait 1", "tap PopupFreeBossKey BtnClose", "wait 2", "tap ViewRank BtnBossBattle", "wait 3");
+		Assert.Matches("_lbLeftTimeFreeKey: 59:[0-5][0-9]", Play.Screen());
+		Play.Run("tap BossMonsterItem@5 OnClick", "wait 3", "tap PopupItemShopN BtnStart");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game", 20f));
+		Assert.EndsWith(",0,5,,,J1,1", Request("startgame_boss.php"));
 		Assert.Equal(0, Global._bossKeyCount);
 		Play.ToQuietLobby(sameDevice: true);
+		Assert.Equal(15, Global._gemCount);	// the server's
 		BossShop();
 		PlayerHost.Server.Ret["startgame_boss.php"] = -22;	// forced: the phone's free key and the server's end together, so no player ends only the server's
 		try { Play.Run("tap PopupItemShopN BtnStart", "wait 3"); }
@@ -215,5 +225,14 @@ public class ReadyTests
 		Play.Run("tap PopupItemShopN BtnStart", "wait 2");
 		Assert.Contains("Not enough boss keys.", Play.Screen());
 		Assert.Equal(sent, PlayerHost.Server.Requests.Count(r => r.Key == "startgame_boss.php"));
+	}
+
+	[Fact]
+	public void TheFreeBossKeyWithTooFewGemsShowsTheGemEmptyMessage()
+	{
+		Play.ToQuietLobby(record: "\"lev\": 20, \"jewel\": 5");
+		Play.Run("tap ViewRank BtnBossBattle", "wait 3", "tap PopupBossBattle BtnFreeKey", "wait 3", "tap PopupFreeBossKey BtnBuy", "wait 1");
+		Assert.Contains("Not enough gems. Go to the gem shop?", Play.Screen());
+		Assert.False(Play.Sent("buyfreebosskey.php"));
 	}
 }
