@@ -105,6 +105,15 @@ public class LobbyTests
 		Assert.Equal("Menu", Application.loadedLevelName);
 	}
 
+	// A score mission of 3,000,000 points kept from an earlier day's login (type 0 + target x 1000 past the int range).
+	[Fact]
+	public void AStoredScoreMissionPastTheIntRangeIsReadAtLogin()
+	{
+		Play.ToQuietLobby(record: "\"lev\": 2, \"dmtype\": 3000000000, \"dmcount\": 1200000, \"dmts\": " + (Play.Now + 14400));
+		Assert.Equal("Score (1,200,000/3,000,000)", ViewRank._instance._dailyMission.Text);
+		Assert.False(Play.Sent("setdm.php"));
+	}
+
 	[Fact]
 	public void LastWeeksRankingShowsOnTheWeeksFirstVisitAndClaimsTheReward()
 	{

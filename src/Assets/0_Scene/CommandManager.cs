@@ -50,7 +50,7 @@ public class Protocol_user
     public int scnt;
     public int msgcnt;
     public int mlev;
-    public int dmtype;
+    public long dmtype;
     public int dmts;
     public long dmcount;
     public int f1;
