@@ -166,6 +166,7 @@ public partial class StandInServer
 			["startgame_1127.php"] = c =>
 			{
 				Spend(c.M, "coin", c.N(0));
+				c.M["coin"] = Math.Max(0, c.M["coin"] - 5);	// PopupItemShopN.BtnStart's _BuyCherryCount, as many as the member has
 				Spend(c.M, "fp", c.N(1));
 				c.M.Add("clover", -1);
 				if (c.N(2) == 2)

@@ -73,6 +73,7 @@ public class LobbyTests
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game"), Play.Screen());	// the start answered
 		Play.ToQuietLobby(sameDevice: true);
 		Assert.True(4 == Global._cloverCount, Play.Screen());
+		Assert.Equal(0, Global._allCherryCount);	// the start's 5 cherries as many as the new member had (the phone showed -5)
 		Assert.Matches("^1[12]:[0-5][0-9]$", ViewRank._instance._lblCloverInfo.text);
 		Assert.False(ViewRank._instance._lifeClover[4].gameObject.activeSelf);
 		Assert.True(Play.Until(() => Global._cloverCount == 5, 760f));	// twelve minutes later

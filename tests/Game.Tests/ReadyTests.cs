@@ -58,6 +58,9 @@ public class ReadyTests
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game", 20f));
 		Assert.EndsWith(",1200,0,2,0,,3", Request("startgame_1127.php"));
 		Assert.Equal(4, Global._cloverCount);
+		Assert.Equal(10000 - 1200 - 5, Global._allCherryCount);	// the start's 5 cherries too
+		Play.ToQuietLobby(sameDevice: true);
+		Assert.Equal(10000 - 1200 - 5, Global._allCherryCount);
 	}
 
 	[Fact]
