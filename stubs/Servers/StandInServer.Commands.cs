@@ -226,8 +226,11 @@ public partial class StandInServer
 				for (int i = 0; i < c.N(4); i++)
 					Deliver(c.No, 600, 1, 0, c.Now);
 				c.M["bosshp"] = c.N(5);
-				if (c.N(5) == -1)
+				if (c.N(5) == -1 && c.N(3) >= c.M["bossnumcnt"])	// a boss beaten the first time: one the login's bossdata does not list
+				{
 					c.M.Add("bossnumcnt", 1);
+					c.M.Add("jewel", 2);	// PopupBossMonster's first-kill gems
+				}
 				return new JObject { ["bossnumcnt"] = c.M["bossnumcnt"], ["bossatk"] = c.M["bossatk"], ["bosskey"] = c.M["bosskeycnt"], ["bosshp"] = c.M["bosshp"] };
 			},
 			["mpgstart.php"] = c => { Spend(c.M, "coin", c.N(0)); c.M["mpiece"] = 1; c.M["mts"] = c.N(1); c.M["mprog"] = 0; return new JObject(); },

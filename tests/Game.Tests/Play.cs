@@ -228,11 +228,11 @@ public static class Play
 		Assert.True(Until(() => Application.loadedLevelName == "Game" && GameManager.instanse != null && BlockManager.instanse._randomBlocks != null));
 	}
 
-	// A member at that level with 50 gems and the 5 keys of the first boss picks it from the boss list, starts it from
-	// the item shop and closes the support draw.
-	public static void ToBossStage(int level)
+	// A member at that level with 50 gems and the 5 keys of the first boss (and the record's other fields) picks it from
+	// the boss list, starts it from the item shop and closes the support draw.
+	public static void ToBossStage(int level, string record = null)
 	{
-		ToStage(level, () => Run("tap ViewRank BtnBossBattle", "wait 1", "tap BossMonsterItem@5 OnClick", "wait 1"), "\"jewel\": 50, \"bosskeycnt\": 5");
+		ToStage(level, () => Run("tap ViewRank BtnBossBattle", "wait 1", "tap BossMonsterItem@5 OnClick", "wait 1"), "\"jewel\": 50, \"bosskeycnt\": 5" + (record != null ? ", " + record : ""));
 		Assert.True(Until(() => Find<PopupSupport>() != null));
 		Run("wait 1", "tap PopupSupport BtnClose");
 	}

@@ -112,10 +112,10 @@ public class StageTests
 		Assert.Equal(3, Blocks.Count(b => b.itemItem != null));
 	}
 
-	// The first boss at level 20, past the support draw and the boss lesson.
-	static void ToBoss()
+	// The first boss at level 20 (a record's fields added), past the support draw and the boss lesson.
+	static void ToBoss(string record = null)
 	{
-		Play.ToBossStage(20);
+		Play.ToBossStage(20, record);
 		Assert.True(Play.Sent("startgame_boss.php"));
 		for (int i = 0; i < 40 && GameManager.instanse.State != GameState.ePlay; i++)
 		{
@@ -143,6 +143,22 @@ public class StageTests
 		Play.Run("wait 3", "tap TutorialBoss BtnOk");
 		Assert.True(Play.Until(() => Play.Find<PopupBossMonster>() != null));
 		Assert.EndsWith("," + Global._bossHP + ",J1", PlayerHost.Server.Requests.Last(r => r.Key == "setresult_boss.php").Value);
+	}
+
+	// The first boss, left at 3,000 energy last time, beaten: its first kill's 2 gems on the phone and on the server alike.
+	[Fact]
+	public void TheServerKeepsTheGemsAndCherriesOfABossesFirstKill()
+	{
+		ToBoss("\"bossatk\": 0, \"bosshp\": 3000");
+		Play.PlayUntil(() => GameManager.instanse.State == GameState.eEnd);
+		Assert.True(Play.Until(() => Play.Find<TutorialBoss>() != null));
+		Play.Run("wait 3", "tap TutorialBoss BtnOk");
+		Assert.True(Play.Until(() => Play.Find<PopupBossMonster>() != null));
+		Play.Run("wait 1");
+		Assert.Equal((Global._rewardItemGemCount + 2).ToString(), Play.Find<PopupBossMonster>()._jewel.text);
+		int gems = Global._gemCount, cherries = Global._allCherryCount;
+		Play.ToQuietLobby(sameDevice: true);
+		Assert.Equal(new[] { gems, cherries }, new[] { Global._gemCount, Global._allCherryCount });
 	}
 
 	// The daily mission's completion box (the lobby of a member whose mission is done) leads to the bonus stage, whose
