@@ -40,6 +40,7 @@ public class ShopTests
 		Play.Run("tap TopUIManager BtnJewelryShop", "wait 2");
 		JewelryItem pack = Play.Find<PopupJewelryShop>().items[1];
 		Assert.Equal(new[] { "65", "5.99", "BONUS + 5" }, new[] { pack._cherryCount.text, pack._priceCount.text, pack._bonusCount.text });
+		Assert.Equal(new[] { "1", "3", "15", "25", "45" }, Play.Find<PopupJewelryShop>()._itemEvent.Take(5).Select(e => e.GetComponent<EventItem>()._lblCount.text));	// data0l's item event
 		Play.Run("tap PopupJewelryShop BtnBuy2", "wait 2");
 		Assert.False(SentSince(since, "getjewel_20140923.php"));
 		Assert.Equal(gems, Global._gemCount);
@@ -56,7 +57,7 @@ public class ShopTests
 		HSPStandIn.Paid = true;
 		try { Play.Run("tap GiftGemItem@Hanako BtnGift", "wait 3"); }
 		finally { HSPStandIn.Paid = false; }
-		Assert.Equal(",J1,100000102,65,0", Request("sendjewel_20140923.php"));
+		Assert.Equal(",J1,100000102,65,3", Request("sendjewel_20140923.php"));	// the pack's event items
 		Assert.True(SentSince(since, "getjewel_20140923.php"));
 		Assert.Contains(HSPStandIn.Sent, s => s.StartsWith("LINE message to Hanako") && s.Contains("gave you gems"));
 		Assert.Equal(0, PopupJewelryShop._giftFriendsNo);
