@@ -73,6 +73,7 @@ public class LobbyTests
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Game"), Play.Screen());	// the start answered
 		Play.ToQuietLobby(sameDevice: true);
 		Assert.True(4 == Global._cloverCount, Play.Screen());
+		Assert.Equal(0, Global._allCherryCount);	// the start's 5 cherries as many as the new member had (the phone showed -5)
 		Assert.Matches("^1[12]:[0-5][0-9]$", ViewRank._instance._lblCloverInfo.text);
 		Assert.False(ViewRank._instance._lifeClover[4].gameObject.activeSelf);
 		Assert.True(Play.Until(() => Global._cloverCount == 5, 760f));	// twelve minutes later
@@ -103,6 +104,15 @@ public class LobbyTests
 		Assert.Null(Play.Find<PopupDailyComplete>());
 		Assert.False(Global.instanse._bonusStage);
 		Assert.Equal("Menu", Application.loadedLevelName);
+	}
+
+	// A score mission of 3,000,000 points kept from an earlier day's login (type 0 + target x 1000 past the int range).
+	[Fact]
+	public void AStoredScoreMissionPastTheIntRangeIsReadAtLogin()
+	{
+		Play.ToQuietLobby(record: "\"lev\": 2, \"dmtype\": 3000000000, \"dmcount\": 1200000, \"dmts\": " + (Play.Now + 14400));
+		Assert.Equal("Score (1,200,000/3,000,000)", ViewRank._instance._dailyMission.Text);
+		Assert.False(Play.Sent("setdm.php"));
 	}
 
 	[Fact]
