@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using HarmonyLib;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -359,11 +360,15 @@ public static class PlayerHost
 		}
 	}
 
-	// The live script named so (Script@text: the one whose object shows that text, e.g. a list row): the active one
-	// created last.
+	// The live script named so: Script, the active one created last; Script@text, the one whose object shows that text
+	// (e.g. a list row); Script#n, the n-th of its scripts on the screen as show numbers them.
 	public static MonoBehaviour Find(string script)
 	{
-		string[] part = script.Split('@');
+		string[] part = script.Split(new[] { '@' }, 2);
+		string[] nth = part.Length == 1 ? script.Split('#') : new string[0];
+		int n;
+		if (nth.Length == 2 && int.TryParse(nth[1], out n))
+			return Shown().Where(s => s.GetType().Name == nth[0]).ElementAtOrDefault(n - 1);
 		MonoBehaviour found = null;
 		foreach (GameObject go in Engine.Objects)
 			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
@@ -385,7 +390,8 @@ public static class PlayerHost
 	// Carries out one command line; false on quit.
 	public static bool Execute(string line, TextWriter output)
 	{
-		string[] word = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		// words apart by spaces; one in quotes may hold them (tap MuseumItem@"MISSION FAIL" BtnRetryNo)
+		string[] word = Regex.Matches(line, "(?:\"[^\"]*\"|[^\\s\"])+").Select(m => m.Value.Replace("\"", "")).ToArray();
 		if (word.Length == 0 || word[0].StartsWith("#"))
 			return true;
 		switch (word[0])
@@ -524,24 +530,51 @@ public static class PlayerHost
 		return type == typeof(string) ? text : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
-	// The screen: every active object holding a script or a label with text, by depth in its tree.
+	// The screen: every active object holding a script or a label with text, by depth in its tree; a script with several
+	// on the screen has its number beside it (Script#n), but not a button (a tap names the script it sends to) nor a block
+	// (touched at its point).
 	public static void Show(TextWriter output)
 	{
 		output.WriteLine("scene " + Application.loadedLevelName);
-		foreach (GameObject go in Engine.Objects.Where(o => o.transform.parent == null && o.activeInHierarchy).ToList())
-			Show(go.transform, 1, output);
+		Dictionary<MonoBehaviour, string> names = new Dictionary<MonoBehaviour, string>();
+		foreach (List<MonoBehaviour> same in Shown().GroupBy(s => s.GetType()).Select(g => g.ToList()))
+			for (int i = 0; i < same.Count; i++)
+				names[same[i]] = same[i].GetType().Name + (same.Count > 1 && !(same[i] is UIButtonPoko) && !(same[i] is Block) ? "#" + (i + 1) : "");
+		foreach (GameObject go in Roots())
+			Show(go.transform, 1, names, output);
 	}
 
-	static void Show(Transform t, int depth, TextWriter output)
+	static void Show(Transform t, int depth, Dictionary<MonoBehaviour, string> names, TextWriter output)
 	{
 		if (!t.gameObject.activeInHierarchy)
 			return;
 		string text = Text(t.gameObject);
-		string scripts = string.Join(",", t.GetComponents<MonoBehaviour>().Where(c => c != null && c.GetType().Assembly.GetName().Name == "Game" && !(c is UIWidget) && !(c is UITweener)).Select(c => c.GetType().Name));
+		string scripts = string.Join(",", Scripts(t).Select(c => names[c]));
 		if (text.Length > 0 || scripts.Length > 0)
 			output.WriteLine(new string(' ', depth * 2) + t.name + (scripts.Length > 0 ? " [" + scripts + "]" : "") + (text.Length > 0 ? ": " + text : ""));
 		for (int i = 0; i < t.childCount; i++)
-			Show(t.GetChild(i), depth + 1, output);
+			Show(t.GetChild(i), depth + 1, names, output);
+	}
+
+	static List<GameObject> Roots() { return Engine.Objects.Where(o => o.transform.parent == null && o.activeInHierarchy).ToList(); }
+
+	// The game's scripts an object shows (not its widgets and tweens).
+	static IEnumerable<MonoBehaviour> Scripts(Transform t)
+	{
+		return t.GetComponents<MonoBehaviour>().Where(c => c != null && c.GetType().Assembly.GetName().Name == "Game" && !(c is UIWidget) && !(c is UITweener));
+	}
+
+	// The game's scripts on the screen, in the order show prints them.
+	static IEnumerable<MonoBehaviour> Shown()
+	{
+		return Roots().SelectMany(go => Shown(go.transform));
+	}
+
+	static IEnumerable<MonoBehaviour> Shown(Transform t)
+	{
+		if (!t.gameObject.activeInHierarchy)
+			return Enumerable.Empty<MonoBehaviour>();
+		return Scripts(t).Concat(Enumerable.Range(0, t.childCount).SelectMany(i => Shown(t.GetChild(i))));
 	}
 
 	public static string Text(GameObject go)
