@@ -59,6 +59,7 @@ public static class PlayerHost
 	static readonly Dictionary<Type, KeyValuePair<string, string[]>> NamedSprites = new Dictionary<Type, KeyValuePair<string, string[]>>
 	{
 		{ typeof(PopupMuseum), new KeyValuePair<string, string[]>("_skipButton", new[] { "Background", "event", "Sprite (gemIcon)" }) },
+		{ typeof(PopupMessage), new KeyValuePair<string, string[]>("_btnYes", new[] { "Sprite (yes_e)" }) },	// MessageItem's NO, cloned from the YES, labels it
 	};
 
 	// Prefabs the scenes' scripts held in a field: script, field, the prefab.
@@ -143,12 +144,12 @@ public static class PlayerHost
 	{
 		{ typeof(InviteItem), new[] { new[] { "BtnInvite", "_button" } } },
 		{ typeof(FreeGiftItem), new[] { new[] { "BtnSendGift", "_button" } } },
-		{ typeof(MuseumItem), new[] { new[] { "BtnStart", "_button" } } },
+		{ typeof(MuseumItem), new[] { new[] { "BtnStart", "_button" }, new[] { "BtnRetryYes", "btnRetryContinue" }, new[] { "BtnRetryNo", "btnRetryClose" } } },
 		{ typeof(PopupMuseum), new[] { new[] { "BtnSkip", "_skipButton" }, new[] { "BtnClose", "_closeButton" }, new[] { "BtnZoom", "_helpButton" }, new[] { "BtnHelp", "_helpButton" } } },
 		{ typeof(ItemRank), new[] { new[] { "BtnClover", "btnClover" }, new[] { "BtnTimer", "btnClover" } } },
 		{ typeof(PopupLastWeekRanking), new[] { new[] { "BtnClose", "_btnClose" } } },
 		{ typeof(TopUIManager), new[] { new[] { "BtnCherryShop", "_btnCherryShopCollider" }, new[] { "BtnJewelryShop", "_btnJewelShopCollider" } } },
-		{ typeof(PopupMessage), new[] { new[] { "BtnYes", "_btnYes" }, new[] { "BtnClose", "_btnClose" } } },
+		{ typeof(PopupMessage), new[] { new[] { "BtnYes", "_btnYes" }, new[] { "BtnClose", "_btnClose" }, new[] { "BtnYes", "_btnPrice" } } },	// a price box's YES shows its price
 		{ typeof(PopupBuyInfo), new[] { new[] { "BtnYes", "_btnYes" }, new[] { "BtnClose", "_btnClose" } } },
 		{ typeof(PopupItemShopN), new[] { new[] { "BtnStart", "_btnStart" }, new[] { "BtnUpgrade", "_btnBlockUpgrade" } } },
 		{ typeof(PopupMagicSeconds), new[] { new[] { "BtnBuy", "btnbuy" }, new[] { "BtnClose", "btnclose" }, new[] { "BtnOneMore", "btnOneMore" } } },
@@ -158,7 +159,19 @@ public static class PlayerHost
 		{ typeof(UIManager), new[] { new[] { "OnPause", null } } },
 		{ typeof(PopupPause), new[] { new[] { "OnContinue", null }, new[] { "OnExit", null } } },
 		{ typeof(MonsterItem), new[] { new[] { "OnBtn", null } } },
+		{ typeof(Prologue), new[] { new[] { "BtnNext", "_btnNext" } } },
+		{ typeof(PopupAttendance), new[] { new[] { "BtnClose", "_btnClose" } } },
+		{ typeof(ViewRankUp), new[] { new[] { "BtnShowOff", "_btnShowOff" } } },
 	};
+
+	// The lists that show one row, in their middle (a panel clipped to a row that NGUI's UICenterOnChild centres): script,
+	// the field of the grid of rows; a row away from the middle is not on the screen.
+	static readonly Dictionary<Type, string> OneRowLists = new Dictionary<Type, string>
+	{
+		{ typeof(PopupMuseum), "_grid" },
+	};
+
+	const BindingFlags AnyField = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
 	public static StandInServer Server;
 	static JObject _inspector;
@@ -292,8 +305,8 @@ public static class PlayerHost
 		}
 		string[][] buttons;
 		if (Buttons.TryGetValue(script.GetType(), out buttons))
-			foreach (string[] button in buttons.Where(b => b[1] != null && script.GetType().GetField(b[1]).FieldType == typeof(UIButtonPoko)))
-				((UIButtonPoko)script.GetType().GetField(button[1]).GetValue(script)).functionName = button[0];
+			foreach (string[] button in buttons.Where(b => b[1] != null && script.GetType().GetField(b[1], AnyField).FieldType == typeof(UIButtonPoko)))
+				((UIButtonPoko)script.GetType().GetField(button[1], AnyField).GetValue(script)).functionName = button[0];
 		Type[] own;
 		if (OwnParts.TryGetValue(script.GetType(), out own))
 			foreach (Type type in own)
@@ -497,6 +510,8 @@ public static class PlayerHost
 	{
 		if (!target.gameObject.activeInHierarchy)
 			return target.GetType().Name + " is not shown";
+		if (AwayFromTheMiddle(target))
+			return target.GetType().Name + " is not on the screen";
 		if (UICamera.Locked)
 			return "input is locked (a request is out)";
 		UIButtonPoko[] sending = Engine.Objects.SelectMany(o => o.GetComponents<UIButtonPoko>()).Where(b => b.target == target.gameObject && b.functionName == method).ToArray();
@@ -504,7 +519,9 @@ public static class PlayerHost
 		GameObject button = sending.Length > 0 ? sending.OrderBy(b => !b.gameObject.activeInHierarchy).First().gameObject : null;
 		if (button == null && held != null && held[1] != null)
 		{
-			object c = target.GetType().GetField(held[1]).GetValue(target);
+			object c = target.GetType().GetField(held[1], AnyField).GetValue(target);
+			if ((UnityEngine.Object)c == null)
+				return "its button is not there";
 			button = c is Component ? ((Component)c).gameObject : (GameObject)c;
 			UIButtonPoko poko = button.GetComponent<UIButtonPoko>();
 			if (poko != null && button.activeInHierarchy)
@@ -520,6 +537,20 @@ public static class PlayerHost
 			return "its button is not shown";
 		Collider collider = (Collider)button.GetComponent(typeof(Collider));
 		return collider != null && !collider.enabled ? "its button's collider is off" : null;
+	}
+
+	// A row of a one-row list farther than half a cell from the list's middle.
+	static bool AwayFromTheMiddle(MonoBehaviour row)
+	{
+		UIGrid grid = row.transform.parent == null ? null : row.transform.parent.GetComponent<UIGrid>();
+		for (Transform t = grid == null ? null : grid.transform.parent; t != null; t = t.parent)
+		{
+			MonoBehaviour list = t.GetComponents<MonoBehaviour>().FirstOrDefault(c => c != null && OneRowLists.ContainsKey(c.GetType()));
+			if (list != null)
+				return (UIGrid)list.GetType().GetField(OneRowLists[list.GetType()]).GetValue(list) == grid
+					&& Mathf.Abs(row.transform.localPosition.x + grid.transform.localPosition.x) >= grid.cellWidth / 2f;
+		}
+		return false;
 	}
 
 	static object Argument(MonoBehaviour target, string method, string text)
