@@ -155,6 +155,7 @@ public class AfterStageTests
 		Assert.True(Play.Sent("showoff.php"));
 		Assert.Contains(HSPStandIn.Sent, m => m.Contains("Sakura"));
 		Assert.Equal(Global._showOffFp, Global._FPoint);
+		Assert.Contains("refused: its button's collider is off", Play.Run("tap ViewRankUp BtnShowOff"));	// once
 		Play.Run("tap ViewRankUp BtnClose");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Menu" && ViewRank.startWorkEnd, 10f));
 	}

@@ -151,12 +151,15 @@ public class AnimalTests
 		Play.Run("tap ViewRank BtnMuseum");
 	}
 
-	// The first page's button (a page's buttons are made by code on it).
+	// A button of the failed first page, in the list's middle (one made by code on it), its message answered; the next
+	// page's is off the screen.
 	static void TapPage(string method)
 	{
 		Play.Run("wait 4");
-		Play.Tap(PopupMuseum._instance.GetComponentsInChildren<MuseumItem>()[0], method);
-		Play.Run("wait 1", "tap PopupMessage BtnYes", "wait 2");
+		Assert.Contains("refused: MuseumItem is not on the screen", Play.Run("tap MuseumItem#2 " + method));
+		Play.Run("tap MuseumItem@\"MISSION FAIL\" " + method, "wait 1", "tap PopupMessage BtnYes", "wait 2");
+		Assert.Contains("refused: its button is not there", Play.Run("tap MuseumItem#1 " + method));	// the page's buttons went
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -256,6 +259,7 @@ public class AnimalTests
 	{
 		Play.ToLobby(record: "\"lev\": 20");	// levels come from stages (job 21)
 		Play.Quiet("PopupMessage@" + Global.instanse.GetString(EString.eSBMessageBox_AlarmCheck));
+		Assert.Contains("refused: its button is not there", Play.Run("tap PopupMessage BtnClose"));	// only its YES is left
 		Play.Run("tap PopupMessage BtnYes", "wait 4");
 		Assert.NotNull(PopupMuseum._instance);
 		Assert.Equal(EString.eHelp_Museum, Play.Find<PopupHelp>()._textData);

@@ -32,6 +32,23 @@ public class GiftTests
 		Assert.DoesNotContain(Play.GiftRows(), m => m._data.type == (int)EDeliveryType.eGiftSend);
 	}
 
+	// A clover a friend sent, taken from the gift box with the NO of its message (take it, send none back), which is
+	// labelled its own.
+	[Fact]
+	public void AFriendsCloverIsTakenFromTheGiftBox()
+	{
+		Play.ToQuietLobby(newMember: true);
+		Play.AsHanako("Poko", () => Play.Run("tap ItemRank#1 BtnClover", "wait 1", "tap PopupMessage BtnYes", "wait 2"));
+		int clovers = Global._cloverCount;
+		Play.Run("tap ViewRank BtnGift", "wait 3", "tap MessageItem#3 BtnAccept", "wait 1");
+		UIButtonPoko no = Engine.Objects.Select(o => o.GetComponent<UIButtonPoko>()).Single(b => b != null && b.functionName == "PopupSendNo");
+		Assert.Equal("no_e", no.GetComponentInChildren<UISprite>().spriteName);
+		Play.Run("tap MessageItem#3 PopupSendNo", "wait 2");
+		Assert.True(Play.Sent("getclover.php"));
+		Assert.Equal(clovers + 1, Global._cloverCount);
+		Assert.Empty(Engine.Errors);
+	}
+
 	// From level 20 a stage lays the boss key among the blocks that refill its last 20 seconds; the first time, help explains it and the game waits.
 	[Fact]
 	public void TheBossKeysHelpPausesTheStageAndClosingItResumes()

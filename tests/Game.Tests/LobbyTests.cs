@@ -127,7 +127,10 @@ public class LobbyTests
 	public void TheDaysFirstLoginStampsTodayInTheAttendanceBook()
 	{
 		Play.ToLobby(newMember: true);
-		Play.Quiet("PopupAttendance");
+		Play.Quiet("PopupMessage@Your LINE name is shown to your friends in the ranking.");	// the book comes next
+		Play.Run("tap PopupMessage BtnYes");
+		Assert.True(Play.Until(() => PopupAttendance._instance != null, 5f));
+		Assert.Contains("refused: its button's collider is off", Play.Run("wait 0.1", "tap PopupAttendance BtnClose"));	// till today's stamp lands
 		Play.Run("wait 2");
 		AttendItem[] days = PopupAttendance._instance.GetComponentsInChildren<AttendItem>(true).OrderBy(d => d._idx).ToArray();
 		Assert.Equal(new[] { "500", "1", "10", "1000", "2", "20", "3" }, days.Select(d => d._price.text));

@@ -67,6 +67,7 @@ public class MenuPopupTests
 			Play.Run("tap PopupMessage BtnYes", "wait 2");
 			Assert.True(Play.Sent("sendrequestback.php"));
 			Assert.DoesNotContain(Engine.Objects, o => o.GetComponent<UIButtonPoko>() != null && o.GetComponent<UIButtonPoko>().functionName == "PopupSendNo");	// the NO went with its popup
+			Assert.Empty(Engine.Errors);
 		});
 		int clovers = Global._cloverCount, fp = Global._FPoint;
 		Play.Run("tap ViewRank BtnGift", "wait 3");

@@ -64,7 +64,7 @@ public static class Play
 		return output.ToString();
 	}
 
-	// A finger on the button that sends method on that very row (the Player's tap reaches the last row made by name);
+	// A finger on the button that sends method on that very row, the test's own find (as `tap Script#n` names one);
 	// what the Player printed.
 	public static string Tap(MonoBehaviour row, string method)
 	{

@@ -21,10 +21,10 @@ public class ReadyTests
 		return PopupItemShopN._instance.itemList.First(i => i._type == type);
 	}
 
+	// The row of the item: the shop lays them in the order of their types, the n-th as show numbers them.
 	static void Pick(ItemTypeN type)
 	{
-		Play.Tap(Row(type), "BtnSelect");
-		Play.Run("wait 0.5");
+		Play.Run("tap ItemSelect#" + ((int)type + 1) + " BtnSelect", "wait 0.5");
 	}
 
 	// The boss list from the lobby (boss battles open at level 20), then the first monster picked: the boss item shop.

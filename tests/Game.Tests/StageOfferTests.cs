@@ -122,7 +122,7 @@ public class StageOfferTests
 				Play.Run("wait 1", "tap PopupMessage BtnYes", "wait 2");
 			}
 			Play.Run("tap ViewRank BtnReady", "wait 2");
-			Play.Tap(PopupItemShopN._instance.itemList.First(i => i._type == ItemTypeN.feverFP), "BtnSelect");
+			Play.Run("tap ItemSelect#6 BtnSelect");	// the friend power, the sixth item
 		}, "\"f10\": 1");
 		Assert.True(Play.Until(() => Play.Find<TutorialFpFree>() != null));
 		Assert.Equal(Global.instanse.GetString(EString.eBestFPItemFree), Play.Find<TutorialFpFree>()._textInfo.Text);

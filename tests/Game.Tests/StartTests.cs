@@ -16,6 +16,7 @@ public class StartTests
 		Assert.True(Play.Sent("getattendbook.php"));
 		Assert.True(DataManager._instance._friendsProfileList.Count > 0);
 		Assert.True(Global.instanse._monsterData.Count > 0);
+		Assert.Contains("refused: its button is not shown", Play.Run("wait 0.5", "tap Prologue BtnNext"));	// the first cut plays
 		for (int cut = 0; cut < 5; cut++)
 			Play.Run("wait 3", "tap Prologue BtnNext");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Menu"));
