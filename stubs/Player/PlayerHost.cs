@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using HarmonyLib;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -58,6 +59,7 @@ public static class PlayerHost
 	static readonly Dictionary<Type, KeyValuePair<string, string[]>> NamedSprites = new Dictionary<Type, KeyValuePair<string, string[]>>
 	{
 		{ typeof(PopupMuseum), new KeyValuePair<string, string[]>("_skipButton", new[] { "Background", "event", "Sprite (gemIcon)" }) },
+		{ typeof(PopupMessage), new KeyValuePair<string, string[]>("_btnYes", new[] { "Sprite (yes_e)" }) },	// MessageItem's NO, cloned from the YES, labels it
 	};
 
 	// Prefabs the scenes' scripts held in a field: script, field, the prefab.
@@ -142,12 +144,12 @@ public static class PlayerHost
 	{
 		{ typeof(InviteItem), new[] { new[] { "BtnInvite", "_button" } } },
 		{ typeof(FreeGiftItem), new[] { new[] { "BtnSendGift", "_button" } } },
-		{ typeof(MuseumItem), new[] { new[] { "BtnStart", "_button" } } },
+		{ typeof(MuseumItem), new[] { new[] { "BtnStart", "_button" }, new[] { "BtnRetryYes", "btnRetryContinue" }, new[] { "BtnRetryNo", "btnRetryClose" } } },
 		{ typeof(PopupMuseum), new[] { new[] { "BtnSkip", "_skipButton" }, new[] { "BtnClose", "_closeButton" }, new[] { "BtnZoom", "_helpButton" }, new[] { "BtnHelp", "_helpButton" } } },
 		{ typeof(ItemRank), new[] { new[] { "BtnClover", "btnClover" }, new[] { "BtnTimer", "btnClover" } } },
 		{ typeof(PopupLastWeekRanking), new[] { new[] { "BtnClose", "_btnClose" } } },
 		{ typeof(TopUIManager), new[] { new[] { "BtnCherryShop", "_btnCherryShopCollider" }, new[] { "BtnJewelryShop", "_btnJewelShopCollider" } } },
-		{ typeof(PopupMessage), new[] { new[] { "BtnYes", "_btnYes" }, new[] { "BtnClose", "_btnClose" } } },
+		{ typeof(PopupMessage), new[] { new[] { "BtnYes", "_btnYes" }, new[] { "BtnClose", "_btnClose" }, new[] { "BtnYes", "_btnPrice" } } },	// a price box's YES shows its price
 		{ typeof(PopupBuyInfo), new[] { new[] { "BtnYes", "_btnYes" }, new[] { "BtnClose", "_btnClose" } } },
 		{ typeof(PopupItemShopN), new[] { new[] { "BtnStart", "_btnStart" }, new[] { "BtnUpgrade", "_btnBlockUpgrade" } } },
 		{ typeof(PopupBossBattle), new[] { new[] { "BtnFreeKey", "_btnFreeKey" } } },
@@ -158,7 +160,19 @@ public static class PlayerHost
 		{ typeof(UIManager), new[] { new[] { "OnPause", null } } },
 		{ typeof(PopupPause), new[] { new[] { "OnContinue", null }, new[] { "OnExit", null } } },
 		{ typeof(MonsterItem), new[] { new[] { "OnBtn", null } } },
+		{ typeof(Prologue), new[] { new[] { "BtnNext", "_btnNext" } } },
+		{ typeof(PopupAttendance), new[] { new[] { "BtnClose", "_btnClose" } } },
+		{ typeof(ViewRankUp), new[] { new[] { "BtnShowOff", "_btnShowOff" } } },
 	};
+
+	// The lists that show one row, in their middle (a panel clipped to a row that NGUI's UICenterOnChild centres): script,
+	// the field of the grid of rows; a row away from the middle is not on the screen.
+	static readonly Dictionary<Type, string> OneRowLists = new Dictionary<Type, string>
+	{
+		{ typeof(PopupMuseum), "_grid" },
+	};
+
+	const BindingFlags AnyField = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
 	public static StandInServer Server;
 	static JObject _inspector;
@@ -292,8 +306,8 @@ public static class PlayerHost
 		}
 		string[][] buttons;
 		if (Buttons.TryGetValue(script.GetType(), out buttons))
-			foreach (string[] button in buttons.Where(b => b[1] != null && script.GetType().GetField(b[1]).FieldType == typeof(UIButtonPoko)))
-				((UIButtonPoko)script.GetType().GetField(button[1]).GetValue(script)).functionName = button[0];
+			foreach (string[] button in buttons.Where(b => b[1] != null && script.GetType().GetField(b[1], AnyField).FieldType == typeof(UIButtonPoko)))
+				((UIButtonPoko)script.GetType().GetField(button[1], AnyField).GetValue(script)).functionName = button[0];
 		Type[] own;
 		if (OwnParts.TryGetValue(script.GetType(), out own))
 			foreach (Type type in own)
@@ -360,11 +374,15 @@ public static class PlayerHost
 		}
 	}
 
-	// The live script named so (Script@text: the one whose object shows that text, e.g. a list row): the active one
-	// created last.
+	// The live script named so: Script, the active one created last; Script@text, the one whose object shows that text
+	// (e.g. a list row); Script#n, the n-th of its scripts on the screen as show numbers them.
 	public static MonoBehaviour Find(string script)
 	{
-		string[] part = script.Split('@');
+		string[] part = script.Split(new[] { '@' }, 2);
+		string[] nth = part.Length == 1 ? script.Split('#') : new string[0];
+		int n;
+		if (nth.Length == 2 && int.TryParse(nth[1], out n))
+			return Shown().Where(s => s.GetType().Name == nth[0]).ElementAtOrDefault(n - 1);
 		MonoBehaviour found = null;
 		foreach (GameObject go in Engine.Objects)
 			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
@@ -386,7 +404,8 @@ public static class PlayerHost
 	// Carries out one command line; false on quit.
 	public static bool Execute(string line, TextWriter output)
 	{
-		string[] word = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		// words apart by spaces; one in quotes may hold them (tap MuseumItem@"MISSION FAIL" BtnRetryNo)
+		string[] word = Regex.Matches(line, "(?:\"[^\"]*\"|[^\\s\"])+").Select(m => m.Value.Replace("\"", "")).ToArray();
 		if (word.Length == 0 || word[0].StartsWith("#"))
 			return true;
 		switch (word[0])
@@ -492,6 +511,8 @@ public static class PlayerHost
 	{
 		if (!target.gameObject.activeInHierarchy)
 			return target.GetType().Name + " is not shown";
+		if (AwayFromTheMiddle(target))
+			return target.GetType().Name + " is not on the screen";
 		if (UICamera.Locked)
 			return "input is locked (a request is out)";
 		UIButtonPoko[] sending = Engine.Objects.SelectMany(o => o.GetComponents<UIButtonPoko>()).Where(b => b.target == target.gameObject && b.functionName == method).ToArray();
@@ -499,7 +520,9 @@ public static class PlayerHost
 		GameObject button = sending.Length > 0 ? sending.OrderBy(b => !b.gameObject.activeInHierarchy).First().gameObject : null;
 		if (button == null && held != null && held[1] != null)
 		{
-			object c = target.GetType().GetField(held[1]).GetValue(target);
+			object c = target.GetType().GetField(held[1], AnyField).GetValue(target);
+			if ((UnityEngine.Object)c == null)
+				return "its button is not there";
 			button = c is Component ? ((Component)c).gameObject : (GameObject)c;
 			UIButtonPoko poko = button.GetComponent<UIButtonPoko>();
 			if (poko != null && button.activeInHierarchy)
@@ -517,6 +540,20 @@ public static class PlayerHost
 		return collider != null && !collider.enabled ? "its button's collider is off" : null;
 	}
 
+	// A row of a one-row list farther than half a cell from the list's middle.
+	static bool AwayFromTheMiddle(MonoBehaviour row)
+	{
+		UIGrid grid = row.transform.parent == null ? null : row.transform.parent.GetComponent<UIGrid>();
+		for (Transform t = grid == null ? null : grid.transform.parent; t != null; t = t.parent)
+		{
+			MonoBehaviour list = t.GetComponents<MonoBehaviour>().FirstOrDefault(c => c != null && OneRowLists.ContainsKey(c.GetType()));
+			if (list != null)
+				return (UIGrid)list.GetType().GetField(OneRowLists[list.GetType()]).GetValue(list) == grid
+					&& Mathf.Abs(row.transform.localPosition.x + grid.transform.localPosition.x) >= grid.cellWidth / 2f;
+		}
+		return false;
+	}
+
 	static object Argument(MonoBehaviour target, string method, string text)
 	{
 		MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
@@ -525,24 +562,51 @@ public static class PlayerHost
 		return type == typeof(string) ? text : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
-	// The screen: every active object holding a script or a label with text, by depth in its tree.
+	// The screen: every active object holding a script or a label with text, by depth in its tree; a script with several
+	// on the screen has its number beside it (Script#n), but not a button (a tap names the script it sends to) nor a block
+	// (touched at its point).
 	public static void Show(TextWriter output)
 	{
 		output.WriteLine("scene " + Application.loadedLevelName);
-		foreach (GameObject go in Engine.Objects.Where(o => o.transform.parent == null && o.activeInHierarchy).ToList())
-			Show(go.transform, 1, output);
+		Dictionary<MonoBehaviour, string> names = new Dictionary<MonoBehaviour, string>();
+		foreach (List<MonoBehaviour> same in Shown().GroupBy(s => s.GetType()).Select(g => g.ToList()))
+			for (int i = 0; i < same.Count; i++)
+				names[same[i]] = same[i].GetType().Name + (same.Count > 1 && !(same[i] is UIButtonPoko) && !(same[i] is Block) ? "#" + (i + 1) : "");
+		foreach (GameObject go in Roots())
+			Show(go.transform, 1, names, output);
 	}
 
-	static void Show(Transform t, int depth, TextWriter output)
+	static void Show(Transform t, int depth, Dictionary<MonoBehaviour, string> names, TextWriter output)
 	{
 		if (!t.gameObject.activeInHierarchy)
 			return;
 		string text = Text(t.gameObject);
-		string scripts = string.Join(",", t.GetComponents<MonoBehaviour>().Where(c => c != null && c.GetType().Assembly.GetName().Name == "Game" && !(c is UIWidget) && !(c is UITweener)).Select(c => c.GetType().Name));
+		string scripts = string.Join(",", Scripts(t).Select(c => names[c]));
 		if (text.Length > 0 || scripts.Length > 0)
 			output.WriteLine(new string(' ', depth * 2) + t.name + (scripts.Length > 0 ? " [" + scripts + "]" : "") + (text.Length > 0 ? ": " + text : ""));
 		for (int i = 0; i < t.childCount; i++)
-			Show(t.GetChild(i), depth + 1, output);
+			Show(t.GetChild(i), depth + 1, names, output);
+	}
+
+	static List<GameObject> Roots() { return Engine.Objects.Where(o => o.transform.parent == null && o.activeInHierarchy).ToList(); }
+
+	// The game's scripts an object shows (not its widgets and tweens).
+	static IEnumerable<MonoBehaviour> Scripts(Transform t)
+	{
+		return t.GetComponents<MonoBehaviour>().Where(c => c != null && c.GetType().Assembly.GetName().Name == "Game" && !(c is UIWidget) && !(c is UITweener));
+	}
+
+	// The game's scripts on the screen, in the order show prints them.
+	static IEnumerable<MonoBehaviour> Shown()
+	{
+		return Roots().SelectMany(go => Shown(go.transform));
+	}
+
+	static IEnumerable<MonoBehaviour> Shown(Transform t)
+	{
+		if (!t.gameObject.activeInHierarchy)
+			return Enumerable.Empty<MonoBehaviour>();
+		return Scripts(t).Concat(Enumerable.Range(0, t.childCount).SelectMany(i => Shown(t.GetChild(i))));
 	}
 
 	public static string Text(GameObject go)
