@@ -77,6 +77,7 @@ public class LobbyTests
 		Assert.Matches("^1[12]:[0-5][0-9]$", ViewRank._instance._lblCloverInfo.text);
 		Assert.False(ViewRank._instance._lifeClover[4].gameObject.activeSelf);
 		Assert.True(Play.Until(() => Global._cloverCount == 5, 760f));	// twelve minutes later
+		Play.Run("wait 1");	// the lobby's next frames show it
 		Assert.EndsWith(",1,0", Request("refill.php"));
 		Assert.Equal("+0", ViewRank._instance._lblCloverInfo.text);
 	}
