@@ -15,17 +15,6 @@ public class PopupFreeBossKey : PopupBase
 	public UISysFontLabel	_lblDescription;
 	public UILabel			_price;
 
-	public static PopupFreeBossKey	instance = null;
-	void Awake()
-	{
-		instance = this;
-	}
-
-	void OnDestroy()
-	{
-		instance = null;
-	}
-
 	IEnumerator Start()
 	{
 		_lblDescription.Text	= Global.instanse.GetString(EString.eMessageFreeBossKeyDesc);
