@@ -293,7 +293,7 @@ public static class PlayerHost
 				made.target = t.gameObject;
 				break;
 			}
-		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Where(f => f.FieldType == typeof(UIButtonPoko) || f.FieldType == typeof(UIButtonPoko[])))
+		foreach (FieldInfo f in script.GetType().GetFields(AnyField).Where(f => f.FieldType == typeof(UIButtonPoko) || f.FieldType == typeof(UIButtonPoko[])))
 		{
 			UIButtonPoko[] held = f.GetValue(script) as UIButtonPoko[] ?? new[] { (UIButtonPoko)f.GetValue(script) };
 			for (int i = 0; i < held.Length; i++)
@@ -340,7 +340,7 @@ public static class PlayerHost
 		KeyValuePair<string, string> part;
 		if (Parts.TryGetValue(script.GetType(), out part))
 		{
-			Component holder = (Component)script.GetType().GetField(part.Key, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(script);
+			Component holder = (Component)script.GetType().GetField(part.Key, AnyField).GetValue(script);
 			((GameObject)UnityEngine.Object.Instantiate(Resources.Load(part.Value))).transform.parent = holder.transform;
 		}
 		string self;
@@ -363,7 +363,7 @@ public static class PlayerHost
 		KeyValuePair<string, string[]> clips;
 		if (ClipEvents.TryGetValue(script.GetType(), out clips))
 		{
-			object held = script.GetType().GetField(clips.Key, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(script);
+			object held = script.GetType().GetField(clips.Key, AnyField).GetValue(script);
 			GameObject[] animated = held as GameObject[] ?? new[] { ((Component)held).gameObject };
 			for (int i = 0; i < clips.Value.Length; i++)
 			{
@@ -421,7 +421,7 @@ public static class PlayerHost
 		{
 			MonoBehaviour target = Find(word[1]);
 			string text = string.Join(" ", word.Skip(3));
-			FieldInfo field = target == null ? null : target.GetType().GetField(word[2], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+			FieldInfo field = target == null ? null : target.GetType().GetField(word[2], AnyField);
 			if (field == null) { output.WriteLine("type: no " + word[1] + "." + word[2]); break; }
 			object input = field.GetValue(target);
 			if (input is UIInputSysFont) ((UIInputSysFont)input).text = text;
