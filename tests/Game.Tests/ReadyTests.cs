@@ -39,6 +39,12 @@ public class ReadyTests
 		return first;
 	}
 
+	// The boss list's free-key button, then the popup's buy.
+	static void FreeKeyBuy()
+	{
+		Play.Run("tap ViewRank BtnBossBattle", "wait 3", "tap PopupBossBattle BtnFreeKey", "wait 3", "tap PopupFreeBossKey BtnBuy", "wait 1");
+	}
+
 	static string Request(string command)
 	{
 		return PlayerHost.Server.Requests.Last(r => r.Key == command).Value;
@@ -200,7 +206,8 @@ public class ReadyTests
 	public void TheFreeBossKeyBoughtForGemsStartsABossWithoutKeysUntilTheServerEndsItWithMinus22()
 	{
 		Play.ToQuietLobby(record: "\"lev\": 20, \"jewel\": 25");
-		Play.Run("tap ViewRank BtnBossBattle", "wait 3", "tap PopupBossBattle BtnFreeKey", "wait 3", "tap PopupFreeBossKey BtnBuy", "wait 1", "tap PopupMessage BtnYes", "wait 3");
+		FreeKeyBuy();
+		Play.Run("tap PopupMessage BtnYes", "wait 3");
 		Assert.EndsWith(",10,J1", Request("buyfreebosskey.php"));
 		Assert.Equal(15, Global._gemCount);
 		Play.Run("tap PopupMessage BtnYes", "wait 1", "tap PopupFreeBossKey BtnBuy", "wait 1", "tap PopupMessage BtnYes", "wait 3");
@@ -234,7 +241,7 @@ public class ReadyTests
 	public void TheFreeBossKeyWithTooFewGemsShowsTheGemEmptyMessage()
 	{
 		Play.ToQuietLobby(record: "\"lev\": 20, \"jewel\": 5");
-		Play.Run("tap ViewRank BtnBossBattle", "wait 3", "tap PopupBossBattle BtnFreeKey", "wait 3", "tap PopupFreeBossKey BtnBuy", "wait 1");
+		FreeKeyBuy();
 		Assert.Contains("Not enough gems. Go to the gem shop?", Play.Screen());
 		Assert.False(Play.Sent("buyfreebosskey.php"));
 	}
