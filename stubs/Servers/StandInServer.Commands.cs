@@ -230,7 +230,7 @@ public partial class StandInServer
 			{
 				c.M.Add("coin", c.N(0));
 				c.M.Add("jewel", c.N(1));
-				c.M.Add("bosskeycnt", c.N(2));
+				c.M.Add("bosskeycnt", c.N(2) + 1);	// PopupBossMonster's key after every battle, won or lost
 				c.M["bossatk"] = c.N(3);
 				for (int i = 0; i < c.N(4); i++)
 					Deliver(c.No, 600, 1, 0, c.Now);

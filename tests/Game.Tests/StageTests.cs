@@ -161,6 +161,21 @@ public class StageTests
 		Assert.Equal(new[] { gems, cherries }, new[] { Global._gemCount, Global._allCherryCount });
 	}
 
+	// The first boss (5 keys) fought with 12 and not beaten: the result's key, which PopupBossMonster shows won or lost,
+	// is the server's too: 8 keys.
+	[Fact]
+	public void TheBossResultsKeyIsTheServersToo()
+	{
+		ToBoss("\"bosskeycnt\": 12");
+		Play.PlayUntil(() => Play.Find<PopupMagicSeconds>() != null, 99);	// no chain that long: the time runs out
+		Play.Run("tap PopupMagicSeconds BtnClose");
+		Assert.True(Play.Until(() => Play.Find<TutorialBoss>() != null));
+		Play.Run("wait 3", "tap TutorialBoss BtnOk");
+		Assert.True(Play.Until(() => Play.Find<PopupBossMonster>() != null));
+		Assert.Equal("1", Play.Find<PopupBossMonster>()._key.text);
+		Assert.Equal(8, Global._bossKeyCount);	// the answer's bosskey
+	}
+
 	// The daily mission's completion box (the lobby of a member whose mission is done) leads to the bonus stage, whose
 	// end opens the lucky spin.
 	[Fact]
