@@ -174,6 +174,8 @@ public partial class StandInServer
 					c.M["cloverts"] = c.Now + Level("cloverReloadDelta", 720);
 				Progress(c.M, c.N(3));
 				FreeItems(c.M, c.S(4));
+				if ((c.S(4) + "|" + c.S(5)).Split('|').Contains("1"))	// the friend-power item (free or paid): PopupFriendPoint uses up the free best-animal use
+					c.M["f10"] = 0;
 				return new JObject { ["type"] = new JArray() };
 			},
 			["startgame_boss.php"] = c =>

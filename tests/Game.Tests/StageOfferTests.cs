@@ -130,4 +130,21 @@ public class StageOfferTests
 		Assert.Null(Play.Find<TutorialFpFree>());
 		Assert.False(Play.Sent("sethelpfp.php"));
 	}
+
+	// The free best-animal use (f10) goes with the first start with the friend power: after a restart the friend power
+	// (still picked) offers the paid resummon, no lesson.
+	[Fact]
+	public void TheFreeFriendPowerIsUsedOnce()
+	{
+		ToStage(3, () => Play.Run("tap ViewRank BtnReady", "wait 2", "tap ItemSelect#6 BtnSelect"), "\"f10\": 1, \"fp\": 40");
+		Assert.True(Play.Until(() => Play.Find<TutorialFpFree>() != null));
+		Play.ToQuietLobby(sameDevice: true);
+		Assert.Equal(0, Global._freeItem[9]);
+		Play.Run("tap ViewRank BtnReady", "wait 1", "tap PopupItemShopN BtnStart");
+		PopupFriendPoint popup = null;
+		Assert.True(Play.Until(() => (popup = Play.Find<PopupFriendPoint>()) != null && popup._text.Text.EndsWith("will help you!"), 30f));
+		Play.Run("wait 2");	// past the free lesson's second
+		Assert.Equal(Global._fpRetryPrice.ToString(), popup._retryPrice.text);
+		Assert.Null(Play.Find<TutorialFpFree>());
+	}
 }
