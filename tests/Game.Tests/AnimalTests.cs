@@ -204,6 +204,14 @@ public class AnimalTests
 		Assert.Equal(0, Global._storyBookPiece);
 	}
 
+	// A page with two days left: the lobby's reminder, whose one button only closes it, tells the time left and asks nothing.
+	[Fact]
+	public void TheMuseumReminderTellsTheTimeLeft()
+	{
+		PageStarted("", 2 * 86400 + 3600);
+		Assert.Matches(@"_text: Your museum mission has 2D \d\dH \d\dM \d\dS left\.\r?\n", Play.Output);
+	}
+
 	[Fact]
 	public void MonsterBookFromAFriendsProfileShowsTheBossesMetAndOneInDetail()
 	{
