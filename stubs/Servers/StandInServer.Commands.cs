@@ -174,6 +174,8 @@ public partial class StandInServer
 					c.M["cloverts"] = c.Now + Level("cloverReloadDelta", 720);
 				Progress(c.M, c.N(3));
 				FreeItems(c.M, c.S(4));
+				if ((c.S(4) + "|" + c.S(5)).Split('|').Contains("1"))	// the friend-power item (free or paid): PopupFriendPoint uses up the free best-animal use
+					c.M["f10"] = 0;
 				return new JObject { ["type"] = new JArray() };
 			},
 			["startgame_boss.php"] = c =>
@@ -230,7 +232,7 @@ public partial class StandInServer
 			{
 				c.M.Add("coin", c.N(0));
 				c.M.Add("jewel", c.N(1));
-				c.M.Add("bosskeycnt", c.N(2));
+				c.M.Add("bosskeycnt", c.N(2) + 1);	// PopupBossMonster's key after every battle, won or lost
 				c.M["bossatk"] = c.N(3);
 				for (int i = 0; i < c.N(4); i++)
 					Deliver(c.No, 600, 1, 0, c.Now);
