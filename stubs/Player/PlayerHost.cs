@@ -165,11 +165,13 @@ public static class PlayerHost
 		{ typeof(ViewRankUp), new[] { new[] { "BtnShowOff", "_btnShowOff" } } },
 	};
 
-	// The lists that show one row, in their middle (a panel clipped to a row that NGUI's UICenterOnChild centres): script,
-	// the field of the grid of rows; a row away from the middle is not on the screen.
-	static readonly Dictionary<Type, string> OneRowLists = new Dictionary<Type, string>
+	// The lists that show one row, in their middle (a panel clipped to a row that NGUI's UICenterOnChild, on the grid in it,
+	// centres): script, the fields of the panel, of the grid of rows and of the centring, and the panel's wheel factor (the
+	// museum's arrows scroll 60 x the frame's time, 2 at 30 frames a second: a page of 200, the way each points); a row
+	// away from the middle is not on the screen.
+	static readonly Dictionary<Type, KeyValuePair<string[], float>> OneRowLists = new Dictionary<Type, KeyValuePair<string[], float>>
 	{
-		{ typeof(PopupMuseum), "_grid" },
+		{ typeof(PopupMuseum), new KeyValuePair<string[], float>(new[] { "_dragPanel", "_grid", "_centerOnChild" }, -100f) },
 	};
 
 	const BindingFlags AnyField = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
@@ -336,6 +338,15 @@ public static class PlayerHost
 			panel.gameObject.AddComponent<UIDraggablePanel>().scale = new Vector3(0f, 1f, 0f);
 			panel.gameObject.AddComponent<BoxCollider>().size = new Vector3(600f, 650f, 1f);
 			((Component)script.GetType().GetField(list.Value).GetValue(script)).transform.parent = panel;
+		}
+		KeyValuePair<string[], float> oneRow;
+		if (OneRowLists.TryGetValue(script.GetType(), out oneRow))
+		{
+			UIDraggablePanel panel = (UIDraggablePanel)script.GetType().GetField(oneRow.Key[0]).GetValue(script);
+			Transform grid = ((Component)script.GetType().GetField(oneRow.Key[1]).GetValue(script)).transform;
+			grid.parent = panel.transform;
+			script.GetType().GetField(oneRow.Key[2]).SetValue(script, grid.gameObject.AddComponent<UICenterOnChild>());
+			panel.scrollWheelFactor = oneRow.Value;
 		}
 		KeyValuePair<string, string> part;
 		if (Parts.TryGetValue(script.GetType(), out part))
@@ -540,16 +551,17 @@ public static class PlayerHost
 		return collider != null && !collider.enabled ? "its button's collider is off" : null;
 	}
 
-	// A row of a one-row list farther than half a cell from the list's middle.
+	// A row of a one-row list farther than half a cell from the list's middle (its panel moved as far).
 	static bool AwayFromTheMiddle(MonoBehaviour row)
 	{
 		UIGrid grid = row.transform.parent == null ? null : row.transform.parent.GetComponent<UIGrid>();
+		float x = row.transform.localPosition.x + (grid == null ? 0f : grid.transform.localPosition.x);
 		for (Transform t = grid == null ? null : grid.transform.parent; t != null; t = t.parent)
 		{
 			MonoBehaviour list = t.GetComponents<MonoBehaviour>().FirstOrDefault(c => c != null && OneRowLists.ContainsKey(c.GetType()));
 			if (list != null)
-				return (UIGrid)list.GetType().GetField(OneRowLists[list.GetType()]).GetValue(list) == grid
-					&& Mathf.Abs(row.transform.localPosition.x + grid.transform.localPosition.x) >= grid.cellWidth / 2f;
+				return (UIGrid)list.GetType().GetField(OneRowLists[list.GetType()].Key[1]).GetValue(list) == grid && Mathf.Abs(x) >= grid.cellWidth / 2f;
+			x += t.localPosition.x;
 		}
 		return false;
 	}

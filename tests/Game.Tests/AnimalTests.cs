@@ -191,6 +191,18 @@ public class AnimalTests
 		Assert.Equal("The forest story, part 1.", Play.Find<PopupStory>()._textData);
 	}
 
+	// A level-5 member whose first page is done opens the museum on the second's ticket; the arrows turn the pages.
+	[Fact]
+	public void TheMuseumsArrowsBringTheNextPageToTheMiddle()
+	{
+		Play.ToQuietLobby(record: "\"lev\": 5, \"coin\": 10000, \"mpage\": 1");
+		Play.Run("tap ViewRank BtnMuseum", "wait 3", "tap PopupMuseum BtnArrowL", "wait 1");
+		Assert.Equal("The forest story, part 1.", PopupMuseum._instance._textInfo.Text);
+		Assert.Contains("refused: MuseumItem is not on the screen", Play.Run("tap MuseumItem@TICKET BtnStart"));
+		Play.Run("tap PopupMuseum BtnArrowR", "wait 1", "tap MuseumItem@TICKET BtnStart", "wait 2");
+		Assert.Matches(",3000,\\d+$", PlayerHost.Server.Requests.Last(r => r.Key == "mpgstart.php").Value);
+	}
+
 	[Fact]
 	public void APageWhoseTimeRanOutIsContinuedForGemsOrGivenUp()
 	{
