@@ -154,7 +154,8 @@ public static class PlayerHost
 		{ typeof(PopupItemShopN), new[] { new[] { "BtnStart", "_btnStart" }, new[] { "BtnUpgrade", "_btnBlockUpgrade" } } },
 		{ typeof(PopupBossBattle), new[] { new[] { "BtnFreeKey", "_btnFreeKey" } } },
 		{ typeof(PopupMagicSeconds), new[] { new[] { "BtnBuy", "btnbuy" }, new[] { "BtnClose", "btnclose" }, new[] { "BtnOneMore", "btnOneMore" } } },
-		{ typeof(PopupFriendPoint), new[] { new[] { "BtnRetry", "_btnRetry" } } },
+		{ typeof(PopupFriendPoint), new[] { new[] { "BtnRetry", "_btnRetry" }, new[] { "BtnYes", null } } },	// OK's collider: _btnBackground's grandparent, the popup's object
+		{ typeof(TutorialFpFree), new[] { new[] { "BtnOk", "_buttonOk" } } },
 		{ typeof(PopupLuckySpin), new[] { new[] { "BtnRetry", "_buttonDiamond" } } },
 		{ typeof(ItemSelect), new[] { new[] { "BtnSelect", null } } },
 		{ typeof(UIManager), new[] { new[] { "OnPause", null } } },

@@ -110,7 +110,8 @@ public class StageOfferTests
 	}
 
 	// A member holding the free best-animal friend power (the login's f10), with friend points from clovers sent, picks
-	// the friend power: its popup opens the lesson on the free resummon, which the free resummon closes.
+	// the friend power: its popup opens the lesson on the free resummon, which the free resummon closes (the lesson's OK
+	// and the popup's are off till then).
 	[Fact]
 	public void TheFreeFriendPowerResummonIsTaught()
 	{
@@ -126,6 +127,8 @@ public class StageOfferTests
 		}, "\"f10\": 1");
 		Assert.True(Play.Until(() => Play.Find<TutorialFpFree>() != null));
 		Assert.Equal(Global.instanse.GetString(EString.eBestFPItemFree), Play.Find<TutorialFpFree>()._textInfo.Text);
+		Assert.Contains("refused: its button is not there", Play.Run("tap TutorialFpFree BtnOk"));	// the lesson's OK goes at its start
+		Assert.Contains("refused: its button's collider is off", Play.Run("tap PopupFriendPoint BtnYes"));
 		Play.Run("tap PopupFriendPoint BtnRetryFree", "wait 1");
 		Assert.Null(Play.Find<TutorialFpFree>());
 		Assert.False(Play.Sent("sethelpfp.php"));
