@@ -96,10 +96,10 @@ public class UIDraggablePanel : MonoBehaviour
 		MoveRelative(Vector3.Scale(scale, delta));
 	}
 
-	// A mouse-wheel step: the content moves against delta.
+	// A scroll step: the content moves with delta (the museum's left arrow scrolls by a positive delta to bring the page on the left).
 	public void Scroll(float delta)
 	{
-		MoveRelative(scale * (-delta * scrollWheelFactor));
+		MoveRelative(scale * (delta * scrollWheelFactor));
 	}
 }
 

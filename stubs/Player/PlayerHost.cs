@@ -168,11 +168,11 @@ public static class PlayerHost
 
 	// The lists that show one row, in their middle (a panel clipped to a row that NGUI's UICenterOnChild, on the grid in it,
 	// centres): script, the fields of the panel, of the grid of rows and of the centring, and the panel's wheel factor (the
-	// museum's arrows scroll 60 x the frame's time, 2 at 30 frames a second: a page of 200, the way each points); a row
+	// museum's arrows scroll 60 x the frame's time, 2 at 30 frames a second: a page of 200); a row
 	// away from the middle is not on the screen.
 	static readonly Dictionary<Type, KeyValuePair<string[], float>> OneRowLists = new Dictionary<Type, KeyValuePair<string[], float>>
 	{
-		{ typeof(PopupMuseum), new KeyValuePair<string[], float>(new[] { "_dragPanel", "_grid", "_centerOnChild" }, -100f) },
+		{ typeof(PopupMuseum), new KeyValuePair<string[], float>(new[] { "_dragPanel", "_grid", "_centerOnChild" }, 100f) },
 	};
 
 	const BindingFlags AnyField = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
