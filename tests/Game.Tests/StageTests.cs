@@ -220,7 +220,8 @@ public class StageTests
 		});
 		Assert.True(Play.Until(() => GameManager.instanse.State == GameState.ePlay), Play.Screen());
 		Assert.Single(Blocks, b => b.Type == BlockType.blockMole1);
-		Play.PlayUntil(() => Animal._currentAnimal != null && Animal._currentAnimal._attack,
+		// The attack may end (its animal destroyed) within one chain and wait, so the animal is looked at as it was kept.
+		Play.PlayUntil(() => !ReferenceEquals(Animal._currentAnimal, null) && Animal._currentAnimal._attack,
 			from: p => Blocks.Where(m => m.Type == BlockType.blockMole1).Select(m => Play.Point(m._indexX, m._indexY))
 				.Sum(m => m.y <= p.y ? 0 : m.x == p.x ? 2 : Mathf.Abs(m.x - p.x) < 100f ? 1 : 0), upTo: 12);
 		Assert.Equal(BlockType.blockMole1, Animal._currentAnimal._info._type);
