@@ -419,24 +419,24 @@ public class Animal : MonoBehaviour {
 	             }
 			}
             else if(PopupItemShopN._selectFriend._bestAnimal == BlockType.blockSailorMoon){
-                if(_info._upgrade < 5){
+                if(_friendsAnimalLevel < 5){
                      _animalModel.GetComponent<MeshFilter>().mesh = _SailorMoon1;
                  }
-                 else if(_info._upgrade < 10){
+                 else if(_friendsAnimalLevel < 10){
                      _animalModel.GetComponent<MeshFilter>().mesh = _SailorMoon2;
                  }
-                 else if(_info._upgrade >= 10){
+                 else if(_friendsAnimalLevel >= 10){
                      _animalModel.GetComponent<MeshFilter>().mesh = _SailorMoon3;
                  }
             }
             else if(PopupItemShopN._selectFriend._bestAnimal == BlockType.blockKanaheiTransform){
-                if(_info._upgrade < 5){
+                if(_friendsAnimalLevel < 5){
                      _animalModel.GetComponent<MeshFilter>().mesh = _kanahei1;
                  }
-                 else if(_info._upgrade < 10){
+                 else if(_friendsAnimalLevel < 10){
                      _animalModel.GetComponent<MeshFilter>().mesh = _kanahei2;
                  }
-                 else if(_info._upgrade >= 10){
+                 else if(_friendsAnimalLevel >= 10){
                      _animalModel.GetComponent<MeshFilter>().mesh = _kanahei3;
                  }
             }
