@@ -277,7 +277,9 @@ public class PopupFriendPoint : PopupBase {
                                         bestFriend = tScore;
                                         findBestFriend.Clear();
                                     }
-                                    findBestFriend.Add(bestFriend);
+                                    if (bestFriendOrder == info._order) {
+                                        findBestFriend.Add(tScore);
+                                    }
                                     break;
                                 }
                             }
@@ -286,7 +288,7 @@ public class PopupFriendPoint : PopupBase {
                 }
                 
                 if (findBestFriend.Count > 0) {
-                    bestFriend = findBestFriend[UnityEngine.Random.Range(0, findBestFriend.Count - 1)];
+                    bestFriend = findBestFriend[UnityEngine.Random.Range(0, findBestFriend.Count)];
                 }
             }
             
