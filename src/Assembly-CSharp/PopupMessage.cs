@@ -215,6 +215,8 @@ public class PopupMessage : PopupBase {
 		yield return www;
 		if (www.error == null && www.texture != null && www.text.Length > 0) {
 			_imgInfo.mainTexture = www.texture;
+			_imgInfo.MakePixelPerfect();
+			_imgInfo.cachedTransform.localScale *= _imageScale;
 		}
 		yield return null;
 	}	
