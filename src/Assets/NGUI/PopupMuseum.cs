@@ -647,6 +647,7 @@ public class PopupMuseum : PopupBase
         	if(  pageList[ n ] == nowPage && n < pageList.Count-1 )
         	{
         		nowPage = pageList[n+1];
+        		break ;
         	}
         }
 	}
