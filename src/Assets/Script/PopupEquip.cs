@@ -68,7 +68,7 @@ public class PopupEquip : PopupBase {
 		}
 
 		_animalBtnText = new UISprite[_animals.Length];
-		_animalBtnText[1] = _btnAnimal.transform.FindChild("Sprite").GetComponent<UISprite>();
+		_animalBtnText[1] = _btnAnimal.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>();
 		_btnAnimal.GetComponent<UIButtonPoko>().functionName = "Btn2";
 		
 		goItem = (GameObject)Instantiate(_btnAnimal);
