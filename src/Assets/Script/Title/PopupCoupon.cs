@@ -47,12 +47,18 @@ public class PopupCoupon : PopupBase {
 	void Update () {
 		if( _helpCode.text.Length > 0 ) {
 			_code[0].text = _helpCode.text.Substring( 0, Mathf.Min( _helpCode.text.Length, 4 ) );
+		} else {
+			_code[0].text = string.Empty;
 		}
 		if( _helpCode.text.Length >= 4 ) {
 			_code[1].text = _helpCode.text.Substring( 4, Mathf.Min( _helpCode.text.Length - 4, 4 ) );
+		} else {
+			_code[1].text = string.Empty;
 		}
 		if( _helpCode.text.Length >= 8 ) {
 			_code[2].text = _helpCode.text.Substring( 8, Mathf.Min( _helpCode.text.Length - 8, 4 ) );
+		} else {
+			_code[2].text = string.Empty;
 		}
 	}
 
