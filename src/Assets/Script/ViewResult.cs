@@ -182,7 +182,7 @@ public class ViewResult : ViewBase
 
         _lblGameScore.text = (Global._score).ToString("#,#");
 
-        if (Global._bestScore != 0)
+        if (Global._bestScore != 0 || ((Global._score) + (bonus)) != 0)
         {
             if (Global._bestScore < ((Global._score) + (bonus)))
             {
