@@ -428,11 +428,11 @@ public class AnimalManager : MonoBehaviour
 			int _randA=UnityEngine.Random.Range(0,_comebackAnimalList.Count);
 			Debug.Log(_randA);
 			Debug.Log(_comebackAnimalList.Count+"asjkldfjaklsjdkfl");
-			AnimalSlotData slotInfo = Global.instanse._animalSlotData[_randA];
+			AnimalInfo info = _comebackAnimalList[_randA];
+			_comebackAnimalList.RemoveAt(_randA);
 
-			if(slotInfo._index >= 0)
+			if(info != null)
 			{
-				AnimalInfo info = Global.instanse._animalLevelData[slotInfo._index];
 				_callAnimalList.Add(info);
 				_animalAttackedCount.Add(0);
 				LevelManager.instanse.InsertAnimalToMake(info._type);
