@@ -646,6 +646,8 @@ public class PopupGift : PopupBase
 		}
 		else
 		{
+			_cloverListAll.Clear();
+			_cloverList.Clear();
 			SetStateEmpty();
 		}
 		ViewRank._instance.RefleshCloverButtonState();
