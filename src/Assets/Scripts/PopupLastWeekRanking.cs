@@ -90,7 +90,7 @@ public class LastRankItem : MonoBehaviour
 					Destroy(am);
 				}
 				
-				textureAnimal.mainTexture = Global.instanse.GetAnimalIconTexture(bestAnimal, -_upgrade, true);
+				textureAnimal.mainTexture = Global.instanse.GetAnimalIconTexture(bestAnimal, _upgrade, true);
 			}
 			textureAnimal.MakePixelPerfect();
 		}
