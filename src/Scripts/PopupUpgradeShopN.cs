@@ -989,6 +989,8 @@ public class PopupUpgradeShopN : PopupBase
 			// 未購入
 			if ( PopupMessage.instance == null ) {
 				_popup = TopUIManager.instance.OpenPopupMessage("OPEN SLOT", Global.instanse.GetString(EString.eMessageBoxMonsterSlotOpen), BoxType.eImageText_Buy, "MonsterSlotOpen", false, false);
+			} else {
+				return;
 			}
 			_popup._autoYesDestroy = false;
 			_popup.receiveObj = gameObject;
@@ -1020,6 +1022,8 @@ public class PopupUpgradeShopN : PopupBase
 		{
 			if ( PopupMessage.instance == null ) {
 				_popup = TopUIManager.instance.OpenPopupMessage("OPEN SLOT", Global.instanse.GetString(EString.eMessageBox_SlotOpen), BoxType.eImageText_Buy, "SlotOpen", false, false);
+			} else {
+				return;
 			}
 			_popup._autoYesDestroy = false;
 			_popup.receiveObj = gameObject;
