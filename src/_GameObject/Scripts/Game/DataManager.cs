@@ -1581,6 +1581,7 @@ public class DataManager : MonoBehaviour, HSPCore.HSPLoginCB, HSPCore.HSPRequest
                     data._rewardCount   = ef._rewardCount;
                     data._efScore       = ef._efScore;
 
+                    string localFileName = data._photoFileName + ".png";
                     string url = Global.cdnAddress + data._photoFileName + ".png";
                     if (Global.instanse.koreaTest)
                     {
@@ -1589,7 +1590,7 @@ public class DataManager : MonoBehaviour, HSPCore.HSPLoginCB, HSPCore.HSPRequest
                     data._photoFileName = url;
                     
                     Texture2D image = null;
-                    WWW www = new WWW(url);
+                    WWW www = new WWW(Global.localPath + localFileName);
                     yield return www;
                     if (www.error == null && www.texture != null)
                     {
@@ -1605,7 +1606,7 @@ public class DataManager : MonoBehaviour, HSPCore.HSPLoginCB, HSPCore.HSPRequest
                         if (www.error == null && www.texture != null && www.text.Length > 0)
                         {
                             image = www.texture;
-                            SaveData(image.EncodeToPNG(), data._photoFileName + ".png");
+                            SaveData(image.EncodeToPNG(), localFileName);
                         }
                     }
                     www.Dispose();
@@ -2353,6 +2354,7 @@ public class DataManager : MonoBehaviour, HSPCore.HSPLoginCB, HSPCore.HSPRequest
         }
         else
         {
+            CommandManager.instanse.OpenPopupNetworkError(EString.eMessageBox_ErrorNetwork);
             
         }
     }
@@ -2434,6 +2436,10 @@ public class DataManager : MonoBehaviour, HSPCore.HSPLoginCB, HSPCore.HSPRequest
         {
             _leaderBoardInfo = in_ranking;
             _leaderBoardInfo.QueryScoresByScope(HSPRanking.HSPRankingScope.Friends, HSPRanking.HSPRankingPeriod.STATEMENT, 1, QueryCountMax, this);
+        }
+        else
+        {
+            CommandManager.instanse.OpenPopupNetworkError(EString.eMessageBox_ErrorScoreList);
         }
     }
 
@@ -2563,7 +2569,14 @@ public class DataManager : MonoBehaviour, HSPCore.HSPLoginCB, HSPCore.HSPRequest
             retryRankingLoad++;
             if (retryRankingLoad < 5)
             {
-                ReloadRankingData();
+                if (totalRanking)
+                {
+                    LoadTotalRankingData();
+                }
+                else
+                {
+                    ReloadRankingData();
+                }
             }
             else
             {
