@@ -89,8 +89,9 @@ public static class Play
 	// The game server's clock (the phone's), for a record's times.
 	public static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + (long)Engine.ClockAhead; } }
 
-	// A record's daily mission, done: both Bears of "defeat Bear 2 times" beaten, the mission's day not over.
-	public static string MissionDone() { return "\"dmtype\": 2010, \"dmcount\": 2, \"dmts\": " + (Now + 3600); }
+	// A record's daily mission, done: both Bears of "defeat Bear 2 times" beaten, the mission's day not over (the lobby
+	// counts today from the clock 4 hours on, ViewRank's tt, and the mission's day from dmts as it is).
+	public static string MissionDone() { return "\"dmtype\": 2010, \"dmcount\": 2, \"dmts\": " + (Now + 14400); }
 
 	// Logs in from the title and reaches the lobby, through the prologue for a new member.
 	public static void ToLobby(bool newMember = false, bool sameDevice = false, string record = null, string member = null)
