@@ -126,10 +126,11 @@ public class AnimalTests
 		Assert.Empty(Engine.Errors);	// the equip popup showed its three slots
 	}
 
-	// A member of level 4 (the museum's door) with 10000 cherries and 50 gems starts the first page for its ticket.
-	static void MuseumStarted()
+	// A member of level 4 (the museum's door) or the level given, with 10000 cherries and 50 gems, starts the first page
+	// for its ticket.
+	static void MuseumStarted(int level = 4)
 	{
-		Play.ToQuietLobby(record: "\"lev\": 4, \"coin\": 10000, \"jewel\": 50");
+		Play.ToQuietLobby(record: "\"lev\": " + level + ", \"coin\": 10000, \"jewel\": 50");
 		Play.Run("tap ViewRank BtnMuseum", "wait 3", "tap MuseumItem@TICKET BtnStart", "wait 2", "tap PopupMessage BtnYes", "wait 1");
 		Assert.Equal(1, Global._storyBookPiece);
 		Assert.Matches(",1000,\\d+$", PlayerHost.Server.Requests.Last(r => r.Key == "mpgstart.php").Value);
@@ -179,7 +180,7 @@ public class AnimalTests
 		MuseumStarted();
 		int pieces = Global._storyBookData._pages[0]._piece.Length;
 		for (int i = 1; i < pieces; i++)
-			Play.Run("tap PopupMuseum BtnSkip", "wait 1", "tap PopupMessage BtnYes", "wait 4", "tap PopupMessage BtnYes", "wait 3");
+			SkipPiece();
 		Assert.Equal(pieces, Global._storyBookPiece);
 		Assert.Contains("refused", Play.Run("tap PopupMuseum BtnSkip", "wait 1"));	// the last piece is not skipped
 		Assert.Equal(50 - (pieces - 1) * Global._imCompleteCost, Global._gemCount);
@@ -189,6 +190,30 @@ public class AnimalTests
 		Assert.Equal(MuseumItem.StoryBookState.eClear, PopupMuseum._instance.GetComponentsInChildren<MuseumItem>()[0]._state);
 		Play.Run("tap PopupRoadPresent BtnOk", "wait 1", "tap PopupMuseum BtnZoom", "wait 1");
 		Assert.Equal("The forest story, part 1.", Play.Find<PopupStory>()._textData);
+	}
+
+	// The museum's skip of the piece being played, for gems, its messages answered.
+	static void SkipPiece()
+	{
+		Play.Run("tap PopupMuseum BtnSkip", "wait 1", "tap PopupMessage BtnYes", "wait 4", "tap PopupMessage BtnYes", "wait 3");
+	}
+
+	// The first page done by skips and its road present, the second is started in the museum still open: a skipped
+	// piece of it is laid on it, not on the third.
+	[Fact]
+	public void ThePageStartedAfterAPageIsDoneTakesItsPieces()
+	{
+		MuseumStarted(5);
+		SkipPiece();
+		SkipPiece();
+		Play.Run("tap PopupRoadPresent BtnAnimal1", "wait 8", "tap PopupRoadPresent BtnOk", "wait 1", "tap PopupMuseum BtnArrowR", "wait 1");
+		Play.Run("tap MuseumItem@TICKET BtnStart", "wait 2", "tap PopupMessage BtnYes", "wait 1");
+		Assert.Equal(2, Global._storyBookPage + Global._storyBookPiece);
+		MuseumItem[] pages = PopupMuseum._instance.GetComponentsInChildren<MuseumItem>();
+		int[] images = pages.Select(p => p.GetComponentsInChildren<UITexture>().Length).ToArray();
+		SkipPiece();
+		Assert.Equal(images[1] + 1, pages[1].GetComponentsInChildren<UITexture>().Length);
+		Assert.Equal(images[2], pages[2].GetComponentsInChildren<UITexture>().Length);
 	}
 
 	// A level-5 member whose first page is done opens the museum on the second's ticket; the arrows turn the pages.
