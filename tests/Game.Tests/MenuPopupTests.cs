@@ -108,13 +108,14 @@ public class MenuPopupTests
 	public void ACouponOfTheWrongLengthOrUsedTwiceIsRefused()
 	{
 		Play.ToQuietLobby(newMember: true);
-		foreach (string code in new[] { "POKOPANG", "POKOPANGCHRY", "POKOPANGCHRY" })
-			Play.Run("tap ViewRank BtnOption", "wait 2", "tap PopupOption BtnCoupon", "wait 1", "type PopupCoupon _helpCode " + code, "wait 1", "tap PopupCoupon BtnCommit", "wait 2",
+		foreach (string code in new[] { "POKOPANG", "POKOPANGCHRY", "POKOPANGCHRY", "POKOPAN" })	// each typed over a longer code, its last letters taken back
+			Play.Run("tap ViewRank BtnOption", "wait 2", "tap PopupOption BtnCoupon", "wait 1", "type PopupCoupon _helpCode POKOPANGCHRYS", "wait 1",
+				"type PopupCoupon _helpCode " + code, "wait 1", "tap PopupCoupon BtnCommit", "wait 2",
 				"show", "tap PopupMessage BtnYes", "wait 1", "tap PopupOption BtnClose", "wait 1");
-		Assert.Equal(new[] { ",POKOPANG", ",POKOPANGCHRY", ",POKOPANGCHRY" }, PlayerHost.Server.Requests.Where(r => r.Key == "usecoupon.php").Select(r => r.Value.Substring(r.Value.LastIndexOf(','))));
+		Assert.Equal(new[] { ",POKOPANG", ",POKOPANGCHRY", ",POKOPANGCHRY", ",POKOPAN" }, PlayerHost.Server.Requests.Where(r => r.Key == "usecoupon.php").Select(r => r.Value.Substring(r.Value.LastIndexOf(','))));
 		Assert.Equal(10000, Global._allCherryCount);
 		string[] messages = Play.Output.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("_text: ") && l.Contains("oupon")).ToArray();
-		Assert.Equal(new[] { "_text: This coupon code does not exist.", "_text: Coupon accepted! Your present has arrived.", "_text: You have already used this coupon." }, messages);
+		Assert.Equal(new[] { "_text: This coupon code does not exist.", "_text: Coupon accepted! Your present has arrived.", "_text: You have already used this coupon.", "_text: This coupon code does not exist." }, messages);
 	}
 
 	[Fact]
