@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 13: the new-monster popup the result opens when a stage beat a monster not beaten before.
+// Job 16: the new-monster popup the result opens when a stage beat a monster not beaten before.
 public class MonsterNewTests
 {
 	// A member past the first stage (a level-2 record: level 1's first stage is the tutorial) beats the first monster for the first time: after the result's flying cherries the

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 15's offers: the magic seconds' box game and the in-stage item offers, and the lessons they open.
+// Jobs 23 and 25: the magic seconds' box game and the in-stage item offers, and the lessons they open.
 public class StageOfferTests
 {
 	// A member at that level with 50 gems (and what else the record gives), in a stage.
