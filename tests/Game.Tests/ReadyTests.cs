@@ -67,6 +67,11 @@ public class ReadyTests
 		Assert.Equal(10000 - 1200 - 5, Global._allCherryCount);	// the start's 5 cherries too
 		Play.ToQuietLobby(sameDevice: true);
 		Assert.Equal(10000 - 1200 - 5, Global._allCherryCount);
+		Play.ToQuietLobby(record: "\"lev\": 3, \"coin\": 3");	// fewer cherries than the start's 5: it takes what there is
+		Shop();
+		Play.Run("tap PopupItemShopN BtnStart");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "Game", 20f));
+		Assert.Equal(0, Global._allCherryCount);
 	}
 
 	[Fact]

@@ -699,7 +699,7 @@ public class PopupItemShopN : PopupBase
 			
 			
 			
-			Global._allCherryCount -= this._BuyCherryCount;
+			Global._allCherryCount = Mathf.Max(0, Global._allCherryCount - this._BuyCherryCount);
 			SaveManager.SetInt("allCherryCount", Global._allCherryCount);
 			
 			
