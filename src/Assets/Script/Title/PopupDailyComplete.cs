@@ -60,7 +60,7 @@ public class PopupDailyComplete : PopupBase {
 		ViewRank._instance.PopupBonusStageCancle();
 	}
 
-	void OnDestory() {
+	void OnDestroy() {
 		Resources.UnloadAsset(_texture1);
 		Resources.UnloadAsset(_texture2);
 	}
